@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DestroyObjectOnIOS : MonoBehaviour {
+
+	void Awake () {
+	}
+}

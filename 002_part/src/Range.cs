@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// No ordering between min and max is enforced.
+/// </summary>
+[System.Serializable]
+public class Range{
+	public float min;
+	public float max;
+
+	public Range(float min, float max){
+		this.min = min;
+		this.max = max;
+	}
+}

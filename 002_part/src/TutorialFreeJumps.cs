@@ -1,0 +1,26 @@
+using UnityEngine;
+
+[RequireComponent(typeof(BoxCollider))]
+public class TutorialFreeJumps : MonoBehaviour
+{
+
+	public MoveController moveController;
+
+	void OnTriggerEnter(Collider other)
+	{
+		if (!other.CompareTag("Player")) return;
+
+		// Jumps stay wired up until the mode returns to zero; entering the trigger twice adds the
+		// handlers twice.
+		GameContentManager.OnJumpButton += moveController.OnJumpPress;
+		GameCycle.OnGameModeChanged += OnGameModeChanged;
+	}
+
+	void OnGameModeChanged(GameMode gameMode)
+	{
+		if (gameMode == 0)
+		{
+			GameContentManager.OnJumpButton -= moveController.OnJumpPress;
+		}
+	}
+}
