@@ -1,0 +1,9 @@
+namespace UnityEngine.CrashLog
+{
+    /// <summary>
+    /// One routine held by a coroutine manager.
+    /// </summary>
+    public interface ICoroutine
+    {
+    }
+}
