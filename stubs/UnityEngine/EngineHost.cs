@@ -525,7 +525,6 @@ namespace UnityEngine
                 }
                 Component pNew = (Component)Activator.CreateInstance(c.GetType(), true);
                 pNew.m_pGameObject = pCopy;
-                pNew.name = pCopy.name;
                 if (pNew is Behaviour b)
                 {
                     b.m_bEnabled = ((Behaviour)c).enabled;

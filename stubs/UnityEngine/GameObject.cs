@@ -110,7 +110,6 @@ namespace UnityEngine
             }
             Component pComp = (Component)Activator.CreateInstance(type, true);
             pComp.m_pGameObject = this;
-            pComp.name = name;
             m_lComponents.Add(pComp);
             if (activeInHierarchy)
             {

@@ -13,8 +13,18 @@ namespace UnityEngine
 
         public string name
         {
-            get { return m_sName; }
-            set { m_sName = value; }
+            get { return this is Component c && c.m_pGameObject != null ? c.m_pGameObject.name : m_sName; }
+            set
+            {
+                if (this is Component c && c.m_pGameObject != null)
+                {
+                    c.m_pGameObject.name = value;
+                }
+                else
+                {
+                    m_sName = value;
+                }
+            }
         }
 
         public int GetInstanceID()
