@@ -68,19 +68,19 @@ public class TestAdsHandler : RenrenorAdHandler
     /// result plus reward info, interstitials a result only.
     /// </summary>
     [AdEventHandler("Banner", RenrenorAdType.Banner)]
-    protected virtual void BannerEventAdEventHandler(bool bShown)
+    protected virtual void BannerEventAdEventHandler(string sServiceName, bool bShown)
     {
         Debug.Log("Banner was show: " + bShown);
     }
 
     [AdEventHandler("Reward", RenrenorAdType.Reward)]
-    protected virtual void RewardEventAdEventHandler(RenrenorAdSystem.AdResult eAdResult, RewardInfo pRewardInfo)
+    protected virtual void RewardEventAdEventHandler(string sServiceName, RenrenorAdSystem.AdResult eAdResult, RewardInfo pRewardInfo)
     {
         Debug.Log("Result: " + eAdResult + " Reward: " + pRewardInfo);
     }
 
     [AdEventHandler("Interstitial", RenrenorAdType.Interstitial)]
-    protected virtual void InterstitialEventAdEventHandler(RenrenorAdSystem.AdResult eAdResult)
+    protected virtual void InterstitialEventAdEventHandler(string sServiceName, RenrenorAdSystem.AdResult eAdResult)
     {
         Debug.Log("Result: " + eAdResult);
     }

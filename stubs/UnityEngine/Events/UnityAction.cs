@@ -1,0 +1,5 @@
+// Stand-in for UnityEngine.Events.UnityAction (Unity engine): the parameterless callback UI events call.
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+}
