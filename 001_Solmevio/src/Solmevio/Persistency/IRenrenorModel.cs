@@ -1,0 +1,14 @@
+namespace Solmevio.Persistency
+{
+	/// <summary>
+	/// A table row: its table, its primary key field and its field values.
+	/// </summary>
+	public interface IRenrenorModel
+	{
+		string GetTableName();
+
+		string GetPrimaryKey();
+
+		string GetString(string sField);
+	}
+}
