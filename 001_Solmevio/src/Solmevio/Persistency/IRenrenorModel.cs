@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Solmevio.Persistency
 {
 	/// <summary>
@@ -10,5 +12,10 @@ namespace Solmevio.Persistency
 		string GetPrimaryKey();
 
 		string GetString(string sField);
+
+		/// <summary>
+		/// The field values as stored, encrypted fields still encrypted.
+		/// </summary>
+		Dictionary<string, string> ToDictonary();
 	}
 }

@@ -31,9 +31,7 @@ namespace Solmevio.Persistency
 			for (int i = 0; i < lFields.Count; ++i)
 			{
 				string sField = lFields[i];
-				// The parameter values come from GetString, so encrypted fields are sent
-				// decrypted.
-				string sValue = pModel.GetString(sField);
+				string sValue = pModel.ToDictonary()[sField];
 	
 				sQuery += " "+ sField +" = ?";
 				
@@ -74,7 +72,7 @@ namespace Solmevio.Persistency
 			for (int i = 0; i < lFields.Count; ++i)
 			{
 				string sField = lFields[i];
-				string sValue = pModel.GetString(sField);
+				string sValue = pModel.ToDictonary()[sField];
 				
 				// don't insert null (will cause an sqlexception) fields to support default values
 				if (sValue == null)
@@ -105,7 +103,7 @@ namespace Solmevio.Persistency
 			for (int i = 0; i < lFields.Count; ++i)
 			{
 				string sField = lFields[i];
-				string sValue = pModel.GetString(sField);
+				string sValue = pModel.ToDictonary()[sField];
 				
 				// don't insert null (will cause an sqlexception) fields to support default values
 				if (sValue == null)
