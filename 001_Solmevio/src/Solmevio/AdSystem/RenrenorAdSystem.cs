@@ -30,6 +30,8 @@ namespace Solmevio.AdSystem
 			FAILED = ERROR,
 		}
 
+		public const string CONFIG_PATH = "Game Settings/AdSystemConfig";
+
 		private AdSystemConfig m_pConfig;
 		private List<IRenrenorAdvertisement> m_lAdNetworks = new List<IRenrenorAdvertisement>();
 		private List<IRenrenorBanner> m_lBannerNetworks = new List<IRenrenorBanner>();
@@ -39,6 +41,17 @@ namespace Solmevio.AdSystem
 		public bool IsInitialized
 		{
 			get { return m_pConfig != null; }
+		}
+
+		/// <summary>
+		/// Unless a screen initialised it first, the ad system starts from the shipped configuration.
+		/// </summary>
+		protected virtual void Start()
+		{
+			if (m_pConfig == null)
+			{
+				Initialize(new AdSystemConfig(Resources.Load<TextAsset>(CONFIG_PATH).text));
+			}
 		}
 
 		public void Initialize(AdSystemConfig pConfig)
