@@ -5,15 +5,11 @@
 using UnityEngine;
 using Solmevio.Patterns;
 using Solmevio.Trigger;
-using Solmevio.Web;
 using Solmevio.Utils;
 using Solmevio.Utils.Extensions;
 using System;
 using Solmevio.CoroutineTrees;
 using UnityEngine.SceneManagement;
-using Solmevio.EB;
-using Solmevio.IO;
-using Solmevio.Attributes;
 using Solmevio.Localization;
 
 /**
@@ -57,12 +53,15 @@ public class SceneInitializer : SingletonComponent<SceneInitializer>
 
         if (pRenrenorCoroutineTrees != null)
         {
-            // The callback runs when the tree finishes and hands control to the preload scene.
+            // The callback runs when the tree finishes and loads the rest; Complete then hands
+            // control to the preload scene.
             pRenrenorCoroutineTrees.ExecuteTree("Scene Initialization", "SceneInitializer", 
                 ()=>
                 {
-                    // move to scene preloader
-                    SceneManager.LoadScene(ScenePreload.SCENE_PRELOAD);            
+                    InitSettings();
+                    InitUI();
+                    LoadLokaki();
+                    LoadSplashScreen();
                 }, 
             null);
         }

@@ -1,13 +1,8 @@
 using UnityEngine;
-using Solmevio.FileRw;
-using Solmevio.Maths;
-using Solmevio.Networking;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using Solmevio.JSON;
 using System.Linq;
-using Testbed;
 using Solmevio.Utils;
 
 /// <summary>
