@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using Xunit;
 using AdResult = Solmevio.AdSystem.RenrenorAdSystem.AdResult;
 
-[Collection("Engine")]
 public class AdTests : IDisposable
 {
 	readonly List<string> m_lLog = new List<string>();
