@@ -117,8 +117,9 @@ public class GameplayCamera : MonoBehaviour
   {
       // The camera holds still while a floor transition is running, and only follows once the
       // transition state reads Done.
-      if( FloorTransition.GetTransitionState() == FloorTransition.TransitionState.Done )
+      if( FloorTransition.GetTransitionState() == FloorTransition.TransitionState.None )
       {
+          updateControlPointsWithCurrentPlatform();
           UpdatePosition(false);
       }
   }
@@ -239,7 +240,7 @@ public class GameplayCamera : MonoBehaviour
   {
       // Points are fed from the platform about to be destroyed and then the queue in order, so
       // they must rise in x for the window search to work.
-      LinkedList<PlatformPosition> platformQueue = PlatformManager.PlatformQueue;
+      List<PlatformPosition> platformQueue = PlatformManager.PlatformQueue;
 
       CurveFinderResetPoint();
 

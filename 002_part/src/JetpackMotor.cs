@@ -36,8 +36,9 @@ public class JetpackMotor : SpecialMotor
 		Dash.OnFinish += Dash_OnFinish;
     }
 
-    void OnDestory()
+    protected override void OnDestroy()
     {
+        base.OnDestroy();
         m_pMotor.OnGrounded -= OnGrounded;
 
 		Dash.OnStart -= Dash_OnStart;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Solmevio.Component;
-using Solmevio.String;
 using Solmevio.Trigger;
 using Solmevio.Patterns;
 
@@ -96,7 +94,7 @@ public class MoveController : MonoBehaviour
         GameCycle.OnGameModeChanged += OnGameModeChanged;
         GameCycle.OnGameReset += OnGameReset;
         
-		GameCycle.OnGameOver += GameCycle_OnGameOver;
+		GameCycle.OnGameOver += OnGameOver;
 
 		GameCycle.OnGameQuit += GameCycle_OnGameQuit;
 
@@ -219,7 +217,7 @@ public class MoveController : MonoBehaviour
 		GameCycle.OnGameInit -= OnGameInit;
 		GameCycle.OnGameModeChanged -= OnGameModeChanged;
 		GameCycle.OnGameReset -= OnGameReset;
-		GameCycle.OnGameOver -= GameCycle_OnGameOver;
+		GameCycle.OnGameOver -= OnGameOver;
 		GameCycle.OnGameQuit -= GameCycle_OnGameQuit;
 
 		GameManager.OnHeadphoneCollected -= OnHeadphoneCollected;

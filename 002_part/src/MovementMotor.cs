@@ -1,6 +1,4 @@
 using UnityEngine;
-using Solmevio.Component;
-using Solmevio.Math;
 
 public class MovementMotor : BaseMotor 
 {

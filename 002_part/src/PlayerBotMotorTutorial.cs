@@ -1,7 +1,6 @@
 using UnityEngine;
 using Solmevio.Trigger;
 using Solmevio.Spawnpool;
-using Solmevio.Component;
 using Solmevio.Utils;
 
 

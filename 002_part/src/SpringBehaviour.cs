@@ -77,7 +77,7 @@ public class SpringBehaviour : PlatformInteractionObject
 
     #region PlatformInteractionObject
 
-    public override System.Type GetPickupDataType() { return typeof(PickupDataArrayV3ReferenceBehaviour); }
+    public override System.Type GetPickupDataType() { return typeof(PickupDataWithArrayV3Reference); }
 
     public override void OnCreate(PlatformPosition pPlatform, PickupData pData,List<PlatformInteractionObject> pPlatformInteractionObject, int iIdx)
     {
