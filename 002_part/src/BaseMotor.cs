@@ -38,13 +38,14 @@ public class BaseMotor : MonoBehaviour
 		if (pMotor.Move)
 			vVelocity.x = pMotor.MovementDirection.x * pMotor.Speed;
 
-		// Feet are half the capsule below its centre; a platform top within reach of a falling
-		// body holds it.
+		// Feet are half the capsule below its centre; a platform top under either side of the
+		// capsule, within reach of a falling body, holds it.
 		CapsuleCollider pCol = pMotor.col;
 		float fHalf = pCol != null ? pCol.height * 0.5f : 1f;
+		Vector3 vSide = new Vector3(pCol != null ? pCol.radius : 0f, 0f, 0f);
 		Vector3 vCentre = pBody.position + (pCol != null ? pCol.center : Vector3.zero);
-		RaycastHit pHit;
-		bool bGround = vVelocity.y <= 0f && Physics.Raycast(vCentre, Vector3.down, out pHit, fHalf + 0.05f, m_GroundMask);
+		RaycastHit pHit = default(RaycastHit);
+		bool bGround = vVelocity.y <= 0f && (Physics.Raycast(vCentre + vSide, Vector3.down, out pHit, fHalf + 0.05f, m_GroundMask) || Physics.Raycast(vCentre - vSide, Vector3.down, out pHit, fHalf + 0.05f, m_GroundMask));
 		if (bGround)
 		{
 			Vector3 vPos = pBody.position;

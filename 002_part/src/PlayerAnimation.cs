@@ -147,10 +147,24 @@ public class PlayerAnimation : MonoBehaviour {
 	void OnDestroy()
 	{
         motor.OnGrounded -= OnGrounded;
-        motor.OnJumping -= OnJumping;
         motor.OnFalling -= OnFalling;
 		motor.OnJumpClimax -= OnJumpClimax;
+        motor.OnSpeedChanged -= OnSpeedChanged;
+        motor.OnGlidingStateChanged -= OnGlidingStateChanged;
         moveController.OnJumpAgain -= OnJumpAgain;
+        moveController.OnJump -= OnJumping;
+        m_LongJumpMotor.OnGlideJump -= OnGlideJump;
+        m_Health.OnDeath -= OnDeath;
+        m_Health.OnRevived -= Health_OnRevived;
+        Trampoline.OnTrampolineJump -= Trampoline_OnTrampolineJump;
+        SpringBehaviour.OnSpringJumpStart -= SpringBehaviour_OnSpringJumpStart;
+        GameCycle.OnGameInit -= GameCycle_OnGameInit;
+        GameModeJudge.OnModeLost -= GameModeJudge_OnModeLost;
+        GameModeJudge.OnModeWin -= GameModeJudge_OnModeWin;
+        JetpackMotor.OnStartGoingUp -= JetpackMotor_OnStartGoingUp;
+        JetpackMotor.OnStartGoingDown -= JetpackMotor_OnStartGoingDown;
+        Dash.OnStart -= Dash_OnStart;
+        Dash.OnFinish -= Dash_OnFinish;
 	}
 
 	void OnGrounded()

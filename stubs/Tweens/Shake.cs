@@ -38,7 +38,7 @@ public class Shake : MonoBehaviour
         float fEnd = Time.time + m_fTime;
         while (Time.time < fEnd)
         {
-            transform.localPosition = vStart + Vector3.Scale(m_vMagnitude, new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f))) * m_fForce;
+            transform.localPosition = vStart + Vector3.Scale(m_vMagnitude, new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f))) * m_fForce;
             yield return null;
         }
         transform.localPosition = vStart;

@@ -421,9 +421,14 @@ namespace UnityEngine
                     DestroyNow(t.gameObject);
                 }
                 bool bActive = pGo.activeInHierarchy;
+                // As in Unity, every component gets its messages before any of them reads as destroyed.
                 foreach (Component c in pGo.m_lComponents.ToArray())
                 {
-                    DestroyComponent(c, bActive);
+                    DestroyComponent(c, bActive, false);
+                }
+                foreach (Component c in pGo.m_lComponents)
+                {
+                    c.m_bDestroyed = true;
                 }
                 if (pGo.transform.m_pParent != null)
                 {
@@ -447,7 +452,7 @@ namespace UnityEngine
             }
         }
 
-        private static void DestroyComponent(Component c, bool bActive)
+        private static void DestroyComponent(Component c, bool bActive, bool bMark = true)
         {
             if (c.m_bDestroyed)
             {
@@ -466,7 +471,7 @@ namespace UnityEngine
             {
                 Message(c, "OnDestroy");
             }
-            c.m_bDestroyed = true;
+            c.m_bDestroyed = bMark || c.m_bDestroyed;
         }
 
         private static readonly HashSet<Type> s_vEngineTypes = new HashSet<Type>

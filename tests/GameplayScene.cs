@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Test helper: builds a small game scene (cycle, managers, camera, platforms, the player with its
+/// motors) through the engine stand-in, as a scene builder would.
+/// </summary>
+public static class GameplayScene
+{
+	public const float DT = 1f / 60f;
+
+	public static RunnerPlayer Player;
+
+	public static GameObject Platform(string sName, float fX, float fLength, float fY = 0f)
+	{
+		GameObject pGo = new GameObject(sName);
+		pGo.SetActive(false);
+		pGo.layer = 11;
+		pGo.transform.position = new Vector3(fX, fY, 0f);
+		BoxCollider pBox = pGo.AddComponent<BoxCollider>();
+		pBox.center = new Vector3(fLength / 2f, -0.5f, 0f);
+		pBox.size = new Vector3(fLength, 1f, 1f);
+		PlatformPosition pPos = pGo.AddComponent<PlatformPosition>();
+		pPos.m_Length = fLength;
+		pPos.queryBoardTransformsList.Add(pGo.transform);
+		pGo.SetActive(true);
+		return pGo;
+	}
+
+	public static RunnerPlayer Build(bool bBot, params float[] vPlatforms)
+	{
+		EngineHost.Reset();
+		new GameObject("GameCycle", typeof(GameCycle), typeof(PlatformThemeManager), typeof(LevelManager), typeof(FloorManager), typeof(FloorTransition));
+		for (int i = 0; i < vPlatforms.Length; i += 2)
+			Platform("Platform_" + i, vPlatforms[i], vPlatforms[i + 1]);
+
+		GameObject pGo = new GameObject("Player");
+		pGo.SetActive(false);
+		pGo.transform.position = new Vector3(1f, 1f, 0f);
+		pGo.AddComponent<Rigidbody>();
+		pGo.AddComponent<CapsuleCollider>();
+		RunnerPlayer pPlayer = pGo.AddComponent<RunnerPlayer>();
+		pGo.AddComponent<Health>();
+		pGo.AddComponent<Charge>();
+		MovementMotor pMotor = pGo.AddComponent<MovementMotor>();
+		MoveController pMove = pGo.AddComponent<MoveController>();
+		BasicJumpMovementMotor pJump = pGo.AddComponent<BasicJumpMovementMotor>();
+		LongJumpMotor pLong = pGo.AddComponent<LongJumpMotor>();
+		pMove.motor = pMotor;
+		pMove.basicJump = pJump;
+		pMove.jumps = new List<JumpMovementMotor> { pJump, pLong };
+		if (bBot)
+			pGo.AddComponent<PlayerBotMotor>().motor = pMotor;
+
+		GameObject pChild = new GameObject("Motors");
+		pChild.transform.parent = pGo.transform;
+		pChild.AddComponent<Motors>();
+		pChild.AddComponent<JetpackMotor>().m_MotorType = Motors.MotorType.Jetpack;
+		pChild.AddComponent<PowerUpsController>();
+		pChild.AddComponent<Animator>();
+		PlayerAnimation pAnim = pChild.AddComponent<PlayerAnimation>();
+		pAnim.motor = pMotor;
+		pAnim.moveController = pMove;
+		pAnim.m_Health = pGo.GetComponent<Health>();
+		pAnim.m_LongJumpMotor = pLong;
+		pAnim.runName = "Run"; pAnim.takeoffName = "Takeoff"; pAnim.jumpName = "Jump"; pAnim.flipName = "Flip";
+		pAnim.fallName = "Fall"; pAnim.landingName = "Land"; pAnim.rollingName = "Roll"; pAnim.glideJump = "GlideJump";
+		pAnim.glideStart = "GlideStart"; pAnim.glideFinish = "GlideFinish";
+		pGo.SetActive(true);
+		Player = pPlayer;
+
+		GameObject pCam = new GameObject("Camera", typeof(Camera));
+		pCam.AddComponent<GameplayCamera>().offset = new Vector3(3f, 2f, 10f);
+		return pPlayer;
+	}
+
+	/// <summary>The menu's play, then frames until the run is going.</summary>
+	public static void Play()
+	{
+		EngineHost.Step(DT);
+		GameUtility.LoadGame();
+		EngineHost.RunFrames(2, DT);
+	}
+}
