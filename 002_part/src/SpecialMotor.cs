@@ -22,8 +22,12 @@ public class SpecialMotor : MonoBehaviour
 		Motors.OnMotorChanged -= Motors_OnMotorChanged;
 	}
 
+	/// <summary>
+	/// A special motor takes the touch for itself: the plain jumps are blocked while it runs.
+	/// </summary>
 	protected virtual void OnEnable()
 	{
+		m_pMotor.BlockJump = true;
 	}
 
 	protected virtual void OnDisable()
