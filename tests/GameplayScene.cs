@@ -70,7 +70,9 @@ public static class GameplayScene
 		Player = pPlayer;
 
 		GameObject pCam = new GameObject("Camera", typeof(Camera));
-		pCam.AddComponent<GameplayCamera>().offset = new Vector3(3f, 2f, 10f);
+		GameplayCamera pCamera = pCam.AddComponent<GameplayCamera>();
+		pCamera.offset = new Vector3(3f, 2f, 10f);
+		pCamera.ReadyGoAnim = new GameObject("ReadyGo").AddComponent<Animator>();
 		return pPlayer;
 	}
 

@@ -87,4 +87,127 @@ public class GameplayTests
 		Assert.True(pPlayer.Health.Dead);
 		Assert.InRange(GameManager.Distance, 25, 45);
 	}
+
+	[Fact]
+	public void Camera_FollowsPlayer_ShakesOncePerHit_HoldsInTransition_ControllerEnablesNamed()
+	{
+		RunnerPlayer pPlayer = GameplayScene.Build(false, 0f, 400f);
+		GameplayScene.Play();
+		EngineHost.RunFrames(60, DT);
+		GameplayCamera pCamera = GameplayCamera.Instance;
+		Assert.Equal(pPlayer.Transform.position.x + 3f, pCamera.transform.position.x, 2);
+		Assert.Equal(2f, pCamera.transform.position.y, 2);
+		GameManager.PlayerHit();
+		GameManager.PlayerHit();
+		Assert.Single(pCamera.GetComponents<Shake>());
+		EngineHost.RunFrames(30, DT);
+		Assert.Empty(pCamera.GetComponents<Shake>());
+
+		FloorTransition.StartTransition(Platform.Floor.Mod_1);
+		EngineHost.Step(DT);
+		float fX = pCamera.transform.position.x;
+		EngineHost.RunFrames(30, DT);
+		Assert.Equal(fX, pCamera.transform.position.x);
+
+		CameraController pController = pCamera.gameObject.AddComponent<CameraController>();
+		CameraZoom pZoom = pCamera.gameObject.AddComponent<CameraZoom>();
+		pController.controllers = new[] { new CameraController.Controller { name = CameraController.ControllerName.Gameplay, behaviour = pCamera }, new CameraController.Controller { name = CameraController.ControllerName.Zoom, behaviour = pZoom } };
+		CameraController.SetController(CameraController.ControllerName.Zoom);
+		Assert.True(pZoom.enabled && !pCamera.enabled);
+	}
+
+	[Fact]
+	public void Floors_TransitionStatesInOrder_ModeAndFloorsChange_BackgroundShadowRagdoll()
+	{
+		RunnerPlayer pPlayer = GameplayScene.Build(false, 0f, 400f);
+		Texture2D pModTexture = new Texture2D(1, 1);
+		GameObject pBg = new GameObject("Background", typeof(MeshRenderer), typeof(MaterialOffset));
+		pBg.GetComponent<Renderer>().material = new Material((Shader)null);
+		Background pBackground = pBg.AddComponent<Background>();
+		pBackground.playerCamera = GameplayCamera.Instance.transform;
+		pBackground.offsetSpeed = 0.01f;
+		pBackground.m_BackgroundByMod = new[] { new Background.BackgroundByMod { m_FloorMod = Platform.Floor.Mod_1, m_Texture = pModTexture } };
+		GameplayScene.Play();
+		List<FloorTransition.TransitionState> lStates = new List<FloorTransition.TransitionState>();
+		System.Action<FloorTransition.TransitionState> dState = e => lStates.Add(e);
+		FloorTransition.OnStateChanged += dState;
+		FloorTransition.StartTransition(Platform.Floor.Mod_1);
+		EngineHost.RunFrames(300, DT);
+		FloorTransition.OnStateChanged -= dState;
+		Assert.Equal(new[] { FloorTransition.TransitionState.Initialized, FloorTransition.TransitionState.ShowingUI, FloorTransition.TransitionState.WaitingTransition, FloorTransition.TransitionState.ClosingUI, FloorTransition.TransitionState.Finished, FloorTransition.TransitionState.None }, lStates);
+		Assert.Equal(GameMode.Mod_1, GameCycle.Mode);
+		Assert.Equal(Platform.Floor.Default, FloorManager.LastFloor);
+		Assert.False(FloorManager.AllowedToShowModPortal(Vector3.zero));
+		Assert.Same(pModTexture, pBg.GetComponent<MaterialOffset>().material.mainTexture);
+		Assert.True(pBg.GetComponent<MaterialOffset>().material.mainTextureOffset.x > 0f);
+
+		SpriteRenderer pShadow = new GameObject("Shadow").AddComponent<SpriteRenderer>();
+		FakeShadow pFake = new GameObject("FakeShadow").AddComponent<FakeShadow>();
+		pFake.m_Shadow = pShadow;
+		pFake.m_pPlayerTransform = pPlayer.Transform;
+		pFake.SendMessage("OnBecameVisible");
+		EngineHost.Step(DT);
+		Assert.Equal(0f, pShadow.transform.position.y, 2);
+		Assert.Equal(pPlayer.Transform.position.x, pShadow.transform.position.x, 2);
+
+		Ragdoll pRagdoll = new GameObject("Ragdoll").AddComponent<Ragdoll>();
+		GameObject pPlayable = new GameObject("Playable", typeof(MeshRenderer)), pDoll = new GameObject("Doll");
+		pPlayable.GetComponent<Renderer>().isVisible = true;
+		pDoll.SetActive(false);
+		pRagdoll.avatarMeshes = new[] { new Ragdoll.AvatarMeshes { playable = pPlayable, ragdoll = pDoll } };
+		pRagdoll.StartRagdoll();
+		Assert.True(pDoll.activeSelf && !pPlayable.activeSelf);
+	}
+
+	[Fact]
+	public void PlayerAnimation_EventsBecomeTriggersAndSpeeds_StateEventsForwarded()
+	{
+		RunnerPlayer pPlayer = GameplayScene.Build(false, 0f, 400f);
+		GameplayScene.Play();
+		Animator pAnimator = pPlayer.GetComponentInChildren<Animator>();
+		Assert.Contains(Animator.StringToHash("StartMod"), pAnimator.m_lTriggers);
+		EngineHost.RunFrames(30, DT);
+		Input.SetMouseButton(0, true);
+		EngineHost.RunFrames(3, DT);
+		Input.SetMouseButton(0, false);
+		Assert.Equal(new[] { Animator.StringToHash("Jump") }, pAnimator.m_lTriggers);
+		Assert.True(pAnimator.GetFloat("SpeedY") > 0f && pAnimator.GetFloat("SpeedX") > 0f);
+
+		int iState = 0;
+		System.Action<int> dEnter = h => iState = h;
+		RunnerPlayerAnimatorBehaviour.OnStateMachineEnterEvt += dEnter;
+		pAnimator.Play("Revive");
+		new RunnerPlayerAnimatorBehaviour().OnStateEnter(pAnimator, pAnimator.GetCurrentAnimatorStateInfo(0), 0);
+		RunnerPlayerAnimatorBehaviour.OnStateMachineEnterEvt -= dEnter;
+		Assert.Equal(Animator.StringToHash("Revive"), iState);
+	}
+
+	[Fact]
+	public void PlayerSelectionWraps_MusicFollowsScreensAndKeepsVolume()
+	{
+		EngineHost.Reset();
+		new GameObject("Selection").AddComponent<PlayerSelection>();
+		PlayerSelection.PreviousPlayer();
+		Assert.Equal(3, PlayerSelection.PlayerSelected);
+		PlayerSelection.NextPlayer();
+		Assert.Equal(0, PlayerSelection.PlayerSelected);
+
+		GameObject pGo = new GameObject("Music");
+		pGo.SetActive(false);
+		MusicManager pMusic = pGo.AddComponent<MusicManager>();
+		pMusic.audioSource = pGo.AddComponent<AudioSource>();
+		pMusic.musics = new List<MusicManager.AudioInformation>();
+		foreach (string sName in new[] { "menu", "play", "results" })
+			pMusic.musics.Add(new MusicManager.AudioInformation { name = sName, audioClip = new AudioClip { name = sName } });
+		pGo.SetActive(true);
+		Assert.Equal("menu", pMusic.audioSource.clip.name);
+		MusicManager.SetVolume(0.4f);
+		new GameObject("GameCycle").AddComponent<GameCycle>();
+		GameCycle.InitGame(GameMode.Normal);
+		Assert.Equal("play", pMusic.audioSource.clip.name);
+		GameCycle.QuitGame();
+		Assert.Equal("menu", pMusic.audioSource.clip.name);
+		Assert.Equal(0.4f, PlayerPrefs.GetFloat("MusicVolumeKey"));
+		Assert.Equal(0.4f, MusicManager.GetVolume());
+	}
 }
