@@ -33,12 +33,12 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button)
         {
-            return s_vDownFrame[button] == Time.frameCount;
+            return s_vPressed[button] && s_vDownFrame[button] == Time.frameCount;
         }
 
         public static bool GetMouseButtonUp(int button)
         {
-            return s_vUpFrame[button] == Time.frameCount;
+            return !s_vPressed[button] && s_vUpFrame[button] == Time.frameCount;
         }
     }
 }

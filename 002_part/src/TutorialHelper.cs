@@ -1,0 +1,14 @@
+/// <summary>
+/// Tutorial helpers.
+/// </summary>
+public static class TutorialHelper
+{
+	/// <summary>
+	/// True when the platform coming up is one of the tutorial's.
+	/// </summary>
+	public static bool IsTutorialPlatform()
+	{
+		PlatformPosition pNext = PlatformManager.NextPlatform;
+		return pNext != null && pNext.PlatformName.Contains("Tutorial");
+	}
+}
