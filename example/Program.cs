@@ -1,6 +1,7 @@
 // The start: plays Unity's part. It registers the scene builders (which objects, with which
 // components, each scene holds), loads the first scene and steps frames, printing what happens.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Solmevio.CoroutineTrees;
 using Solmevio.Localization;
@@ -31,6 +32,10 @@ public static class Program
             Console.WriteLine("[Example] The boot did not reach " + ScenePreload.SCENE_PRELOAD);
             return 1;
         }
+        if (!PlayRun())
+        {
+            return 1;
+        }
         EngineHost.Quit();
         return 0;
     }
@@ -55,4 +60,137 @@ public static class Program
         new GameObject("ScenePreload");
         Console.WriteLine("[Example] Preloader scene built");
     }
+
+    public const string SCENE_GAME = "MainScene";
+
+    /// <summary>
+    /// Loads the game scene and plays one run through the menu's play (GameUtility.LoadGame) with the
+    /// bot motor at the controls, until the results popup shows. Unity's contact solver is not
+    /// rebuilt: the host raises OnTriggerEnter when the player's box meets an obstacle's.
+    /// </summary>
+    public static bool PlayRun()
+    {
+        EngineHost.RegisterScene(SCENE_GAME, BuildGameScene);
+        SceneManager.LoadScene(SCENE_GAME);
+        EngineHost.Step(FRAME_TIME);
+        GameUtility.LoadGame();
+        Console.WriteLine("[Example] Run started in mode " + GameCycle.Mode);
+
+        RunnerPlayer pPlayer = GameManager.Player;
+        HashSet<ObstacleBehaviour> lTouched = new HashSet<ObstacleBehaviour>();
+        int iLastLevel = -1;
+        bool bResults = EngineHost.RunUntil(() =>
+        {
+            foreach (ObstacleBehaviour pObstacle in UnityEngine.Object.FindObjectsOfType<ObstacleBehaviour>())
+            {
+                if (!lTouched.Contains(pObstacle) && pObstacle.GetComponent<Collider>().bounds.Intersects(pPlayer.CapsCollider.bounds))
+                {
+                    lTouched.Add(pObstacle);
+                    Console.WriteLine("[Example] Player hits " + pObstacle.name + " at " + GameManager.Distance + " m");
+                    pObstacle.SendMessage("OnTriggerEnter", pPlayer.CapsCollider);
+                }
+            }
+            if (LevelManager.Instance.CurrentLevelIdx != iLastLevel)
+            {
+                iLastLevel = LevelManager.Instance.CurrentLevelIdx;
+                Console.WriteLine("[Example] Level " + iLastLevel + " at " + GameManager.Distance + " m, speed target " + pPlayer.MovementMotor.targetSpeed);
+            }
+            return UIPopupManager.IsOpen<ResultsNormalPopup>();
+        }, 6000, FRAME_TIME);
+
+        if (!bResults)
+        {
+            Console.WriteLine("[Example] The run did not reach the results");
+            return false;
+        }
+        ResultsNormalPopup.SummaryData pSummary = UIPopupManager.GetPopup<ResultsNormalPopup>(false).GetSummaryData();
+        Console.WriteLine("[Example] Game over after " + GameCycle.Duration.ToString("0.0") + " s: distance " + pSummary.GetDistance() + " m, obstacles " + pSummary.GetObstacles() + ", currency " + pSummary.GetSoftCurrency() + ", new record " + pSummary.IsNewRecord());
+        return true;
+    }
+
+    /// <summary>
+    /// The game scene: the game cycle and its managers, the camera, a level of platforms (layer 11)
+    /// with a gap, low obstacles (layer 12) and a wall, the music, and the player with its motors and
+    /// the bot at the controls.
+    /// </summary>
+    public static void BuildGameScene()
+    {
+        new GameObject("GameCycle", typeof(GameCycle), typeof(PlatformThemeManager), typeof(LevelManager), typeof(FloorManager), typeof(FloorTransition));
+
+        float[] vPlatforms = { 0f, 40f, 44f, 100f };
+        for (int i = 0; i < vPlatforms.Length; i += 2)
+        {
+            GameObject pPlatform = new GameObject("Platform_" + i / 2);
+            pPlatform.SetActive(false);
+            pPlatform.layer = 11;
+            pPlatform.transform.position = new Vector3(vPlatforms[i], 0f, 0f);
+            BoxCollider pBox = pPlatform.AddComponent<BoxCollider>();
+            pBox.center = new Vector3(vPlatforms[i + 1] / 2f, -0.5f, 0f);
+            pBox.size = new Vector3(vPlatforms[i + 1], 1f, 1f);
+            PlatformPosition pPosition = pPlatform.AddComponent<PlatformPosition>();
+            pPosition.m_Length = vPlatforms[i + 1];
+            pPosition.queryBoardTransformsList.Add(pPlatform.transform);
+            pPlatform.SetActive(true);
+        }
+        float[] vObstacles = { 25f, 1.2f, 60f, 1.2f, 80f, 1.2f, 120f, 8f };
+        for (int i = 0; i < vObstacles.Length; i += 2)
+        {
+            GameObject pObstacle = new GameObject(vObstacles[i + 1] > 2f ? "Wall" : "Ground_" + i / 2);
+            pObstacle.layer = 12;
+            pObstacle.transform.position = new Vector3(vObstacles[i], vObstacles[i + 1] / 2f, 0f);
+            pObstacle.AddComponent<BoxCollider>().size = new Vector3(0.5f, vObstacles[i + 1], 1f);
+            pObstacle.AddComponent<ObstacleBehaviour>();
+        }
+
+        GameObject pMusic = new GameObject("Music");
+        pMusic.SetActive(false);
+        MusicManager pMusicManager = pMusic.AddComponent<MusicManager>();
+        pMusicManager.audioSource = pMusic.AddComponent<AudioSource>();
+        pMusicManager.musics = new List<MusicManager.AudioInformation>();
+        foreach (string sName in new[] { "menu", "play", "results" })
+        {
+            pMusicManager.musics.Add(new MusicManager.AudioInformation { name = sName, audioClip = new AudioClip { name = sName } });
+        }
+        pMusic.SetActive(true);
+
+        GameObject pGo = new GameObject("Player");
+        pGo.SetActive(false);
+        pGo.transform.position = new Vector3(1f, 1f, 0f);
+        pGo.AddComponent<Rigidbody>();
+        pGo.AddComponent<CapsuleCollider>();
+        pGo.AddComponent<RunnerPlayer>();
+        Health pHealth = pGo.AddComponent<Health>();
+        pGo.AddComponent<Charge>();
+        MovementMotor pMotor = pGo.AddComponent<MovementMotor>();
+        MoveController pMove = pGo.AddComponent<MoveController>();
+        BasicJumpMovementMotor pJump = pGo.AddComponent<BasicJumpMovementMotor>();
+        LongJumpMotor pLong = pGo.AddComponent<LongJumpMotor>();
+        pMove.motor = pMotor;
+        pMove.basicJump = pJump;
+        pMove.jumps = new List<JumpMovementMotor> { pJump, pLong };
+        pGo.AddComponent<PlayerBotMotor>().motor = pMotor;
+        GameObject pBody = new GameObject("Body");
+        pBody.transform.SetParent(pGo.transform);
+        pBody.AddComponent<Motors>();
+        pBody.AddComponent<JetpackMotor>().m_MotorType = Motors.MotorType.Jetpack;
+        pBody.AddComponent<PowerUpsController>();
+        pBody.AddComponent<Animator>();
+        PlayerAnimation pAnimation = pBody.AddComponent<PlayerAnimation>();
+        pAnimation.motor = pMotor;
+        pAnimation.moveController = pMove;
+        pAnimation.m_Health = pHealth;
+        pAnimation.m_LongJumpMotor = pLong;
+        string[] vClips = { "Run", "Takeoff", "Jump", "Flip", "Fall", "Land", "Roll", "GlideJump", "GlideStart", "GlideFinish" };
+        pAnimation.runName = vClips[0]; pAnimation.takeoffName = vClips[1]; pAnimation.jumpName = vClips[2]; pAnimation.flipName = vClips[3];
+        pAnimation.fallName = vClips[4]; pAnimation.landingName = vClips[5]; pAnimation.rollingName = vClips[6];
+        pAnimation.glideJump = vClips[7]; pAnimation.glideStart = vClips[8]; pAnimation.glideFinish = vClips[9];
+        pGo.SetActive(true);
+
+        GameObject pCamera = new GameObject("GameplayCamera", typeof(Camera));
+        GameplayCamera pGameplayCamera = pCamera.AddComponent<GameplayCamera>();
+        pGameplayCamera.offset = new Vector3(3f, 2f, 10f);
+        pGameplayCamera.ReadyGoAnim = new GameObject("ReadyGo").AddComponent<Animator>();
+        Console.WriteLine("[Example] Game scene built");
+    }
 }
+
