@@ -22,6 +22,10 @@ public class GameplayTests
 			Assert.NotNull(Solmevio.Patterns.SingletonClass<BalanceDataManager>.Instance.BalanceData.LevelList);
 			GameCycle.InitGame(GameMode.Normal);
 			Assert.False(GameCycle.paused);
+			UIPopupManager.OpenPopup<ConsumablePowerPopup>();
+			GameCycle.PauseGame();
+			Assert.False(GameCycle.paused);
+			UIPopupManager.GetPopup<ConsumablePowerPopup>(false).Close();
 			GameCycle.PauseGame();
 			Assert.True(GameCycle.paused);
 			GameCycle.ResumeGame();
@@ -32,8 +36,15 @@ public class GameplayTests
 			GameCycle.GameOver(false);
 			EngineHost.RunFrames(3, DT);
 			Assert.True(GameCycle.paused);
+			Assert.True(UIPopupManager.IsOpen<ResultsNormalPopup>());
 			GameCycle.QuitGame();
 			Assert.Equal(new[] { "reset", "init Normal", "over", "quit" }, lEvents);
+
+			GameplayScene.Platform("Tutorial_01", 200f, 20f);
+			GameCycle.GameOver(false);
+			EngineHost.RunFrames(3, DT);
+			Assert.Equal(new[] { "over", "reset", "init Normal" }, lEvents.GetRange(4, 3));
+			Assert.False(GameCycle.paused);
 		}
 		finally
 		{

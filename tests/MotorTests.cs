@@ -36,9 +36,19 @@ public class MotorTests
 		Assert.Equal(pJetpack.m_MaxJumpHeight, pPlayer.Transform.position.y, 1);
 		Assert.True(fMaxUp <= 5.01f);
 
-		pJetpack.m_MotorType = Motors.MotorType.Jetpack;
-		pPlayer.ChangeMotor(Motors.MotorType.Default);
+		pPlayer.ChangeMotor(Motors.MotorType.Hurdles);
 		Assert.False(pJetpack.enabled);
+		HurdlesMotor pHurdles = pPlayer.Motors.gameObject.AddComponent<HurdlesMotor>();
+		pHurdles.m_MotorType = Motors.MotorType.Hurdles;
+		pPlayer.ChangeMotor(Motors.MotorType.Default);
+		pPlayer.ChangeMotor(Motors.MotorType.Hurdles);
+		GameplayHUDWindow pHud = UIWindowManager.OpenWindow<GameplayHUDWindow>();
+		pHud.energy = pHud.gameObject.AddComponent<GameplayHUDWindow.PowerBar>();
+		Input.SetMouseButton(0, true);
+		EngineHost.Step(DT);
+		Assert.True(pPlayer.MovementMotor.Jump);
+		Assert.Equal((pPlayer.MovementMotor.Speed - 3f) / 7f, pHud.energy.Value, 3);
+		Input.SetMouseButton(0, false);
 	}
 
 	[Fact]
