@@ -374,7 +374,7 @@ namespace Solmevio.Web
 			if( helper.IsInitialized() ) {
 				
 				Hashtable requestTable = helper.GetHastable("request");
-				Hashtable rawTable = helper.GetHastable("raw");
+				Hashtable rawTable = helper.GetHastable("response");
 				
 				if( requestTable != null ) {
 					
@@ -383,7 +383,7 @@ namespace Solmevio.Web
 					m_RequestData.sSignature = requestHelper.GetString("sig");
 					m_RequestData.sAct = requestHelper.GetString("act");
 					
-					m_sRequestRaw = requestHelper.GetString("act");
+					m_sRequestRaw = requestHelper.GetString("raw");
 
 					if(requestHelper.GetHastable("params") != null){
 						Dictionary<string,string> dicParams = RenrenorGeneralUtility.HashtabletoDictionary<string ,string >(requestHelper.GetHastable("params"));
@@ -399,7 +399,7 @@ namespace Solmevio.Web
 					
 					JsonObjectHelper responseHelper = new JsonObjectHelper(rawTable);
 					
-					m_RequestResponse.ResultCode = (RenrenorWebRequestResponseCode)responseHelper.GetInt("resultcode", -1);
+					m_RequestResponse.ResultCode = (RenrenorWebRequestResponseCode)Enum.Parse(typeof(RenrenorWebRequestResponseCode), responseHelper.GetString("resultcode"));
 					m_RequestResponse.sResponse = responseHelper.GetString("response");
 					
 					UnityEngine.Debug.Log("Response Loaded: " + m_RequestResponse.sResponse);

@@ -1,0 +1,8 @@
+namespace Solmevio.FileSystem
+{
+	public enum CompressionType
+	{
+		NONE,
+		GZIP
+	}
+}

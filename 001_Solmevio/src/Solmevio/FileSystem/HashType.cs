@@ -1,0 +1,8 @@
+namespace Solmevio.FileSystem
+{
+	public enum HashType
+	{
+		NONE,
+		MD5
+	}
+}
