@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using Solmevio.XML;
-using Solmevio.Networking;
 using Solmevio.Utils;
 using UnityEngine;
 

@@ -7,7 +7,6 @@ using Solmevio.JSON;
 using Solmevio.XML;
 using Solmevio.Plugins.DataCollector;
 using System.Xml.Serialization;
-using Solmevio.FileRw;
 
 /// <summary>
 /// Device details kept in the local file named by FileName.

@@ -3,8 +3,6 @@ using System;
 using System.Xml.Serialization;
 using Solmevio.XML;
 using Solmevio.JSON;
-using Solmevio.FileRw;
-using Solmevio.Networking;
 using Solmevio.Localization;
 using Solmevio.Utils;
 

@@ -53,6 +53,13 @@ public class GameWebService : RenrenorGameWebServiceBase
 		m_iConnectTimeout = int.Parse(pRoot["ConnectTimeout"].InnerText);
 		m_pConfig.bSignedRequestEnabled = pRoot["SignedRequestEnabled"].InnerText == "1";
 		m_pConfig.sSignatureKey = pRoot["SignatureKey"].InnerText;
+
+		// The client id ("ci") names this build to the server and picks its settings path.
+		SceneInitializer pInitializer = SceneInitializer.GetInstance();
+		if (pInitializer != null)
+		{
+			m_pConfig.lDefaultParams["ci"] = pInitializer.GetCi();
+		}
 	}
 
 	/// <summary>
