@@ -18,6 +18,14 @@ public static class Program
         Directory.CreateDirectory(EngineHost.PersistentDataPath);
         Console.WriteLine("[Example] Data folder: " + EngineHost.PersistentDataPath);
 
+        // The game's server stand-in, at the address the web-service settings name.
+        string sSettings = Path.Combine(EngineHost.ResourcesPath, "GameSettings");
+        System.Xml.XmlDocument pConfig = new System.Xml.XmlDocument();
+        pConfig.Load(Path.Combine(sSettings, GameServer.LocalGameServer.CONFIG_FILE));
+        Uri pServerList = new Uri(pConfig.DocumentElement["ServerListUrl"].InnerText);
+        GameServer.LocalGameServer pServer = new GameServer.LocalGameServer(sSettings, pServerList.Port);
+        Console.WriteLine("[Example] Game server stand-in at " + pServer.BaseUrl);
+
         EngineHost.RegisterScene(SCENE_BOOT, BuildBootScene);
         EngineHost.RegisterScene(ScenePreload.SCENE_PRELOAD, BuildPreloaderScene);
 
@@ -31,7 +39,16 @@ public static class Program
             Console.WriteLine("[Example] The boot did not reach " + ScenePreload.SCENE_PRELOAD);
             return 1;
         }
+        // Frames at their real pace from here, so the server's replies come in within the connect timeout.
+        GameWebService pService = GameWebService.GetInstance();
+        for (int i = 0; i < 600 && !pService.IsReady(); i++)
+        {
+            System.Threading.Thread.Sleep(16);
+            EngineHost.Step(FRAME_TIME);
+        }
+        Console.WriteLine("[Example] Web service ready: " + pService.IsReady() + ", server actions: " + string.Join(", ", pServer.Actions));
         EngineHost.Quit();
+        pServer.Dispose();
         return 0;
     }
 
@@ -44,6 +61,9 @@ public static class Program
         pRoot.AddComponent<RenrenorCoroutineTrees>();
         new GameObject("Scene Initialization").transform.SetParent(pRoot.transform);
         SceneInitializer pInitializer = pRoot.AddComponent<SceneInitializer>();
+        GameObject pWebService = new GameObject("GameWebService");
+        pWebService.AddComponent<GameWebService>();
+        UnityEngine.Object.DontDestroyOnLoad(pWebService);
         Console.WriteLine("[Example] Boot scene built; version " + pInitializer.GetCi());
     }
 

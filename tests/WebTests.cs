@@ -4,7 +4,6 @@ using Solmevio.Web;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
 public class WebTests : ServerFixture
 {
     [Fact]

@@ -67,7 +67,7 @@ public abstract class PersistentData
 	protected void Write()
 	{
 
-		// The compression flag is passed as the encryption flag of SaveFile.
+		// The compression flag is passed as bEncrypted, which the file system does not take.
 		Write(path, this, FileSystem.IsCompressionMethodAvailable);
 
 	}
@@ -182,7 +182,7 @@ public abstract class PersistentData
 
 	public static void Write(string sPath, string sSaveStr, bool bEncrypted)
 	{
-		FileSystem.SaveFile(sPath,  FileExtension, sSaveStr, bEncrypted, true);
+		FileSystem.SaveFile(sPath,  FileExtension, sSaveStr, replaceIfExists: true, async: true);
 	}
 
 	public static T[] LoadFromJsonArray<T>(string sContent)
