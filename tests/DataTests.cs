@@ -32,10 +32,8 @@ public class DataTests : ServerFixture
         GameDataReaderUtility.ClearCache();
         GameObject pRoot = new GameObject("Services");
         pRoot.AddComponent<SceneInitializer>();
-        GameWebService pService = pRoot.AddComponent<GameWebService>();
-        pService.TryConnect(m_pServer.ServerListUrl);
-        Assert.True(RunUntil(pService.IsReady));
-        RunUntil(() => false, 0.2);
+        GameWebService pService = ConnectedService(m_pServer.ServerListUrl, pRoot);
+        Assert.True(pService.IsReady());
 
         List<GameDataDownloader.FILES> lFinished = Download(pService);
         Assert.Contains(GameDataDownloader.FILES.ServerDefs, lFinished);

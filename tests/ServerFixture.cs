@@ -33,9 +33,9 @@ public abstract class ServerFixture : IDisposable
         return dCondition();
     }
 
-    protected static GameWebService ConnectedService(string sServerListUrl)
+    protected static GameWebService ConnectedService(string sServerListUrl, GameObject pRoot = null)
     {
-        GameWebService pService = new GameObject("WebService").AddComponent<GameWebService>();
+        GameWebService pService = (pRoot ?? new GameObject("WebService")).AddComponent<GameWebService>();
         bool bDone = false;
         pService.TryConnect(sServerListUrl, "", 5, () => bDone = true, s => bDone = true);
         RunUntil(() => bDone);
