@@ -6,7 +6,7 @@ using Solmevio.Patterns;
 /// </summary>
 public class BalanceDataManager : SingletonClass<BalanceDataManager>
 {
-	public const string XML_PATH = "Game Settings/BalanceData";
+	public const string XML_PATH = "GameSettings/BalanceData";
 
 	public BalanceData BalanceData { get; private set; }
 

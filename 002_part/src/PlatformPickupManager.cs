@@ -10,7 +10,7 @@ using Solmevio.Patterns;
 /// </summary>
 public class PlatformPickupManager : SingletonClass<PlatformPickupManager>
 {
-	public const string XML_PATH = "Game Settings/PlatformPickupData";
+	public const string XML_PATH = "GameSettings/PlatformPickupData";
 
 	private readonly Dictionary<string, PickupData> m_dData = new Dictionary<string, PickupData>();
 
