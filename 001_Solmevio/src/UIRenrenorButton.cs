@@ -45,7 +45,7 @@ public class UIRenrenorButton : UIButton, IStyledSprite {
 		}
 		
 		// fire solmevio's trigger event
-		Solmevio.Trigger.RenrenorTriggerManager.TriggerEvent(RenrenorNGUI_TRIGGER.OnClickButton, this);
+		Solmevio.Trigger.RenrenorTriggerManager.TriggerEvent(RenrenorNGUI_TRIGGER.EVENT_ON_CLICK_BUTTON, this);
 	}
 	
 	public void SetStyle(string sTyle)

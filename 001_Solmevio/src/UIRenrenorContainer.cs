@@ -125,20 +125,22 @@ public class UIRenrenorContainer : MonoBehaviour, IRenrenorContainerItem, IRenre
 		}
 		
 		Vector3 size = new Vector3();		
-		// Number of gaps, one fewer than the number of items.
-		int itemCount = m_UIObjects.Count - 1;
 		
 		for(int i=0; i<3; ++i)
 		{
             if(m_AlignSettings[i].enabled)
             {
 				float sum = 0.0f;
+				int gaps = -1;
 				
                 foreach(IRenrenorContainerItem item in m_UIObjects)
 				{
-					sum += GetRealSize(item, i);
+					float itemSize = GetRealSize(item, i);
+					sum += itemSize;
+					// Zero-size items get no gap, as in UpdatePosition.
+					if (itemSize != 0) ++gaps;
 				}
-				size[i] = sum + (itemCount * m_AlignSettings[i].spacing);
+				size[i] = sum + (Mathf.Max(gaps, 0) * m_AlignSettings[i].spacing);
             }
             if(!m_AlignSettings[i].enabled || m_AlignSettings[i].spacing < 0)
             {								

@@ -29,6 +29,7 @@ public class UIRenrenorSprite : UISprite, IStyledSprite
     /// </summary>
     private void Start()
     {
+        m_vPosInit = transform.localPosition;
         base.Start();
         if (Application.isEditor && !Application.isPlaying)
         {

@@ -19,6 +19,8 @@ namespace Solmevio.Localization
 		private static List<string> m_lLanguages;
 		private static SystemLanguage m_eLanguage = SystemLanguage.English;
 
+		private static readonly List<ILokakiText> m_lTexts = new List<ILokakiText>();
+
 		private static readonly Regex m_pDynamicTag = new Regex("<([0-9]+)>");
 
 		/// <summary>
@@ -64,9 +66,32 @@ namespace Solmevio.Localization
 			}
 		}
 
+		/// <summary>
+		/// Sets the language and refreshes every registered text.
+		/// </summary>
 		public static void SetCurrentLanguage(SystemLanguage eLanguage)
 		{
 			m_eLanguage = eLanguage;
+			foreach (ILokakiText pText in m_lTexts.ToArray())
+			{
+				pText.UpdateText();
+			}
+		}
+
+		/// <summary>
+		/// Registers a text to refresh on a language change; a text is held once.
+		/// </summary>
+		public static void AddText(ILokakiText pText)
+		{
+			if (!m_lTexts.Contains(pText))
+			{
+				m_lTexts.Add(pText);
+			}
+		}
+
+		public static void RemoveText(ILokakiText pText)
+		{
+			m_lTexts.Remove(pText);
 		}
 
 		public static SystemLanguage GetUsingLanguage()
