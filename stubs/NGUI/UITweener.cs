@@ -1,5 +1,6 @@
 // Stand-in for NGUI's UITweener (outside code): moves a value from "from" to "to" over duration
-// seconds after delay seconds, forward or back, and turns itself off when it is done.
+// seconds after delay seconds, forward or back, and turns itself off when it is done. It raises
+// RenrenorNGUI_TRIGGER.EVENT_ON_TWEEN_STARTED when it starts moving, for the game's sound effects.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
@@ -54,6 +55,10 @@ public abstract class UITweener : MonoBehaviour
 		if (Time.time < mStartTime)
 		{
 			return;
+		}
+		if (mFactor == (mDirection > 0f ? 0f : 1f))
+		{
+			Solmevio.Trigger.RenrenorTriggerManager.TriggerEvent(RenrenorNGUI_TRIGGER.EVENT_ON_TWEEN_STARTED, this);
 		}
 		mFactor += (duration > 0f ? Time.deltaTime / duration : 1f) * mDirection;
 		bool bDone = mDirection > 0f ? mFactor >= 1f : mFactor <= 0f;
