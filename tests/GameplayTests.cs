@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Solmevio.Trigger;
 using Xunit;
 
 [Collection("Engine")]
@@ -37,7 +38,7 @@ public class GameplayTests
 			EngineHost.RunFrames(3, DT);
 			Assert.True(GameCycle.paused);
 			Assert.True(UIPopupManager.IsOpen<ResultsNormalPopup>());
-			GameCycle.QuitGame();
+			UIPopupManager.GetPopup<ResultsNormalPopup>(false).Close();
 			Assert.Equal(new[] { "reset", "init Normal", "over", "quit" }, lEvents);
 
 			GameplayScene.Platform("Tutorial_01", 200f, 20f);
@@ -220,5 +221,46 @@ public class GameplayTests
 		Assert.Equal("menu", pMusic.audioSource.clip.name);
 		Assert.Equal(0.4f, PlayerPrefs.GetFloat("MusicVolumeKey"));
 		Assert.Equal(0.4f, MusicManager.GetVolume());
+	}
+	[Fact]
+	public void BotTutorial_RaisesHintsInsteadOfJumping()
+	{
+		RunnerPlayer pPlayer = GameplayScene.Build(false, 0f, 30f, 40f, 100f);
+		GameObject pObstacle = new GameObject("GroundMoving_01", typeof(BoxCollider));
+		pObstacle.layer = 12;
+		pObstacle.transform.position = new Vector3(15f, 0.6f, 0f);
+		pObstacle.GetComponent<BoxCollider>().size = new Vector3(0.5f, 1.2f, 1f);
+		pPlayer.gameObject.AddComponent<PlayerBotMotorTutorial>().motor = pPlayer.MovementMotor;
+		List<string> lHints = new List<string>();
+		System.Action<RenrenorTriggerEvent> dHint = e => lHints.Add(e.GetParam<string>(0));
+		RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnTutorialPlatformTrigger, dHint);
+		RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnTutorialObstacle, dHint);
+		GameplayScene.Play();
+		EngineHost.RunUntil(() => pPlayer.Transform.position.x > 33f, 600, DT);
+		RenrenorTriggerManager.RemoveEvent(dHint);
+		Assert.Contains("GroundMoving_01", lHints);
+		Assert.Contains("OnFindWhole2", lHints);
+		Assert.Contains("OnFindWhole", lHints);
+		Assert.True(pPlayer.Transform.position.y < 0.5f);
+	}
+
+	[Fact]
+	public void Pickup_FliesToHudSprite_ReturnsToItsPool()
+	{
+		RunnerPlayer pPlayer = GameplayScene.Build(false, 0f, 400f);
+		new GameObject("UICamera", typeof(Camera)).AddComponent<UIRenrenorCamera>();
+		new GameObject("SaporraRef").AddComponent<UIRenrenorSprite>().transform.position = new Vector3(2f, 4f, 0f);
+		GameObject pPrefab = new GameObject("Coin");
+		pPrefab.SetActive(false);
+		pPrefab.AddComponent<MoveOnTrigger>().targetTag = "Player";
+		pPlayer.gameObject.tag = "Player";
+		GameplayScene.Play();
+		GameObject pCoin = Spawner.Spawn(pPrefab, new Vector3(5f, 1f, 0f), Quaternion.identity, GameManager.Storage);
+		pCoin.SendMessage("OnTriggerEnter", pPlayer.CapsCollider);
+		EngineHost.RunFrames(20, DT);
+		Assert.True(pCoin.transform.position.y > 1.5f);
+		EngineHost.RunFrames(60, DT);
+		Assert.False(pCoin.activeSelf);
+		Assert.Same(pCoin, Spawner.Spawn(pPrefab, Vector3.zero, Quaternion.identity, null));
 	}
 }
