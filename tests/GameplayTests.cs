@@ -140,6 +140,8 @@ public class GameplayTests
 		pBackground.offsetSpeed = 0.01f;
 		pBackground.m_BackgroundByMod = new[] { new Background.BackgroundByMod { m_FloorMod = Platform.Floor.Mod_1, m_Texture = pModTexture } };
 		GameplayScene.Play();
+		ExtensionActivator pActivator = new GameObject("Elevator").AddComponent<ExtensionActivator>();
+		Assert.True(FloorManager.AllowedToShowElevator(pActivator));
 		List<FloorTransition.TransitionState> lStates = new List<FloorTransition.TransitionState>();
 		System.Action<FloorTransition.TransitionState> dState = e => lStates.Add(e);
 		FloorTransition.OnStateChanged += dState;
@@ -150,6 +152,13 @@ public class GameplayTests
 		Assert.Equal(GameMode.Mod_1, GameCycle.Mode);
 		Assert.Equal(Platform.Floor.Default, FloorManager.LastFloor);
 		Assert.False(FloorManager.AllowedToShowModPortal(Vector3.zero));
+		Assert.False(FloorManager.AllowedToShowElevator(pActivator));
+		GameObject pWindow = new GameObject("Window", typeof(MeshRenderer));
+		pWindow.SetActive(false);
+		pWindow.GetComponent<Renderer>().materials = new[] { new Material((Shader)null), new Material((Shader)null) };
+		pWindow.AddComponent<SetOutdoorTexture>();
+		pWindow.SetActive(true);
+		Assert.Same(OutdoorManager.Get(), pWindow.GetComponent<Renderer>().materials[1].mainTexture);
 		Assert.Same(pModTexture, pBg.GetComponent<MaterialOffset>().material.mainTexture);
 		Assert.True(pBg.GetComponent<MaterialOffset>().material.mainTextureOffset.x > 0f);
 
