@@ -65,6 +65,7 @@ namespace UnityEngine
             s_sPendingScene = null;
             SceneManagement.SceneManager.s_sLoaded = "";
             Time.Reset();
+            Input.ClearKeys();
             PlayerPrefs.Reload();
         }
 

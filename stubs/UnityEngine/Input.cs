@@ -20,6 +20,12 @@ namespace UnityEngine
             s_dKeyDownFrame[key] = Time.frameCount + 1;
         }
 
+        /// <summary>Forgets the keys pressed (the frame count starts again after EngineHost.Reset).</summary>
+        internal static void ClearKeys()
+        {
+            s_dKeyDownFrame.Clear();
+        }
+
         public static bool GetKeyDown(KeyCode key)
         {
             int iFrame;
