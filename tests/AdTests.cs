@@ -169,4 +169,32 @@ public class AdTests : IDisposable
 		Assert.False(pButton.interactable);
 		Assert.False(pSystem.IsShowingBanner());
 	}
+
+	[Fact]
+	public void AdsExample_LoadsConfigAndPreloadsOrShowsTheChosenKind()
+	{
+		RenrenorAdSystem pSystem = NewAdSystem(false);
+		NewTestScreen(pSystem);
+		GameObject pScreen = new GameObject("AdsExample");
+		pScreen.SetActive(false);
+		AdsExample pExample = pScreen.AddComponent<AdsExample>();
+		Dropdown pDropdown = pScreen.AddComponent<Dropdown>();
+		pDropdown.captionText = pScreen.AddComponent<Text>();
+		Set(pExample, "m_pAdSystem", pSystem);
+		Set(pExample, "m_pAdTypeDropdown", pDropdown);
+		pScreen.SetActive(true);
+		Assert.True(pSystem.IsInitialized);
+
+		AdStandIn.SetAvailable(AdStandIn.ADMOB, true);
+		pDropdown.captionText.text = "reward";
+		pExample.PreloadAd();
+		pExample.ShowAd();
+		Assert.Contains("Result: " + AdResult.OK + " Reward: Reward x1", m_lLog);
+		Assert.Equal("Admob:admob-rewarded", AdStandIn.Shown[0]);
+
+		pDropdown.captionText.text = "Banner";
+		pExample.PreloadAd();
+		pExample.ShowAd();
+		Assert.True(pSystem.IsShowingBanner());
+	}
 }
