@@ -1,0 +1,21 @@
+using Solmevio.Social.Facebook;
+using Solmevio.Social.GameCenter;
+
+/// <summary>
+/// Hands out the framework's registered services; a service that is not registered is null.
+/// </summary>
+public static class RenrenorDirect
+{
+	private static RenrenorSocialFacebook m_pFacebook = new RenrenorSocialFacebook();
+	private static RenrenorSocialGameCenter m_pGameCenter;
+
+	public static RenrenorSocialFacebook Facebook
+	{
+		get { return m_pFacebook; }
+	}
+
+	public static RenrenorSocialGameCenter GameCenter
+	{
+		get { return m_pGameCenter; }
+	}
+}
