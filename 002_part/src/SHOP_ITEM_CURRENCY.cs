@@ -1,10 +1,10 @@
 /// <summary>
-/// Currency a shop item or power-up level is priced in; also a reward type.
+/// What a shop item or a power-up level is paid with.
 /// </summary>
 public enum SHOP_ITEM_CURRENCY
 {
-    SOFT_CURRENCY,
-    HARD_CURRENCY,
-    ADS,
-    IAP
+	SOFT_CURRENCY,
+	HARD_CURRENCY,
+	ADS,
+	IAP
 }

@@ -2,24 +2,16 @@ using System.Xml;
 using Solmevio.XML;
 
 /// <summary>
-/// One "item" element of the ShoppingInfo settings file.
+/// One "item" element of the ShoppingInfo file.
 /// </summary>
 public class ShopItemData : BaseXMLData
 {
 	protected string m_sProductName;
 
-	public ShopItemData()
-	{
-	}
-
 	public override void SetXmlNode(XmlNode pNode)
 	{
 		base.SetXmlNode(pNode);
-
-		if (pNode != null)
-		{
-			m_sProductName = GetStringAttribute("product_name", null);
-		}
+		m_sProductName = GetStringAttribute("product_name", null);
 	}
 
 	public string GetProductName()
