@@ -233,7 +233,7 @@ public class Wallet : SingletonComponent<Wallet>, IPlayerDataSave
         // Both balances are overwritten with the start-coin value and saved, but no update events
         // are raised.
         WalletData.SoftCurrency.Available     = GameServerDefs.GetData().GetStartCoins();
-        WalletData.HardCurrency.Available = GameServerDefs.GetData().GetStartCoins();
+        WalletData.HardCurrency.Available = GameServerDefs.GetData().GetStartGems();
 
         WalletData.Save();
     }
