@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
 using Solmevio.FileSystem;
+using Solmevio.NotificationCenter;
 using Solmevio.Trigger;
 using UnityEngine;
 using Xunit;
@@ -39,5 +41,27 @@ public class PlayerDataTests : ServerFixture
         Assert.Equal(40, pSaved.SoftCurrency.Available);
         Assert.Equal(6, pSaved.HardCurrency.Available);
         RenrenorTriggerManager.RemoveEvent(GAME_TRIGGER.OnSoftCurrencyUpdated);
+    }
+
+    [Fact]
+    public void MessageCenterFillsFromTheServerAndRunsEvalAndOpenPopupActions()
+    {
+        m_pServer.Notifications.Add(JObject.Parse("{\"id\":1,\"action\":\"Eval\",\"action_param\":\"UnityEngine.PlayerPrefs.SetInt(\\\"evaluated\\\", 7)\"}"));
+        m_pServer.Notifications.Add(JObject.Parse("{\"id\":2,\"action\":\"OpenPopup\",\"action_param\":\"WebViewPopup\",\"sender\":{\"id\":5}}"));
+        ConnectedService(m_pServer.ServerListUrl, m_pRoot);
+        GameNotificationController.SetEnabled(true);
+        NotificationManager.GetInstance().Clear();
+
+        GameNotificationController.GetInstance().RequestUpdate();
+        Assert.True(RunUntil(() => NotificationManager.GetInstance().HasNotification()));
+
+        GameNotificationItem[] vItems = NotificationManager.GetInstance().GetNotificationAll<GameNotificationItem>();
+        Assert.Equal(2, vItems.Length);
+        Assert.True(vItems[0].DoAction());
+        Assert.True(vItems[1].DoAction());
+        EngineHost.RunFrames(2, 0.02f);
+        Assert.Equal(7, PlayerPrefs.GetInt("evaluated", 0));
+        Assert.True(UIPopupManager.IsOpen<WebViewPopup>());
+        Assert.Equal(5, vItems[1].GetSenderPlayer().GetId());
     }
 }
