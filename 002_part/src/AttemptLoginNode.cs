@@ -17,6 +17,7 @@ public class AttemptLoginNode : BaseCoroutineNode
 {
     public const string CONTEXT_KEY_HAS_ACCOUNT = "HasAccount";
     public const string CONTEXT_KEY_NEED_SYNCHRONIZATION = "NeedSynchronization";
+    public const string CONTEXT_KEY_CONNECTION_DETECTED = "ConnectionDetected";
     protected bool m_bIsOnline = false;
     protected bool? m_bNeedSync = null;
     private bool m_bAccountFound = false;
@@ -25,7 +26,7 @@ public class AttemptLoginNode : BaseCoroutineNode
 
     public override string[] OutputContextVariables
     {
-        get { return new string[2] { CONTEXT_KEY_HAS_ACCOUNT, CONTEXT_KEY_NEED_SYNCHRONIZATION }; }
+        get { return new string[3] { CONTEXT_KEY_HAS_ACCOUNT, CONTEXT_KEY_NEED_SYNCHRONIZATION, CONTEXT_KEY_CONNECTION_DETECTED }; }
     }
 
     public override string[] InputContextVariables
@@ -66,11 +67,16 @@ public class AttemptLoginNode : BaseCoroutineNode
         // NeedSynchronization.
         base.InjectInContext(pContext, CONTEXT_KEY_HAS_ACCOUNT, m_bAccountFound);
         base.InjectInContext(pContext, CONTEXT_KEY_NEED_SYNCHRONIZATION, m_bNeedSync);
+        base.InjectInContext(pContext, CONTEXT_KEY_CONNECTION_DETECTED, GameWebService.GetInstance().IsReady());
     }
 
     protected void AttemptLogin()
     {
         m_bNeedSync = false;
+
+        // The saved parts are loaded first, so a device that has played before is not taken for a
+        // new one.
+        SaveDataManager.LoadSerializedData();
 
         m_bNeedSync = PlayerDataManager.GetInstance().ProcessLogin();
 

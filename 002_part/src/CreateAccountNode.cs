@@ -45,11 +45,13 @@ public class CreateAccountNode : BaseCoroutineNode
 
     protected override IEnumerator ExecuteStep(CoroutineTreeContext pContext, Action<string> dNotifySuccess, Action<string> dNotifyFailure)
     {
-        // Throws or defaults depending on the context if "ConnectionDetected" was never injected;
-        // this node does not list it as an input.
-        m_bIsOnline = pContext.GetValue<bool>("ConnectionDetected");
+        m_bIsOnline = pContext.GetValue<bool>(AttemptLoginNode.CONTEXT_KEY_CONNECTION_DETECTED);
 
-        if (!GameWebService.GetInstance().IsReady())
+        if (pContext.GetValue<bool>(AttemptLoginNode.CONTEXT_KEY_HAS_ACCOUNT))
+        {
+            dNotifySuccess.Invoke("Account found, none to create");
+        }
+        else if (!GameWebService.GetInstance().IsReady())
         {
             dNotifyFailure.Invoke("No Connection with the server!");
         }

@@ -26,7 +26,7 @@ public class DownloadGameSettingsNode : BaseCoroutineNode
     
     public override string[] InputContextVariables
     {
-        get { return new string[1] { "ConnectionDetected" }; }
+        get { return new string[1] { AttemptLoginNode.CONTEXT_KEY_CONNECTION_DETECTED }; }
     }
 
     public override string NodeDescription

@@ -369,14 +369,15 @@ public class PlayerDataManager :  SingletonClass<PlayerDataManager>
             int diffDays = (dtCurrent.Date - dtGetFriendsTime.Date).Days;
 
             int mayGetFrindsCoolDown = 1;
-            if (mayGetFrindsCoolDown < diffDays)
+            if (mayGetFrindsCoolDown <= diffDays)
             {
                 //allow to do the operation
                 return true;
             }
             return false;
         }
-        return false;
+        // never synced: nothing to wait for
+        return true;
     }
 
     public void UpdateLastGetFriendsCounter()

@@ -38,6 +38,12 @@ public class SyncAccountNode : BaseCoroutineNode
 
     protected override IEnumerator ExecuteStep(CoroutineTreeContext pContext, Action<string> dNotifySuccess, Action<string> dNotifyFailure)
     {
+        if (!pContext.GetValue<bool>(AttemptLoginNode.CONTEXT_KEY_NEED_SYNCHRONIZATION))
+        {
+            dNotifySuccess.Invoke("Account already synchronized");
+            yield break;
+        }
+
         PlayerDataManager.GetInstance().SyncAccount(
             delegate (RenrenorWebRequestData pRequest, RenrenorWebRequestResponse pResponse)
             {
