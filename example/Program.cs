@@ -16,7 +16,8 @@ public static class Program
     public static int Main(string[] vArgs)
     {
         EngineHost.PersistentDataPath = Path.GetFullPath(vArgs.Length > 0 ? vArgs[0] : "game-data");
-        if (Directory.Exists(EngineHost.PersistentDataPath))
+        // Without a folder given, the first start is on an empty "game-data" folder.
+        if (vArgs.Length == 0 && Directory.Exists(EngineHost.PersistentDataPath))
         {
             Directory.Delete(EngineHost.PersistentDataPath, true);
         }
