@@ -1,5 +1,4 @@
 using Solmevio.Patterns;
-using Solmevio.Bundle;
 using System.Collections;
 using Solmevio.RewardCenter;
 using Solmevio.JSON;
