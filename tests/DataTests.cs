@@ -37,7 +37,7 @@ public class DataTests : ServerFixture
 
         List<GameDataDownloader.FILES> lFinished = Download(pService);
         Assert.Contains(GameDataDownloader.FILES.ServerDefs, lFinished);
-        Assert.Equal(5, lFinished.Count);
+        Assert.Equal(6, lFinished.Count);
         Assert.False(GameDataDownloader.GetInstance().HasSaveError());
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "CountriesConfig.dat")));
         Assert.Empty(Download(pService));

@@ -30,6 +30,7 @@ public static class GameplayScene
 	public static RunnerPlayer Build(bool bBot, params float[] vPlatforms)
 	{
 		EngineHost.Reset();
+		new GameObject("FileSystem", typeof(Solmevio.FileSystem.RenrenorFileSystem));
 		new GameObject("GameCycle", typeof(GameCycle), typeof(PlatformThemeManager), typeof(LevelManager), typeof(FloorManager), typeof(FloorTransition));
 		for (int i = 0; i < vPlatforms.Length; i += 2)
 			Platform("Platform_" + i, vPlatforms[i], vPlatforms[i + 1]);

@@ -35,6 +35,12 @@ public class ResourceLogManager : SingletonComponent<ResourceLogManager>, IPlaye
         RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnPowerupBought, OnPowerupBought);
     }
 
+    protected void OnDestroy()
+    {
+        GameCycle.OnGameOver -= GameCycle_OnGameOver;
+        RenrenorTriggerManager.RemoveEvent(this);
+    }
+
     private void GameCycle_OnGameOver()
     {
         Save();

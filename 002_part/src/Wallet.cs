@@ -63,6 +63,11 @@ public class Wallet : SingletonComponent<Wallet>, IPlayerDataSave
 
         RenrenorTriggerManager.AddEvent("OnAccountCreated", OnAccountCreated);
     }
+
+    protected void OnDestroy()
+    {
+        RenrenorTriggerManager.RemoveEvent(this);
+    }
 	
 	public static void AddSoft(int iAmount){
         if (Instance == null) { return; }

@@ -41,6 +41,9 @@ namespace GameServer
         /// <summary>Notifications that RequestPlayerNotifications answers, as JSON objects.</summary>
         public readonly List<JObject> Notifications = new List<JObject>();
 
+        /// <summary>Pending rewards that RequestPlayerPendingRewards answers, as JSON objects; a collected one leaves.</summary>
+        public readonly List<JObject> Rewards = new List<JObject>();
+
         /// <summary>Every action received, in order.</summary>
         public readonly List<string> Actions = new List<string>();
 
@@ -299,9 +302,16 @@ namespace GameServer
                     m_iBestScore = Math.Max(m_iBestScore, iScore);
                     return Pass(new JObject(new JProperty("score", iScore), new JProperty("best", m_iBestScore)));
                 case "RequestPlayerPendingRewards":
-                    return Pass(new JArray());
+                    lock (Rewards)
+                    {
+                        return Pass(new JArray(Rewards.Select(r => (object)r.DeepClone())));
+                    }
                 case "ProcessCollectReward":
-                    return Pass(new JObject(new JProperty("id", dForm.TryGetValue("reward_id", out sValue) ? ParseInt(sValue) : -1)));
+                    int iRewardId = dForm.TryGetValue("reward_id", out sValue) ? ParseInt(sValue) : -1;
+                    lock (Rewards)
+                    {
+                        return Rewards.RemoveAll(r => (int?)r["id"] == iRewardId) > 0 ? Pass(new JObject(new JProperty("id", iRewardId))) : Fail("no pending reward " + iRewardId);
+                    }
                 case "RequestPlayerNotifications":
                     lock (Notifications)
                     {
