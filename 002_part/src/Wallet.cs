@@ -235,8 +235,8 @@ public class Wallet : SingletonComponent<Wallet>, IPlayerDataSave
     //-------------------------------------------------
     public void OnAccountCreated(RenrenorTriggerEvent eEvt)
     {
-        // Both balances are overwritten with the start-coin value and saved, but no update events
-        // are raised.
+        // Both balances are overwritten with the start values (coins and gems) and saved, but no
+        // update events are raised.
         WalletData.SoftCurrency.Available     = GameServerDefs.GetData().GetStartCoins();
         WalletData.HardCurrency.Available = GameServerDefs.GetData().GetStartGems();
 
