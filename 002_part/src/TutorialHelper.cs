@@ -11,4 +11,13 @@ public static class TutorialHelper
 		PlatformPosition pNext = PlatformManager.NextPlatform;
 		return pNext != null && pNext.PlatformName.Contains("Tutorial");
 	}
+
+	/// <summary>
+	/// True for the steps of the get-start tutorial ("GetStartTutorial_..."), which are not saved on
+	/// their own.
+	/// </summary>
+	public static bool IsGetStartTutorial(string sTag)
+	{
+		return sTag != null && sTag.StartsWith("GetStartTutorial");
+	}
 }
