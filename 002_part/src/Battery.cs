@@ -1,0 +1,17 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Battery pickup: announces its collection when the player touches it.
+/// </summary>
+public class Battery : MonoBehaviour
+{
+	public event Action OnBatteryCollected;
+
+	void OnTriggerEnter(Collider other)
+	{
+		if (!other.CompareTag("Player")) return;
+
+		if (OnBatteryCollected != null) OnBatteryCollected();
+	}
+}
