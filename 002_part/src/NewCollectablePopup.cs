@@ -1,0 +1,6 @@
+/// <summary>
+/// Popup announcing a newly found collectable.
+/// </summary>
+public class NewCollectablePopup : GameBasePopup
+{
+}
