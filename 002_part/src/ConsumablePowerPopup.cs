@@ -283,8 +283,9 @@ public class ConsumablePowerPopup : GameBasePopup
 
 	void OnAdResult(Solmevio.AdSystem.RenrenorAdSystem.AdResult eAdResult, UIViewPowerupItem pItemView)
 	{
-		if(eAdResult == Solmevio.AdSystem.RenrenorAdSystem.AdResult.Finished)
+		if(eAdResult == Solmevio.AdSystem.RenrenorAdSystem.AdResult.OK)
 		{
+			pItemView.GetPowerupItem().AddItemAmount(1);
 			m_pSelectedPowerup = pItemView;
 			Close();	
 

@@ -373,7 +373,7 @@ public class FXManager : MonoBehaviour {
             PlayFX(fx);
             // Real time is used so repeats keep going while Time.timeScale is 0, for example in
             // paused popups.
-            yield return new WaitForSecondsRealTime(fInterval);
+            yield return new WaitForSecondsRealtime(fInterval);
             ++i;
         }
     }
