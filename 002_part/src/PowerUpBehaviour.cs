@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using Solmevio.Patterns;
-using Solmevio.Analytics;
 using Solmevio.Trigger;
-using Solmevio.Debug;
 
 /// <summary>
 /// Base for every timed power-up; the object's active state is the on/off switch, so OnEnable and

@@ -1,12 +1,12 @@
 /// <summary>
-/// Power-up key: names the catalogue entries (parsed from the XML) and the rewarded ad events.
+/// Key of a power-up; its name is also the power-up's ad event and its catalogue entry.
 /// </summary>
 public enum PowerUpName
 {
-	Unknown,
+	Unknown = 0,
 	Dash,
 	DoubleJump,
 	Invulnerability,
 	SecondChance,
-	SuperStart,
+	SuperStart
 }

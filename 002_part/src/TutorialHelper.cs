@@ -1,30 +1,22 @@
 /// <summary>
-/// Tutorial checks and gifts used by the run and the player data.
+/// Tutorial helpers.
 /// </summary>
 public static class TutorialHelper
 {
-	const string GET_START_PREFIX = "GetStartTutorial";
-	const string TUTORIAL_PLATFORM = "Tutorial";
+	/// <summary>
+	/// True when the platform coming up is one of the tutorial's.
+	/// </summary>
+	public static bool IsTutorialPlatform()
+	{
+		PlatformPosition pNext = PlatformManager.NextPlatform;
+		return pNext != null && pNext.PlatformName.Contains("Tutorial");
+	}
 
 	/// <summary>
 	/// The get-start tutorial's steps are tagged "GetStartTutorial_&lt;step&gt;".
 	/// </summary>
 	public static bool IsGetStartTutorial(string tag)
 	{
-		return !string.IsNullOrEmpty(tag) && tag.StartsWith(GET_START_PREFIX);
-	}
-
-	public static void GivePowerup(PowerUpName ePowerupName, int iAmount)
-	{
-		PowerupDataManager.Instance.GetPowerupByName(ePowerupName).AddItemAmount(iAmount);
-		PowerupDataManager.Instance.Save();
-	}
-
-	/// <summary>
-	/// True while the platform ahead is a tutorial platform.
-	/// </summary>
-	public static bool IsTutorialPlatform()
-	{
-		return PlatformManager.NextPlatform != null && PlatformManager.NextPlatform.PlatformName.Contains(TUTORIAL_PLATFORM);
+		return !string.IsNullOrEmpty(tag) && tag.StartsWith("GetStartTutorial");
 	}
 }
