@@ -48,7 +48,7 @@ public class BootsFX : ChargedPowerUpFX
   void OnDashDisabled()
   {
       // When the dash ends, the boots reappear only if the power-up is still running.
-      if (powerUp.enabled)
+      if (powerUp.IsEnabled)
       {
           ChangeState(true);
       }

@@ -53,6 +53,6 @@ public class HeadphoneFX : ChargedPowerUpFX
   void OnDashDisabled()
   {
       // When the dash ends, the effect is re-enabled only if the power-up is still enabled.
-      this.enabled = powerUp.enabled;
+      this.enabled = powerUp.IsEnabled;
   }
 }

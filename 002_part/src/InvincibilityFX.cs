@@ -61,7 +61,7 @@ public class InvincibilityFX : PowerUpFX
   {
       // When the dash ends, the effect is restored only if the invincibility power-up itself is
       // still enabled.
-      if (powerUp.enabled)
+      if (powerUp.IsEnabled)
       {
           this.enabled = true;
       }
