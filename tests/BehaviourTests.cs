@@ -161,4 +161,57 @@ public class BehaviourTests
 		EngineHost.RunFrames(6, DT);
 		Assert.NotSame(pFirst, pAnim.m_SpriteRenderer.sprite);
 	}
+
+	[Fact]
+	public void VisibilityPropsSpinAndGuiForward()
+	{
+		EngineHost.Reset();
+		Transform pFallRoot = new GameObject("fallroot").transform;
+		BecameVisibleFall pFall = Make<BecameVisibleFall>("fall", c => { c.m_Root = pFallRoot; c.m_Animator = c.gameObject.AddComponent<Animator>(); });
+		pFall.SendMessage("OnBecameVisible");
+		Assert.True(pFall.Visible);
+		Assert.True(pFall.m_Animator.IsTriggerSet("OnVisible"));
+		Assert.Equal(4f, pFallRoot.localPosition.y, 3);
+		EngineHost.RunFrames(30, DT);
+		Assert.Equal(0f, pFallRoot.localPosition.y, 3);
+
+		Transform pScaleRoot = new GameObject("scaleroot").transform;
+		BecameVisibleScale pScale = Make<BecameVisibleScale>("scale", c => { c.m_Root = pScaleRoot; c.ScaleTo = 2f; });
+		pScale.SendMessage("OnBecameVisible");
+		EngineHost.RunFrames(10, DT);
+		Assert.Equal(1f, pScaleRoot.localScale.x, 1);
+		EngineHost.RunFrames(20, DT);
+		Assert.Equal(2f, pScaleRoot.localScale.x, 3);
+
+		ParticleSystem pParticles = null;
+		BecameVisibleMove pMove = Make<BecameVisibleMove>("walker", c =>
+		{
+			c.CachedTransform = c.transform;
+			c.VelocityMin = c.VelocityMax = new Vector3(-2f, 0f, 0f);
+			c.m_WalkStartWait = 0.5f;
+			pParticles = c.gameObject.AddComponent<ParticleSystem>();
+			c.gameObject.AddComponent<PlayParticlesOnVisible>().becameVisible = c;
+		});
+		Spin pSpin = Make<Spin>("spin", c => { c.becameVisible = pMove; c.spin = new Vector3(0f, 0f, 90f); });
+		EngineHost.RunFrames(10, DT);
+		Assert.Equal(0f, pSpin.transform.localEulerAngles.z, 3);
+		pMove.SendMessage("OnBecameVisible");
+		EngineHost.RunFrames(20, DT);
+		Assert.Equal(0f, pMove.transform.position.x, 3);
+		Assert.Equal(0, pParticles.particleCount);
+		EngineHost.RunFrames(50, DT);
+		Assert.InRange(pMove.transform.position.x, -1.9f, -1.7f);
+		Assert.Equal(1, pParticles.particleCount);
+		Assert.InRange(pSpin.transform.localEulerAngles.z, 120f, 130f);
+		pMove.SendMessage("OnBecameInvisible");
+		Assert.False(pMove.Visible);
+
+		int iButtons = 0;
+		GameManager.OnGUIButton += () => iButtons++;
+		ForwardGuiButtonToGameManager pForward = Make<ForwardGuiButtonToGameManager>("button", c => c.trigger = ForwardGuiButtonToGameManager.Trigger.OnRelease);
+		pForward.SendMessage("OnClick");
+		pForward.SendMessage("OnPress", true);
+		pForward.SendMessage("OnPress", false);
+		Assert.Equal(1, iButtons);
+	}
 }

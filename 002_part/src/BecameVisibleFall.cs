@@ -32,19 +32,19 @@ public class BecameVisibleFall : BecameVisible
 
 
 	/// <summary>
-	/// Each frame m_Root.localPosition = (0, StartPositionOffset, 0) * m_Curve(t), where t runs
-	/// from 0 to 1 over AnimTime seconds. For example, with offset 4 and a curve value of 0.5, y is
-	/// 2.
+	/// Each frame m_Root.localPosition falls from (0, StartPositionOffset, 0) to the origin along
+	/// m_Curve(t), where t runs from 0 to 1 over AnimTime seconds. For example, with offset 4 and a
+	/// curve value of 0.5, y is 2.
 	/// </summary>
 	IEnumerator FallOnPosition()
 	{
 		m_bIsAnimating = true;
 		Vector3 vStartPos = new Vector3(0,StartPositionOffset,0);
 		Vector3 vFinishtPos = Vector3.zero;
-		Vector3 vDiff = vStartPos - vFinishtPos;
+		Vector3 vDiff = vFinishtPos - vStartPos;
 		float fStartTime = Time.time;
 
-		m_Root.localPosition = Vector3.zero;
+		m_Root.localPosition = vStartPos;
 
 		while(m_bIsAnimating)
 		{
@@ -53,7 +53,7 @@ public class BecameVisibleFall : BecameVisible
 			// loop.
 			fInterpolation = fInterpolation>1 ? 1 : fInterpolation;
 
-			m_Root.localPosition = vDiff * (m_Curve.Evaluate(fInterpolation));
+			m_Root.localPosition = vStartPos + vDiff * (m_Curve.Evaluate(fInterpolation));
 
 			if(fInterpolation>=1)
 				break;
@@ -68,7 +68,7 @@ public class BecameVisibleFall : BecameVisible
 		base.CancelAnimation();
 		StopAllCoroutines();
 		m_bIsAnimating = false;
-		// Cancelling snaps to the local origin, whatever the curve would give.
+		// Cancelling snaps to where the fall ends.
 		m_Root.localPosition = Vector3.zero;
 	}
 }

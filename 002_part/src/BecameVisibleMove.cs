@@ -45,7 +45,7 @@ public class BecameVisibleMove : BecameVisible
 
 	void FixedUpdate()
 	{
-		if(m_bHasNoMove || !Visible)
+		if(m_bHasNoMove || !Visible || !m_bCanWalk)
 			return;
 
 		// A Rigidbody moves through MovePosition so physics sees the motion. Without one, the
