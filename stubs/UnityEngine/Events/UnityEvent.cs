@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     [System.Serializable]
     public partial class UnityEvent
     {
