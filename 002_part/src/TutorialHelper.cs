@@ -13,10 +13,11 @@ public static class TutorialHelper
 	}
 
 	/// <summary>
-	/// The get-start tutorial's steps are tagged "GetStartTutorial_&lt;step&gt;".
+	/// True for the steps of the get-start tutorial ("GetStartTutorial_..."), which are not saved on
+	/// their own.
 	/// </summary>
-	public static bool IsGetStartTutorial(string tag)
+	public static bool IsGetStartTutorial(string sTag)
 	{
-		return !string.IsNullOrEmpty(tag) && tag.StartsWith("GetStartTutorial");
+		return sTag != null && sTag.StartsWith("GetStartTutorial");
 	}
 }
