@@ -35,6 +35,8 @@ public class MissionManager : SingletonClass<MissionManager>, IPlayerDataSave
 		}
 	}
 
+	public static event Action<Mission> OnMissionCompleted;
+
 	public bool load = false;
 
 	private Data m_pData;
@@ -86,5 +88,25 @@ public class MissionManager : SingletonClass<MissionManager>, IPlayerDataSave
 	{
 		MissionData.Clear();
 		m_pData = null;
+	}
+
+	public bool IsCompleted(Mission pMission)
+	{
+		return MissionData.Completed.Contains(pMission.name);
+	}
+
+	/// <summary>
+	/// Records the mission as completed and reports it.
+	/// </summary>
+	public void MissionCompleted(Mission pMission)
+	{
+		if (!IsCompleted(pMission))
+		{
+			MissionData.Completed.Add(pMission.name);
+		}
+		if (OnMissionCompleted != null)
+		{
+			OnMissionCompleted(pMission);
+		}
 	}
 }
