@@ -91,6 +91,7 @@ public class FxTests
 			c.health = pHealth; c.playerMesh = pMesh; c.colorChanger = pColor; c.particles = new GameObject("hit"); c.time = 0.5f;
 		});
 		pHealthFx.enabled = false;
+		GameCycle.playing = true;
 		pHealth.Damage();
 		Assert.True(pHealthFx.enabled);
 		Assert.True(pFlash.activeSelf);
