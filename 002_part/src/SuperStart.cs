@@ -1,6 +1,5 @@
 using UnityEngine;
 using Solmevio.Trigger;
-using Solmevio.Analytics;
 
 /// <summary>
 /// A Dash with no changes of its own; a distinct type so it can be found and checked by its own

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of a consumable pickup's settings.
+/// </summary>
+public class ConsumableItem : MonoBehaviour
+{
+}
