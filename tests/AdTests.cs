@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Reflection;
 using Solmevio.AdSystem;
 using Solmevio.AdSystem.Config;
+using Solmevio.Trigger;
+using Solmevio.Web;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -40,7 +42,7 @@ public class AdTests : IDisposable
 	}
 
 	/// <summary>The ad object as a scene holds it: the four networks beside the ad system.</summary>
-	static RenrenorAdSystem NewAdSystem(bool bInitialize = true)
+	internal static RenrenorAdSystem NewAdSystem(bool bInitialize = true)
 	{
 		GameObject pObject = new GameObject("Ads");
 		pObject.AddComponent<RenrenorAdmob>();
@@ -196,5 +198,71 @@ public class AdTests : IDisposable
 		pExample.PreloadAd();
 		pExample.ShowAd();
 		Assert.True(pSystem.IsShowingBanner());
+	}
+}
+
+public class AdServiceTests : ServerFixture
+{
+	[Fact]
+	public void CanShowEvent_NeedsAdSystemReadyServiceAndSegment()
+	{
+		AdStandIn.Reset();
+		Assert.False(AdSystemHelper.CanShowEvent("Reward"));
+		GameWebService pService = new GameObject("WebService").AddComponent<GameWebService>();
+		AdTests.NewAdSystem();
+		PlayerPrefs.SetString(RenrenorGameWebServiceBase.PREFS_SEGMENT_KEY, "Ads");
+		Assert.False(AdSystemHelper.CanShowEvent("Reward"));
+
+		bool bDone = false;
+		pService.TryConnect(m_pServer.ServerListUrl, "", 5, () => bDone = true, s => bDone = true);
+		Assert.True(RunUntil(() => bDone && pService.IsReady()));
+		Assert.True(AdSystemHelper.CanShowEvent("Reward"));
+		Assert.False(AdSystemHelper.CanShowEvent("Reward", true));
+		AdStandIn.SetAvailable(AdStandIn.UNITY_ADS, true);
+		Assert.True(AdSystemHelper.CanShowEvent("Reward", true));
+
+		PlayerPrefs.SetString(RenrenorGameWebServiceBase.PREFS_SEGMENT_KEY, "NewbiePlayer");
+		Assert.False(AdSystemHelper.CanShowEvent("Reward"));
+	}
+
+	[Fact]
+	public void GameAdHandler_PreloadsOnStoreWake_ShowsOrPreloadsOnGameStart_RebroadcastsResults()
+	{
+		AdStandIn.Reset();
+		ConnectedService(m_pServer.ServerListUrl);
+		PlayerPrefs.SetString(RenrenorGameWebServiceBase.PREFS_SEGMENT_KEY, "Ads");
+		RenrenorAdSystem pSystem = AdTests.NewAdSystem();
+		new GameObject("AdHandler").AddComponent<OlympicRunnerAdHandler>();
+		List<string> lResults = new List<string>();
+		Action<RenrenorTriggerEvent> dListener = pEvent => lResults.Add(string.Join(" ", pEvent.GetParams()));
+		foreach (AD_TRIGGER eKey in Enum.GetValues(typeof(AD_TRIGGER)))
+		{
+			RenrenorTriggerManager.AddEvent(eKey, dListener);
+		}
+
+		// The store's reward ads preload when it wakes (Fyber answers a frame later).
+		AdStandIn.SetAvailable(AdStandIn.FYBER, true);
+		new GameObject("Store").AddComponent<StorePopup>().Open();
+		EngineHost.RunFrames(2, 0.1f);
+		Assert.True(pSystem.AreAdsAvailable("RewardRuby"));
+
+		// The interstitial is for GameMode.NONE only: preloaded when missing, shown when loaded.
+		AdStandIn.SetAvailable(AdStandIn.ADMOB, true);
+		RenrenorTriggerManager.TriggerEvent(GAME_TRIGGER.OnInitGame, GameMode.Normal);
+		Assert.False(pSystem.AreAdsAvailable("Interstitial"));
+		RenrenorTriggerManager.TriggerEvent(GAME_TRIGGER.OnInitGame, GameMode.NONE);
+		Assert.True(pSystem.AreAdsAvailable("Interstitial"));
+		RenrenorTriggerManager.TriggerEvent(GAME_TRIGGER.OnInitGame, GameMode.NONE);
+
+		pSystem.ShowRewardAd("SecondChance");
+		pSystem.PreloadBanner("Banner");
+		pSystem.ShowBanner("Banner");
+		RenrenorTriggerManager.RemoveEvent(dListener);
+		Assert.Equal(new[]
+		{
+			string.Join(" ", "RenrenorAdmob", "Interstitial", AdResult.OK),
+			string.Join(" ", "RenrenorFyberAds", "SecondChance", AdResult.OK),
+			string.Join(" ", "RenrenorAdmob", "Banner", true),
+		}, lResults);
 	}
 }

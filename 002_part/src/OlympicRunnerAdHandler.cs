@@ -14,7 +14,7 @@ public class OlympicRunnerAdHandler : RenrenorAdHandler
 
 		// Events Panels
 		RenrenorTriggerManager.AddEvent(RenrenorNGUIDefs.EVENT_PANEL_AFTER_WAKE, (pEvent) => {
-			ShowOrPreloadBannersOnEventPanel<StorePopup>(pEvent, "RewardPowerup", "RewardRuby");
+			PreloadRewardsOnEventPanel<StorePopup>(pEvent, "RewardPowerup", "RewardRuby");
 		});
 
 		// Preload rewards

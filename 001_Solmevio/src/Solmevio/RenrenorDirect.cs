@@ -18,4 +18,9 @@ public static class RenrenorDirect
 	{
 		get { return m_pGameCenter; }
 	}
+
+	/// <summary>
+	/// The ad system registers itself here when it wakes.
+	/// </summary>
+	public static Solmevio.AdSystem.RenrenorAdSystem AdSystem { get; set; }
 }

@@ -43,6 +43,11 @@ namespace Solmevio.AdSystem
 			get { return m_pConfig != null; }
 		}
 
+		protected virtual void Awake()
+		{
+			RenrenorDirect.AdSystem = this;
+		}
+
 		/// <summary>
 		/// Unless a screen initialised it first, the ad system starts from the shipped configuration.
 		/// </summary>
