@@ -69,6 +69,8 @@ public static class Program
         GameObject pWebService = new GameObject("GameWebService");
         pWebService.AddComponent<GameWebService>();
         UnityEngine.Object.DontDestroyOnLoad(pWebService);
+        GameObject pAds = new GameObject("AdSystem", typeof(RenrenorAdmob), typeof(RenrenorUnityAds), typeof(RenrenorFyberAds), typeof(RenrenorAdColony), typeof(Solmevio.AdSystem.RenrenorAdSystem), typeof(OlympicRunnerAdHandler));
+        UnityEngine.Object.DontDestroyOnLoad(pAds);
         Console.WriteLine("[Example] Boot scene built; version " + pInitializer.GetCi());
     }
 
