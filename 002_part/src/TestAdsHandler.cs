@@ -64,7 +64,7 @@ public class TestAdsHandler : RenrenorAdHandler
     }
 
     /// <summary>
-    /// The attribute's ad type decides the handler signature: banners report a bool, rewards a
+    /// The attribute's ad type decides the handler signature after the service name: banners report a bool, rewards a
     /// result plus reward info, interstitials a result only.
     /// </summary>
     [AdEventHandler("Banner", RenrenorAdType.Banner)]
