@@ -442,6 +442,8 @@ namespace Solmevio.Store
         }
 
         [ValidationDataKey]
+        public const string SAVE_STORE_TYPE = "StoreType";
+        [ValidationDataKey]
         public const string SAVE_PRODUCT_IDENTIFIER = "Store_ProductIdentifier";
         [ValidationDataKey]
         public const string SAVE_TRANSACTION_RECEIPT = "Store_TransactionReceipt";
@@ -459,7 +461,7 @@ namespace Solmevio.Store
             PurchaseValidationData pData = new PurchaseValidationData();
             // The store type is saved with each receipt so the manager can route the validation
             // result back to the store that sold it.
-            pData.Add("StoreType", StoreType);
+            pData.Add(SAVE_STORE_TYPE, StoreType);
             pData.Add(SAVE_PRODUCT_IDENTIFIER, sProductIdentifier);
             pData.Add(SAVE_TRANSACTION_RECEIPT, sTransactionReceipt);
 
