@@ -84,6 +84,7 @@ public class ProductUI : MonoBehaviour
     private void PurchaseSuccess(string sResult)
     {
         Debug.Log("[ProductUI]: Purchase successful. Result: " +  sResult);
+        m_pRenrenorStoreManager.ValidateAllPurchases();
     }
 
 

@@ -181,13 +181,13 @@ public class RenrenorUnityIAP : RenrenorBaseStore, IStoreListener
             // are left empty so we must parse manually:
 
             // Dictionary of receipt returned by Unity:
-            Dictionary<string, object> pResultDictionary = MiniJSON.JsonDecode(sTransactionReceipt) as Dictionary<string, object>;
+            System.Collections.Hashtable pResultDictionary = MiniJSON.JsonDecode(sTransactionReceipt) as System.Collections.Hashtable;
             // Unity wraps the Google Play data in a Payload string, which is itself JSON holding
             // the receipt json and signature.
             string sPayload = pResultDictionary["Payload"].ToString();
 
             // Dictionary of payload:
-            Dictionary<string, object> pPayloadDictionary = MiniJSON.JsonDecode(sPayload) as Dictionary<string, object>;
+            System.Collections.Hashtable pPayloadDictionary = MiniJSON.JsonDecode(sPayload) as System.Collections.Hashtable;
 
             // Final Data we can use:
             PurchaseValidationData pPurchaseData = base.SavePurchaseValidationData(sProductIdentifier, sTransactionReceipt);
@@ -311,6 +311,11 @@ public class RenrenorUnityIAP : RenrenorBaseStore, IStoreListener
                 string sTransactionRecipt = e.purchasedProduct.receipt;
                 if(!string.IsNullOrEmpty(sTransactionRecipt))
                 {
+                    // A purchase delivered again at start-up comes with no product being bought.
+                    if (PurchasingProduct == null)
+                    {
+                        PurchasingProduct = GetProductByIdentifier(e.purchasedProduct.definition.id);
+                    }
                     OnPurchaseSuccess(sTransactionRecipt);                 
 
                     // IAP Apparently does not consume the product on the next ProcessPurchase call if it's set to complete.

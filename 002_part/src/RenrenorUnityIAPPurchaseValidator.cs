@@ -29,20 +29,20 @@ public class RenrenorUnityIAPPurchaseValidator : MonoBehaviour, IPurchaseValidat
     private IEnumerator SequentialValidationCoroutine(List<PurchaseValidationData> lPurchases, Action<PurchaseValidationResult, PurchaseValidationData> dStepFinished = null, Action dDone = null)
     {
         Debug.Log("Validating Purchases!!");
-        // Starts after a one-second delay; the requests are then all sent in the same frame
-        // without waiting for replies.
+        // Starts after a one-second delay; each request is sent once the previous one is answered.
         yield return new WaitForSeconds(1);
 
         for (int i = 0; i < lPurchases.Count; i++)
         {
             PurchaseValidationData pData = lPurchases[i];
-            SingleValidation(pData, dStepFinished);
+            bool bAnswered = false;
+            SingleValidation(pData, (eResult, pResult) => { bAnswered = true; if (dStepFinished != null) { dStepFinished(eResult, pResult); } });
+            yield return new WaitUntil(() => bAnswered);
         }
 
         if (dDone != null)
         {
-            // Called once every request has been sent, not once the responses arrive, so step
-            // callbacks can come after this.
+            // Called once every response has arrived.
             dDone();
         }
 
@@ -73,9 +73,12 @@ public class RenrenorUnityIAPPurchaseValidator : MonoBehaviour, IPurchaseValidat
         }
         catch (Exception pError)
         {
-            // On an exception dDone is never called, so the purchase stays pending without a
-            // result.
+            // The purchase stays pending: an exception is reported as such.
             Debug.LogError("[RenrenorUnityIAPPurchaseValidator]: An exception was throw when trying to send Android receipt for server: " + pError.Message);
+            if (dDone != null)
+            {
+                dDone(PurchaseValidationResult.Exception, dPurchaseParameters);
+            }
         }
     }
 
@@ -94,14 +97,14 @@ public class RenrenorUnityIAPPurchaseValidator : MonoBehaviour, IPurchaseValidat
 
                 if (dDone != null)
                 {
-                    dDone(PurchaseValidationResult.Valid, dPurchaseParameters);
+                    dDone(PurchaseValidationResult.RequestSuccessful, dPurchaseParameters);
                 }
                 
                 return;
             }
             else if (dDone != null)
             {
-                dDone(PurchaseValidationResult.Invalid, dPurchaseParameters);
+                dDone(PurchaseValidationResult.RequestTampered, dPurchaseParameters);
             }
         }
         catch (System.Exception)

@@ -96,6 +96,8 @@ public class SetProducts : MonoBehaviour
     {
         // Checking for null as well keeps the wait from throwing when no manager is assigned.
         yield return new WaitUntil(() => m_pRenrenorStoreManager != null && m_pRenrenorStoreManager.IsInitialized);
+        // Receipts saved and not yet validated (also those delivered again at start-up) go to the validator.
+        m_pRenrenorStoreManager.ValidateAllPurchases();
         List<RenrenorStoreProduct> lProducts = new List<RenrenorStoreProduct>();
         
         foreach (IRenrenorStore pStore in m_pRenrenorStoreManager.Stores)
