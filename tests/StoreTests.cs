@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-[Collection("Engine")]
 public class StoreTests
 {
 	const float DT = 0.05f;
