@@ -1,8 +1,9 @@
-// Stand-in for Unity's UI Text (UnityEngine.UI): holds the text; renders nothing.
+// Stand-in for Unity UI's Text component: holds the text; nothing is drawn.
 namespace UnityEngine.UI
 {
-    public partial class Text : MonoBehaviour
+    public class Text : MonoBehaviour
     {
-        public string text;
+        public string text = "";
+        public bool supportRichText = true;
     }
 }
