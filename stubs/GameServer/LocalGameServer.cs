@@ -19,7 +19,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
-    public class LocalGameServer : IDisposable
+    public partial class LocalGameServer : IDisposable
     {
         public const string CONFIG_FILE = "WebServiceConfig.xml";
 
@@ -313,7 +313,7 @@ namespace GameServer
                     {
                         bValid = dForm.TryGetValue("receipt", out sValue) && m_vValidReceipts.Contains(sValue);
                     }
-                    return bValid ? Pass(new JObject(new JProperty("receipt_valid", 1))) : Fail("receipt not valid");
+                    return bValid ? Pass(new JObject(new JProperty("receipt_valid", 1))) : ValidateStoreReceipt(sValue);
                 default:
                     return Fail("unknown action " + sAction);
             }
