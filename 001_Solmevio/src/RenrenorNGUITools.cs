@@ -44,7 +44,7 @@ public static class RenrenorNGUITools
 	/// <summary>
 	/// Moves the child under the parent, keeping its local position, rotation and scale.
 	/// </summary>
-	public static void Reparent(Transform pParent, Transform pChild)
+	public static void Reparent(this Transform pParent, Transform pChild)
 	{
 		pChild.SetParent(pParent, false);
 	}
