@@ -512,6 +512,10 @@ namespace UnityEngine
             pCopy.m_bActiveSelf = pOriginal.m_bActiveSelf;
             pCopy.tag = pOriginal.tag;
             pCopy.layer = pOriginal.layer;
+            if (pOriginal.transform is RectTransform)
+            {
+                pCopy.UseRectTransform();
+            }
             dMap[pOriginal] = pCopy;
             dMap[pOriginal.transform] = pCopy.transform;
             Transform t = pCopy.transform;

@@ -98,6 +98,10 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            if (type == typeof(RectTransform))
+            {
+                return UseRectTransform();
+            }
             foreach (RequireComponent pReq in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 foreach (Type t in new[] { pReq.m_Type0, pReq.m_Type1 })
