@@ -125,4 +125,39 @@ public class StoreTests
 
 		Assert.True(pManager.HasUnvalidatedPurchases());
 	}
+
+	[Fact]
+	public void OlderStore_BuyItemAnswersByStatus_GrantsOnSuccess()
+	{
+		RenrenorStoreManager pManager = StartedStore();
+		Item pItem = new GameObject("Item").AddComponent<Item>();
+		pItem.price = 100;
+		pItem.maxQuantity = 2;
+		Assert.Equal(Store.Status.Error, Store.BuyItem(pItem));
+		new GameObject("Store").AddComponent<Store>();
+		new GameObject("Wallet").AddComponent<Wallet>();
+		Wallet.AddSoft(150);
+		int iBought = 0;
+		Action<Item> dBought = i => iBought++;
+		Store.OnItemBought += dBought;
+
+		Assert.Equal(Store.Status.BuySuccesfull, Store.BuyItem(pItem));
+		Assert.Equal(Store.Status.NotEnoughCoins, Store.BuyItem(pItem));
+		Assert.Equal(50, Wallet.CurrentSoftCurrency);
+		Assert.Equal(1, pItem.quantity);
+
+		// Sold through the store: unpaid by default, granted once the billing service delivers it.
+		pItem.currency = SHOP_ITEM_CURRENCY.IAP;
+		pItem.productName = "Pack 1";
+		Assert.Equal(Store.Status.WaitingForInApp, Store.BuyItem(pItem));
+		EngineHost.RunFrames(2, DT);
+		Assert.Equal(1, pItem.quantity);
+		UnityPurchasing.PayNextPurchase();
+		Assert.Equal(Store.Status.WaitingForInApp, Store.BuyItem(pItem));
+		EngineHost.RunFrames(2, DT);
+		Assert.Equal(2, pItem.quantity);
+		Assert.Equal(Store.Status.ConsumableAtMaxQuantity, Store.BuyItem(pItem));
+		Assert.Equal(2, iBought);
+		Store.OnItemBought -= dBought;
+	}
 }
