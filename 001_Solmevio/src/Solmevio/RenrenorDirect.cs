@@ -18,4 +18,12 @@ public static class RenrenorDirect
 	{
 		get { return m_pGameCenter; }
 	}
+
+	/// <summary>
+	/// The scene's store manager; the purchase validator sits under it.
+	/// </summary>
+	public static Solmevio.Store.RenrenorStoreManager Store
+	{
+		get { return UnityEngine.Object.FindObjectOfType<Solmevio.Store.RenrenorStoreManager>(); }
+	}
 }
