@@ -80,6 +80,19 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void StoreStart_NoProductListed_ManagerStillAnswersWithError()
+	{
+		UnityPurchasing.Reset();
+		RenrenorStoreManager pManager = NewStore();
+		bool? bError = null;
+		pManager.Initialize(Config(4), (e, m) => bError = e);
+		EngineHost.RunFrames(3, DT);
+
+		Assert.True(bError);
+		Assert.Equal("failed", Buy(pManager, "Pack 4"));
+	}
+
+	[Fact]
 	public void ProductData_StoreListingMergedIntoConfiguredProducts()
 	{
 		RenrenorStoreManager pManager = StartedStore();

@@ -295,6 +295,8 @@ public class RenrenorUnityIAP : RenrenorBaseStore, IStoreListener
 
         m_pStoreProducts = null;
         IsInitialized = false;
+        // The request for product data is answered, with an error, so the manager is not left waiting.
+        base.RequestProductData(GetStoreProductsIdentifiers(), m_pRequestProductInfoHandler, true);
     }
 
     /// <summary>
