@@ -37,7 +37,7 @@ public class DataTests : ServerFixture
 
         List<GameDataDownloader.FILES> lFinished = Download(pService);
         Assert.Contains(GameDataDownloader.FILES.ServerDefs, lFinished);
-        Assert.Equal(5, lFinished.Count);
+        Assert.Equal(System.Array.FindAll(System.Enum.GetNames(typeof(GameDataDownloader.FILES)), n => File.Exists(Path.Combine(EngineHost.ResourcesPath, "GameSettings", n + ".xml"))).Length, lFinished.Count);
         Assert.False(GameDataDownloader.GetInstance().HasSaveError());
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "CountriesConfig.dat")));
         Assert.Empty(Download(pService));

@@ -148,7 +148,7 @@ public class StoreTests
 		pItem.maxQuantity = 2;
 		Assert.Equal(Store.Status.Error, Store.BuyItem(pItem));
 		new GameObject("Store").AddComponent<Store>();
-		new GameObject("Wallet").AddComponent<Wallet>();
+		Wallet pWallet = new GameObject("Wallet").AddComponent<Wallet>();
 		Wallet.AddSoft(150);
 		int iBought = 0;
 		Action<Item> dBought = i => iBought++;
@@ -172,5 +172,6 @@ public class StoreTests
 		Assert.Equal(Store.Status.ConsumableAtMaxQuantity, Store.BuyItem(pItem));
 		Assert.Equal(2, iBought);
 		Store.OnItemBought -= dBought;
+		Solmevio.Trigger.RenrenorTriggerManager.RemoveEvent(pWallet);
 	}
 }
