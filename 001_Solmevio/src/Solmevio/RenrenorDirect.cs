@@ -23,4 +23,12 @@ public static class RenrenorDirect
 	/// The ad system registers itself here when it wakes.
 	/// </summary>
 	public static Solmevio.AdSystem.RenrenorAdSystem AdSystem { get; set; }
+
+	/// <summary>
+	/// The scene's store manager; the purchase validator sits under it.
+	/// </summary>
+	public static Solmevio.Store.RenrenorStoreManager Store
+	{
+		get { return UnityEngine.Object.FindObjectOfType<Solmevio.Store.RenrenorStoreManager>(); }
+	}
 }
