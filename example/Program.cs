@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Solmevio.CoroutineTrees;
+using Solmevio.FileSystem;
 using Solmevio.Localization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -13,9 +14,17 @@ public static class Program
     public const string SCENE_BOOT = "Initializer";
     public const float FRAME_TIME = 1f / 60f;
 
+    /// <summary>Set when the preloader reaches the main menu (GAME_TRIGGER.OnEndLoadingMainMenu).</summary>
+    private static bool s_bMainMenu;
+
     public static int Main(string[] vArgs)
     {
         EngineHost.PersistentDataPath = Path.GetFullPath(vArgs.Length > 0 ? vArgs[0] : "game-data");
+        // Without a folder given, the first start is on an empty "game-data" folder.
+        if (vArgs.Length == 0 && Directory.Exists(EngineHost.PersistentDataPath))
+        {
+            Directory.Delete(EngineHost.PersistentDataPath, true);
+        }
         Directory.CreateDirectory(EngineHost.PersistentDataPath);
         Console.WriteLine("[Example] Data folder: " + EngineHost.PersistentDataPath);
 
@@ -29,7 +38,9 @@ public static class Program
 
         EngineHost.RegisterScene(SCENE_BOOT, BuildBootScene);
         EngineHost.RegisterScene(ScenePreload.SCENE_PRELOAD, BuildPreloaderScene);
+        EngineHost.RegisterScene(ScenePreload.SCENE_RESTARTER, () => { });
 
+        Solmevio.Trigger.RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnEndLoadingMainMenu, (e) => s_bMainMenu = true);
         SceneManager.LoadScene(SCENE_BOOT);
         bool bPreloader = EngineHost.RunUntil(() => Application.loadedLevelName == ScenePreload.SCENE_PRELOAD, 600, FRAME_TIME);
 
@@ -40,21 +51,71 @@ public static class Program
             Console.WriteLine("[Example] The boot did not reach " + ScenePreload.SCENE_PRELOAD);
             return 1;
         }
-        // Frames at their real pace from here, so the server's replies come in within the connect timeout.
-        GameWebService pService = GameWebService.GetInstance();
-        for (int i = 0; i < 600 && !pService.IsReady(); i++)
-        {
-            System.Threading.Thread.Sleep(16);
-            EngineHost.Step(FRAME_TIME);
-        }
-        Console.WriteLine("[Example] Web service ready: " + pService.IsReady() + ", server actions: " + string.Join(", ", pServer.Actions));
-        if (!PlayRun())
+        bool bMainMenu = RunPreloader("First start, empty data folder");
+        Console.WriteLine("[Example] Web service ready: " + GameWebService.GetInstance().IsReady() + ", server actions: " + string.Join(", ", pServer.Actions));
+        if (!bMainMenu || !PlayRun())
         {
             return 1;
         }
         EngineHost.Quit();
+
+        // The second start: the same data folder, the engine started again.
+        s_bMainMenu = false;
+        EngineHost.Reset();
+        SceneManager.LoadScene(SCENE_BOOT);
+        EngineHost.RunUntil(() => Application.loadedLevelName == ScenePreload.SCENE_PRELOAD, 600, FRAME_TIME);
+        bMainMenu &= RunPreloader("Second start, the saved data");
+        EngineHost.Quit();
         pServer.Dispose();
-        return 0;
+        return bMainMenu ? 0 : 1;
+    }
+
+    /// <summary>
+    /// Steps frames at their real pace (so the server's replies come in within the time limits) until
+    /// the preloader has reached the main menu, playing the player's taps on the login window and the
+    /// country popup; prints the player's data.
+    /// </summary>
+    public static bool RunPreloader(string sTitle)
+    {
+        Console.WriteLine("[Example] " + sTitle);
+        for (int i = 0; i < 1200 && !s_bMainMenu; i++)
+        {
+            System.Threading.Thread.Sleep(16);
+            EngineHost.Step(FRAME_TIME);
+            PlayerTaps();
+        }
+        ProfileData pProfile = Profile.Instance.ProfileData;
+        Console.WriteLine("[Example] Main menu reached: " + s_bMainMenu + "; first login pending: " + GameUtility.IsFirstLogin()
+            + "; player " + pProfile.PlayerId + ", country " + pProfile.CountryId + ", best run " + pProfile.BestRun
+            + "; coins " + Wallet.CurrentSoftCurrency + ", gems " + Wallet.CurrentHardCurrency);
+        return s_bMainMenu;
+    }
+
+    /// <summary>
+    /// The player's part: confirms a message, plays as a guest on the login window and picks the first
+    /// country offered.
+    /// </summary>
+    public static void PlayerTaps()
+    {
+        LoginWindow pLogin = UIWindowManager.GetWindow<LoginWindow>(false);
+        if (pLogin != null && pLogin.IsOpen() && !pLogin.IsAnimating())
+        {
+            Console.WriteLine("[Example] Login window: the player plays as a guest");
+            pLogin.OnClickGuest();
+        }
+        GenericPopup pMessage = UIPopupManager.GetPopup<GenericPopup>(false);
+        if (pMessage != null && pMessage.IsOpen() && !pMessage.IsAnimating())
+        {
+            Console.WriteLine("[Example] Message popup: the player confirms");
+            pMessage.Close();
+        }
+        SelectCountryPopup pCountry = UIPopupManager.GetPopup<SelectCountryPopup>(false);
+        if (pCountry != null && pCountry.IsOpen() && !pCountry.IsAnimating())
+        {
+            CountryData pFirst = pCountry.GetCountries()[0];
+            Console.WriteLine("[Example] Country popup: the player picks country " + pFirst.Id);
+            pCountry.SelectCountry(pFirst.Id);
+        }
     }
 
     /// <summary>
@@ -71,15 +132,36 @@ public static class Program
         UnityEngine.Object.DontDestroyOnLoad(pWebService);
         GameObject pAds = new GameObject("AdSystem", typeof(RenrenorAdmob), typeof(RenrenorUnityAds), typeof(RenrenorFyberAds), typeof(RenrenorAdColony), typeof(Solmevio.AdSystem.RenrenorAdSystem), typeof(OlympicRunnerAdHandler));
         UnityEngine.Object.DontDestroyOnLoad(pAds);
+        // The player's data, kept across scenes: its files, profile, wallet, resource log,
+        // sessions and device data.
+        GameObject pPlayerData = new GameObject("PlayerData");
+        pPlayerData.AddComponent<RenrenorFileSystem>();
+        pPlayerData.AddComponent<Profile>();
+        pPlayerData.AddComponent<Wallet>();
+        pPlayerData.AddComponent<ResourceLogManager>();
+        pPlayerData.AddComponent<SessionTracker>();
+        pPlayerData.AddComponent<DeviceDataManager>();
+        UnityEngine.Object.DontDestroyOnLoad(pPlayerData);
         Console.WriteLine("[Example] Boot scene built; version " + pInitializer.GetCi());
     }
 
     /// <summary>
-    /// The preloader scene (its content comes with the preloader flow).
+    /// The preloader scene: the coroutine trees with the "Scene Preload" tree and its nodes in order, and
+    /// ScenePreload, which starts the tree when the scene has loaded.
     /// </summary>
     public static void BuildPreloaderScene()
     {
-        new GameObject("ScenePreload");
+        GameObject pRoot = new GameObject("Preloader");
+        pRoot.AddComponent<RenrenorCoroutineTrees>();
+        GameObject pTree = new GameObject("Scene Preload");
+        pTree.transform.SetParent(pRoot.transform);
+        pTree.AddComponent<AttemptLoginNode>();
+        pTree.AddComponent<CreateAccountNode>();
+        pTree.AddComponent<DownloadGameSettingsNode>();
+        pTree.AddComponent<SelectCountryNode>();
+        pTree.AddComponent<SyncAccountNode>();
+        pTree.AddComponent<SyncFacebookFriendsNode>();
+        new GameObject("ScenePreload").AddComponent<ScenePreload>();
         Console.WriteLine("[Example] Preloader scene built");
     }
 
