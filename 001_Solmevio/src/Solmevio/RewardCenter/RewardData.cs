@@ -64,11 +64,6 @@ namespace Solmevio.RewardCenter
 			return m_vRewards;
 		}
 
-		public bool IsCollected()
-		{
-			return m_bCollected;
-		}
-
 		/// <summary>
 		/// Asks for the reward to be collected; the listener of OnItemCollectStart confirms it.
 		/// </summary>

@@ -31,11 +31,6 @@ namespace Solmevio.RewardCenter
 			}
 		}
 
-		public RewardData[] GetRewardsAll()
-		{
-			return m_lRewards.ToArray();
-		}
-
 		public RewardData GetReward(int iId)
 		{
 			return m_lRewards.Find(r => r.GetId() == iId);
