@@ -161,7 +161,7 @@ public class PlayerDataTests : ServerFixture
     }
 
     [Fact]
-    public void ProfileTakesTheRunStatisticsAtGameOverAndKeepsTutorials()
+    public void ProfileTakesTheRunStatisticsAtGameOverAndKeepsTutorialsSavedOnPause()
     {
         GameplayScene.Build(false, 0f, 400f);
         AddPlayerData();
@@ -171,8 +171,13 @@ public class PlayerDataTests : ServerFixture
         int iBest = -1;
         Action<int> dBest = i => iBest = i;
         Profile.OnNewBestRun += dBest;
+        PlayerDataManager.GetInstance();
         GameplayScene.Play();
         EngineHost.RunFrames(90, GameplayScene.DT);
+        Profile.SetTutorialCompleted("Gameplay_01");
+        EngineHost.SetApplicationPaused(true);
+        Assert.Contains("Gameplay_01", new ProfileData().Load().TutoJson);
+        GameCycle.ResumeGame();
         GameCycle.GameOver(false);
         EngineHost.RunFrames(3, GameplayScene.DT);
         Profile.OnNewBestRun -= dBest;
@@ -184,9 +189,6 @@ public class PlayerDataTests : ServerFixture
         Assert.Equal(iDistance, Profile.TotalRun);
         Assert.Equal(GameManager.Obstacles, Profile.MostObstaclesBroken);
         Assert.Equal(iDistance, new ProfileData().Load().BestRun);
-
-        Profile.SetTutorialCompleted("Gameplay_01");
-        SaveDataManager.Save();
         Profile.Instance.Load();
         Assert.True(Profile.IsTutorialCompleted("Gameplay_01"));
         Assert.False(Profile.IsTutorialCompleted("Gameplay_02"));

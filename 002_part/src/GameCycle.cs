@@ -277,8 +277,11 @@ public class GameCycle : MonoBehaviour
 			GameUtility.LoadGame();
 	}
 
-	void OnApplicationPause()
+	void OnApplicationPause(bool pause)
 	{
+		// The player's data is saved when the app goes to the background.
+		RenrenorTriggerManager.TriggerEvent(GAME_TRIGGER.OnApplicationPause, pause);
+
 		// Pauses only during play that is not already paused, so the pause event fires once.
 		if (playing)
 		{
