@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Solmevio.FileSystem;
+using Solmevio.Spawnpool;
 using Solmevio.Store;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.UI;
 using Xunit;
 
-public class StoreTests
+public class StoreTests : ServerFixture
 {
 	const float DT = 0.05f;
 
@@ -136,6 +138,124 @@ public class StoreTests
 		pManager.Initialize(Config(1));
 		EngineHost.RunFrames(2, DT);
 
+		Assert.True(pManager.HasUnvalidatedPurchases());
+	}
+
+	// The store with the receipt validator, the player's data and the connected web service; two paid purchases queued.
+	RenrenorStoreManager PaidStore(out RenrenorFileSystem pFiles)
+	{
+		UnityPurchasing.Reset();
+		RenrenorStoreManager pManager = NewStore();
+		pFiles = pManager.GetComponent<RenrenorFileSystem>();
+		new GameObject("PlayerData", typeof(Profile), typeof(Wallet));
+		PlayerDataManager.GetInstance();
+		ConnectedService(m_pServer.ServerListUrl);
+		RenrenorStoreConfig pConfig = Config(1, 2);
+		pConfig.PurchaseValidator = pManager.gameObject.AddComponent<RenrenorUnityIAPPurchaseValidator>();
+		pManager.Initialize(pConfig);
+		EngineHost.RunFrames(2, DT);
+		UnityPurchasing.PayNextPurchase();
+		Assert.Equal("paid", Buy(pManager, "Pack 1"));
+		UnityPurchasing.PayNextPurchase();
+		Assert.Equal("paid", Buy(pManager, "Pack 2"));
+		return pManager;
+	}
+
+	[Fact]
+	public void Validation_QueuedReceiptsRewardedOnce_LeaveTheQueue_PurchasesConfirmed()
+	{
+		RenrenorStoreManager pManager = PaidStore(out RenrenorFileSystem pFiles);
+		string sQueued = pFiles.LoadFileStringContent("validation_data", "json");
+		int iGems = Wallet.CurrentHardCurrency;
+		List<PurchaseValidationResult> lResults = new List<PurchaseValidationResult>();
+
+		pManager.ValidateAllPurchases(RenrenorStoreManager.SEQUENTIAL_VALIDATION, (e, d) => lResults.Add(e));
+		Assert.True(RunUntil(() => lResults.Count == 2 && !pManager.HasUnvalidatedPurchases()));
+		Assert.Equal(new[] { PurchaseValidationResult.RequestSuccessful, PurchaseValidationResult.RequestSuccessful }, lResults);
+		Assert.Equal(iGems + 350, Wallet.CurrentHardCurrency);
+		Assert.Equal(0, UnityPurchasing.PendingPurchaseCount);
+
+		// The same receipts sent again: the server refuses them, they are dropped, nothing more is granted.
+		pFiles.SaveFile("validation_data", "json", sQueued, true, false);
+		lResults.Clear();
+		pManager.ValidateAllPurchases(RenrenorStoreManager.SEQUENTIAL_VALIDATION, (e, d) => lResults.Add(e));
+		Assert.True(RunUntil(() => lResults.Count == 2 && !pManager.HasUnvalidatedPurchases()));
+		Assert.All(lResults, e => Assert.Equal(PurchaseValidationResult.RequestTampered, e));
+		Assert.Equal(iGems + 350, Wallet.CurrentHardCurrency);
+	}
+
+	[Fact]
+	public void Validation_SequentialDoneAfterLastReply_FailureBeforeSendingKeepsTheReceipt()
+	{
+		RenrenorStoreManager pManager = PaidStore(out RenrenorFileSystem pFiles);
+		PurchaseValidationData[] vQueued = Solmevio.JSON.JsonObjectHelper.ParseJsonArray<PurchaseValidationData>(pFiles.LoadFileStringContent("validation_data", "json"));
+		RenrenorUnityIAPPurchaseValidator pValidator = pManager.GetComponent<RenrenorUnityIAPPurchaseValidator>();
+		List<string> lSteps = new List<string>();
+		pValidator.ValidatePurchases(new List<PurchaseValidationData>(vQueued), (e, d) => lSteps.Add(d.ProductIdentifier), () => lSteps.Add("done"));
+		Assert.True(RunUntil(() => lSteps.Contains("done")));
+		Assert.Equal(new[] { "oktmovile.coins.pack1", "oktmovile.coins.pack2", "done" }, lSteps);
+
+		// No player data: the validator fails before sending; the receipt stays queued.
+		UnityEngine.Object.DestroyImmediate(Profile.Instance);
+		PurchaseValidationResult? eResult = null;
+		pManager.ValidateAllPurchases(RenrenorStoreManager.SEQUENTIAL_VALIDATION, (e, d) => eResult = e);
+		Assert.True(RunUntil(() => eResult.HasValue));
+		Assert.Equal(PurchaseValidationResult.Exception, eResult);
+		Assert.True(pManager.HasUnvalidatedPurchases());
+	}
+
+	[Fact]
+	public void CatalogueBuilder_JoinsShopAndIAPDataIntoAStoreConfig()
+	{
+		RenrenorStoreManager pManager = NewStore();
+		RenrenorUnityIAPPurchaseValidator pValidator = pManager.gameObject.AddComponent<RenrenorUnityIAPPurchaseValidator>();
+
+		RenrenorStoreConfig pConfig = RenrenorStoreConfigHelper.GenerateRenrenorStoreConfig();
+
+		Assert.Same(pValidator, pConfig.PurchaseValidator);
+		List<RenrenorStoreProduct> lProducts = pConfig.ProductDictionary[RenrenorUnityIAP.STORE_TYPE];
+		Assert.Equal(2, lProducts.Count);
+		Assert.Equal("coins_pack_2", lProducts[1].Name);
+		Assert.Equal("oktmovile.coins.pack2", lProducts[1].ProductIdentifier);
+		Assert.Equal("Coins Pack 2", lProducts[1].Title);
+		Assert.Equal("$1.99", lProducts[1].FormattedPrice);
+		// The config starts the store: the billing service's listing takes over the shop's.
+		pManager.Initialize(pConfig);
+		EngineHost.RunFrames(2, DT);
+		Assert.Equal("$4.99", pManager.GetProductByName("coins_pack_2").FormattedPrice);
+	}
+
+	[Fact]
+	public void StoreTestScreen_OneRowPerProduct_RowPurchaseGoesThroughTheManager()
+	{
+		UnityPurchasing.Reset();
+		RenrenorStoreManager pManager = NewStore();
+		GameObject pScreen = new GameObject("Products", typeof(ScrollRect), typeof(SpawnPool));
+		pScreen.GetComponent<ScrollRect>().content = new GameObject("Content").AddComponent<RectTransform>();
+		GameObject pRow = new GameObject("Row");
+		pRow.SetActive(false);
+		pRow.AddComponent<RectTransform>();
+		ProductUI pRowUI = pRow.AddComponent<ProductUI>();
+		foreach (string sField in new[] { "m_pProductName", "m_pProductDescription", "m_pProductIdentifier", "m_pPrice" })
+		{
+			typeof(ProductUI).GetField(sField, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pRowUI, pRow.AddComponent<Text>());
+		}
+		typeof(ProductUI).GetField("m_pPurchaseButton", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pRowUI, pRow.AddComponent<Button>());
+		pScreen.GetComponent<SpawnPool>().m_pPrefab = pRow;
+		SetProducts pProducts = pScreen.AddComponent<SetProducts>();
+		typeof(SetProducts).GetField("m_pRenrenorStoreManager", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pProducts, pManager);
+		typeof(SetProducts).GetField("m_pRenrenorFileSystem", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pProducts, pManager.GetComponent<RenrenorFileSystem>());
+		typeof(SetProducts).GetField("m_pProductPool", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pProducts, pScreen.GetComponent<SpawnPool>());
+
+		pProducts.Initialize();
+		EngineHost.RunFrames(8, DT);
+
+		ProductUI[] vRows = pScreen.GetComponent<ScrollRect>().content.GetComponentsInChildren<ProductUI>();
+		Assert.Equal(4, vRows.Length);
+		Assert.Equal("$0.99", ((Text)typeof(ProductUI).GetField("m_pPrice", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(vRows[0])).text);
+		UnityPurchasing.PayNextPurchase();
+		vRows[0].Purchase();
+		EngineHost.RunFrames(2, DT);
 		Assert.True(pManager.HasUnvalidatedPurchases());
 	}
 
