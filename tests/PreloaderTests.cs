@@ -1,8 +1,10 @@
 using System;
 using Solmevio.CoroutineTrees;
 using Solmevio.FileSystem;
+using Solmevio.Store;
 using Solmevio.Trigger;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -104,5 +106,42 @@ public class PreloaderTests : ServerFixture
         UIPopupManager.GetPopup<GenericPopup>(false).Close();
         Assert.True(RunUntil(() => m_bRestarter && Application.loadedLevelName == "Preloader" && ScenePreload.Instance != null));
         Assert.True(ScenePreload.Instance.GetState() != ScenePreload.LOADING_STATES.DESTROYING);
+    }
+
+    /// <summary>The store object: the manager, the receipt validator, the Unity IAP store under it.</summary>
+    private static RenrenorStoreManager AddStore()
+    {
+        GameObject pStore = new GameObject("Store", typeof(RenrenorStoreManager), typeof(RenrenorUnityIAPPurchaseValidator));
+        new GameObject("UnityIAP", typeof(RenrenorUnityIAP)).transform.SetParent(pStore.transform);
+        UnityEngine.Object.DontDestroyOnLoad(pStore);
+        return pStore.GetComponent<RenrenorStoreManager>();
+    }
+
+    [Fact]
+    public void TheBootStartsTheStoreWithTheDownloadedDataAndValidatesAPurchaseDeliveredAgain()
+    {
+        UnityPurchasing.Reset();
+        Action<RenrenorTriggerEvent> dMenu = e => m_bMainMenu = true;
+        RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnEndLoadingMainMenu, dMenu);
+        try
+        {
+            Start(true);
+            RenrenorStoreManager pStore = AddStore();
+            Assert.True(Play(() => m_bMainMenu && pStore.IsInitialized));
+            Assert.Equal("Pouch of gems", pStore.GetProductByName("coins_pack_1").Title);
+            UnityPurchasing.PayNextPurchase();
+            pStore.PurchaseProductByProductName("coins_pack_1", 1, s => { }, s => { }, s => { });
+            Assert.True(RunUntil(() => UnityPurchasing.PendingPurchaseCount == 1 && pStore.HasUnvalidatedPurchases()));
+            int iGems = Wallet.CurrentHardCurrency;
+
+            Start(true);
+            pStore = AddStore();
+            Assert.True(RunUntil(() => m_bMainMenu && UnityPurchasing.PendingPurchaseCount == 0 && Wallet.CurrentHardCurrency > iGems));
+            Assert.Equal(iGems + 100, Wallet.CurrentHardCurrency);
+        }
+        finally
+        {
+            RenrenorTriggerManager.RemoveEvent(GAME_TRIGGER.OnEndLoadingMainMenu, dMenu);
+        }
     }
 }

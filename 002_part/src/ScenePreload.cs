@@ -95,6 +95,12 @@ public class ScenePreload : SingletonComponent<ScenePreload>
                         {              
                             PlayerPrefsX.SetBool(FirstLoginPrefsKey, false);
                         }
+
+                        // The store starts with the downloaded shop and IAP data, then the queued receipts are validated.
+                        if (RenrenorDirect.Store != null)
+                        {
+                            RenrenorDirect.Store.Initialize(RenrenorStoreConfigHelper.GenerateRenrenorStoreConfig(), (bError, sMessage) => RenrenorDirect.Store.ValidateAllPurchases());
+                        }
                         
                         RenrenorTriggerManager.TriggerEvent(GAME_TRIGGER.OnEndLoadingMainMenu);
                     },
