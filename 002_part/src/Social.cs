@@ -6,6 +6,10 @@ public class Social : MonoBehaviour {
     public static Action<string> OnOpen;
     public static Action OnClose;
 
+    // The engine's social platform, reached by this name from the global namespace.
+    public static UnityEngine.SocialPlatforms.ISocialPlatform Active { get { return UnityEngine.Social.Active; } }
+    public static UnityEngine.SocialPlatforms.ILocalUser localUser { get { return UnityEngine.Social.localUser; } }
+
     private static Social _instance;
     private static Social Instance {
         get {

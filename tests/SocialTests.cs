@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using GooglePlayGames;
+using Solmevio.Social.GameCenter;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using Xunit;
+
+public class SocialTests
+{
+    /// <summary>The bridge as a scene holds it: it activates Play Games and registers on Start.</summary>
+    private static RenrenorGooglePlayGames StartBridge()
+    {
+        EngineHost.Reset();
+        PlayGamesPlatform.Instance.AcceptSignIn(null, null);
+        PlayGamesPlatform.Instance.SignOut();
+        RenrenorGooglePlayGames pBridge = new GameObject("GPG").AddComponent<RenrenorGooglePlayGames>();
+        EngineHost.Step(0.02f);
+        return pBridge;
+    }
+
+    [Fact]
+    public void Play_games_bridge_logs_in_only_when_accepted_and_reports_scores_and_progress()
+    {
+        RenrenorGooglePlayGames pBridge = StartBridge();
+        List<string> lAnswers = new List<string>();
+
+        pBridge.LogIn(lAnswers.Add);
+        Assert.Equal("Service is unavailable.", lAnswers[0]);
+        Assert.False(RenrenorDirect.GameCenter.IsAuthenticated());
+
+        PlayGamesPlatform.Instance.AcceptSignIn("Runner", "g42");
+        RenrenorDirect.GameCenter.LogIn(lAnswers.Add);
+        Assert.Null(lAnswers[1]);
+        Assert.Equal("Runner", RenrenorDirect.GameCenter.GetPlayerName());
+        Assert.Equal("g42", pBridge.GetPlayerIdentifier());
+
+        RenrenorDirect.GameCenter.PushScore("board", 1200);
+        pBridge.PushAchievement("ach", 0.25f);
+        Assert.Equal(1200, PlayGamesPlatform.Instance.m_dScores["board"]);
+        Assert.Equal(25.0, PlayGamesPlatform.Instance.m_dProgress["ach"], 3);
+
+        PlayGamesPlatform.Instance.m_dAchievements["steps"] = new GooglePlayGames.BasicApi.Achievement { Id = "steps", CurrentSteps = 4, TotalSteps = 10, IsRevealed = true };
+        IAchievement pAchievement = pBridge.GetAchievementById("steps");
+        Assert.Equal(40.0, pAchievement.percentCompleted, 3);
+        Assert.Same(pAchievement, pBridge.GetAchievementList()[0]);
+        Assert.Null(pBridge.GetAchievementById("unknown"));
+
+        RenrenorDirect.GameCenter.LogOut(lAnswers.Add);
+        Assert.Equal(string.Empty, lAnswers[2]);
+        Assert.False(pBridge.IsAuthenticated());
+    }
+
+    [Fact]
+    public void Social_panel_opens_only_with_a_social_component_and_reports_closing()
+    {
+        EngineHost.Reset();
+        List<string> lOpened = new List<string>();
+        int iClosed = 0;
+        Social.OnOpen = lOpened.Add;
+        Social.OnClose = () => iClosed++;
+
+        Social.Show("menu");
+        Assert.Empty(lOpened);
+
+        new GameObject("Social").AddComponent<Social>();
+        Social.Show("menu");
+        Social.IsClosed();
+        Assert.Equal(new[] { "menu" }, lOpened);
+        Assert.Equal(1, iClosed);
+    }
+}
