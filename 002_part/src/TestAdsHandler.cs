@@ -64,23 +64,23 @@ public class TestAdsHandler : RenrenorAdHandler
     }
 
     /// <summary>
-    /// The attribute's ad type decides the handler signature: banners report a bool, rewards a
+    /// The attribute's ad type decides the handler signature after the service name: banners report a bool, rewards a
     /// result plus reward info, interstitials a result only.
     /// </summary>
     [AdEventHandler("Banner", RenrenorAdType.Banner)]
-    protected virtual void BannerEventAdEventHandler(bool bShown)
+    protected virtual void BannerEventAdEventHandler(string sServiceName, bool bShown)
     {
         Debug.Log("Banner was show: " + bShown);
     }
 
     [AdEventHandler("Reward", RenrenorAdType.Reward)]
-    protected virtual void RewardEventAdEventHandler(RenrenorAdSystem.AdResult eAdResult, RewardInfo pRewardInfo)
+    protected virtual void RewardEventAdEventHandler(string sServiceName, RenrenorAdSystem.AdResult eAdResult, RewardInfo pRewardInfo)
     {
         Debug.Log("Result: " + eAdResult + " Reward: " + pRewardInfo);
     }
 
     [AdEventHandler("Interstitial", RenrenorAdType.Interstitial)]
-    protected virtual void InterstitialEventAdEventHandler(RenrenorAdSystem.AdResult eAdResult)
+    protected virtual void InterstitialEventAdEventHandler(string sServiceName, RenrenorAdSystem.AdResult eAdResult)
     {
         Debug.Log("Result: " + eAdResult);
     }

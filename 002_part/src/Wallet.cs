@@ -63,6 +63,11 @@ public class Wallet : SingletonComponent<Wallet>, IPlayerDataSave
 
         RenrenorTriggerManager.AddEvent("OnAccountCreated", OnAccountCreated);
     }
+
+    protected void OnDestroy()
+    {
+        RenrenorTriggerManager.RemoveEvent(this);
+    }
 	
 	public static void AddSoft(int iAmount){
         if (Instance == null) { return; }
@@ -230,10 +235,10 @@ public class Wallet : SingletonComponent<Wallet>, IPlayerDataSave
     //-------------------------------------------------
     public void OnAccountCreated(RenrenorTriggerEvent eEvt)
     {
-        // Both balances are overwritten with the start-coin value and saved, but no update events
-        // are raised.
+        // Both balances are overwritten with the start values (coins and gems) and saved, but no
+        // update events are raised.
         WalletData.SoftCurrency.Available     = GameServerDefs.GetData().GetStartCoins();
-        WalletData.HardCurrency.Available = GameServerDefs.GetData().GetStartCoins();
+        WalletData.HardCurrency.Available = GameServerDefs.GetData().GetStartGems();
 
         WalletData.Save();
     }

@@ -19,7 +19,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
-    public class LocalGameServer : IDisposable
+    public partial class LocalGameServer : IDisposable
     {
         public const string CONFIG_FILE = "WebServiceConfig.xml";
 
@@ -40,6 +40,9 @@ namespace GameServer
 
         /// <summary>Notifications that RequestPlayerNotifications answers, as JSON objects.</summary>
         public readonly List<JObject> Notifications = new List<JObject>();
+
+        /// <summary>Pending rewards that RequestPlayerPendingRewards answers, as JSON objects; a collected one leaves.</summary>
+        public readonly List<JObject> Rewards = new List<JObject>();
 
         /// <summary>Every action received, in order.</summary>
         public readonly List<string> Actions = new List<string>();
@@ -299,9 +302,16 @@ namespace GameServer
                     m_iBestScore = Math.Max(m_iBestScore, iScore);
                     return Pass(new JObject(new JProperty("score", iScore), new JProperty("best", m_iBestScore)));
                 case "RequestPlayerPendingRewards":
-                    return Pass(new JArray());
+                    lock (Rewards)
+                    {
+                        return Pass(new JArray(Rewards.Select(r => (object)r.DeepClone())));
+                    }
                 case "ProcessCollectReward":
-                    return Pass(new JObject(new JProperty("id", dForm.TryGetValue("reward_id", out sValue) ? ParseInt(sValue) : -1)));
+                    int iRewardId = dForm.TryGetValue("reward_id", out sValue) ? ParseInt(sValue) : -1;
+                    lock (Rewards)
+                    {
+                        return Rewards.RemoveAll(r => (int?)r["id"] == iRewardId) > 0 ? Pass(new JObject(new JProperty("id", iRewardId))) : Fail("no pending reward " + iRewardId);
+                    }
                 case "RequestPlayerNotifications":
                     lock (Notifications)
                     {
@@ -313,7 +323,7 @@ namespace GameServer
                     {
                         bValid = dForm.TryGetValue("receipt", out sValue) && m_vValidReceipts.Contains(sValue);
                     }
-                    return bValid ? Pass(new JObject(new JProperty("receipt_valid", 1))) : Fail("receipt not valid");
+                    return bValid ? Pass(new JObject(new JProperty("receipt_valid", 1))) : ValidateStoreReceipt(sValue);
                 default:
                     return Fail("unknown action " + sAction);
             }
