@@ -168,9 +168,8 @@ public class RenrenorGooglePlayGames : MonoBehaviour, IRenrenorSocialGameCenter
                 double fCompletion = 100;
                 if (pData.CurrentSteps > 0 && pData.TotalSteps > 0)
                 {
-                    // This is integer division of total by current steps, for example total 10 and
-                    // current 4 gives 2, not a percentage.
-                    fCompletion = pData.TotalSteps / pData.CurrentSteps;
+                    // Steps done as a percentage, for example current 4 of total 10 gives 40.
+                    fCompletion = 100.0 * pData.CurrentSteps / pData.TotalSteps;
                 }
 
                 RenrenorAchievementData pAchievement = new RenrenorAchievementData(this, pData.IsUnlocked, pData.IsRevealed, 
