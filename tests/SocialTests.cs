@@ -68,4 +68,46 @@ public class SocialTests
         Assert.Equal(new[] { "menu" }, lOpened);
         Assert.Equal(1, iClosed);
     }
+
+    private static string[] PopupTexts()
+    {
+        GenericPopup pPopup = Object.FindObjectOfType<GenericPopup>();
+        return System.Array.ConvertAll(pPopup.GetComponentsInChildren<UIRenrenorLabel>(), l => l.text);
+    }
+
+    [Fact]
+    public void Game_center_helpers_toggle_login_with_popups_and_show_boards()
+    {
+        StartBridge();
+        List<object> lStates = new List<object>();
+        System.Action<Solmevio.Trigger.RenrenorTriggerEvent> dOnState = e => lStates.Add(e.GetParam<bool>(0));
+        Solmevio.Trigger.RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnChangeGameCenterState, dOnState);
+
+        GameSocialGameCenter.ToggleGameCenterLoggedState();
+        Assert.False(Loading.IsShowing());
+        Assert.Contains("Could not sign in.", PopupTexts());
+        Assert.False(GameSocialGameCenter.IsLoggedIn());
+        Object.DestroyImmediate(Object.FindObjectOfType<GenericPopup>().gameObject);
+
+        PlayGamesPlatform.Instance.AcceptSignIn("Runner", "g42");
+        GameSocialGameCenter.ToggleGameCenterLoggedState();
+        Assert.True(GameSocialGameCenter.IsLoggedIn());
+        Assert.Contains("You are signed in.", PopupTexts());
+        Assert.Equal("Game center", GameSocialGameCenter.GetGameCenterName());
+        Object.DestroyImmediate(Object.FindObjectOfType<GenericPopup>().gameObject);
+
+        GameSocialGameCenter.ToggleGameCenterLoggedState();
+        Assert.Contains("Sign out Game center?", PopupTexts());
+        Assert.True(GameSocialGameCenter.IsLoggedIn());
+        Object.FindObjectOfType<GenericPopup>().transform.Find("Yes").SendMessage("OnClick");
+        EngineHost.RunFrames(3, 0.5f);
+        Assert.False(GameSocialGameCenter.IsLoggedIn());
+        Assert.Equal(new object[] { true, false }, lStates);
+
+        GameSocialGameCenter.ShowLeaderboards();
+        GameSocialGameCenter.ShowAchievements();
+        Assert.Equal(GameServerDefs.GetData().GetLongestDistanceId(), PlayGamesPlatform.Instance.m_sShownLeaderboard);
+        Assert.True(PlayGamesPlatform.Instance.m_bShownAchievements);
+        Solmevio.Trigger.RenrenorTriggerManager.RemoveEvent(dOnState);
+    }
 }
