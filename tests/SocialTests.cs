@@ -111,3 +111,29 @@ public class SocialTests
         Solmevio.Trigger.RenrenorTriggerManager.RemoveEvent(dOnState);
     }
 }
+
+public class LeaderboardTests : ServerFixture
+{
+    [Fact]
+    public void A_run_reports_the_new_best_and_pushes_best_and_total_distance()
+    {
+        GameplayScene.Build(false, 0f, 400f);
+        new GameObject("PlayerData", typeof(SceneInitializer), typeof(Solmevio.FileSystem.RenrenorFileSystem), typeof(Profile), typeof(Wallet),
+            typeof(LeaderboardManager), typeof(RenrenorGooglePlayGames));
+        PlayGamesPlatform.Instance.m_dScores.Clear();
+        PlayGamesPlatform.Instance.AcceptSignIn("Runner", "g42");
+        EngineHost.Step(GameplayScene.DT);
+        RenrenorDirect.GameCenter.LogIn(null);
+        GameplayScene.Play();
+        EngineHost.RunFrames(90, GameplayScene.DT);
+        GameCycle.GameOver(false);
+        EngineHost.RunFrames(3, GameplayScene.DT);
+
+        GameSettingsData pSettings = GameServerDefs.GetData();
+        Assert.True(Profile.BestRun > 0);
+        Assert.Equal(Profile.BestRun, PlayGamesPlatform.Instance.m_dScores["Score"]);
+        Assert.Equal(Profile.BestRun, PlayGamesPlatform.Instance.m_dScores[pSettings.GetLongestDistanceId()]);
+        Assert.Equal(Profile.TotalRun, PlayGamesPlatform.Instance.m_dScores[pSettings.GetLongestTotalDistanceId()]);
+        PlayGamesPlatform.Instance.AcceptSignIn(null, null);
+    }
+}
