@@ -7,7 +7,6 @@ using Solmevio.Social.GameCenter;
 public static class RenrenorDirect
 {
 	private static RenrenorSocialFacebook m_pFacebook = new RenrenorSocialFacebook();
-	private static RenrenorSocialGameCenter m_pGameCenter;
 
 	public static RenrenorSocialFacebook Facebook
 	{
@@ -16,7 +15,7 @@ public static class RenrenorDirect
 
 	public static RenrenorSocialGameCenter GameCenter
 	{
-		get { return m_pGameCenter; }
+		get { return RenrenorSocialGameCenter.GetInstance(); }
 	}
 
 	/// <summary>

@@ -1,29 +1,64 @@
+using System;
+
 namespace Solmevio.Social.GameCenter
 {
-	/// <summary>
-	/// Game-centre facade that RenrenorDirect.GameCenter hands out: sign-in state, player name and
-	/// score pushes.
-	/// </summary>
-	public class RenrenorSocialGameCenter
-	{
-		protected bool m_bAuthenticated;
-		protected string m_sPlayerName = string.Empty;
+    /// <summary>
+    /// Facade over the game-center backend registered by the platform bridge; reached through
+    /// RenrenorDirect.GameCenter, which stays null until a backend registers.
+    /// </summary>
+    public class RenrenorSocialGameCenter
+    {
+        private static RenrenorSocialGameCenter m_pInstance;
+        private readonly IRenrenorSocialGameCenter m_pSystem;
 
-		public bool IsAuthenticated()
-		{
-			return m_bAuthenticated;
-		}
+        private RenrenorSocialGameCenter(IRenrenorSocialGameCenter pSystem)
+        {
+            m_pSystem = pSystem;
+        }
 
-		public string GetPlayerName()
-		{
-			return m_sPlayerName;
-		}
+        public static RenrenorSocialGameCenter GetInstance()
+        {
+            return m_pInstance;
+        }
 
-		/// <summary>
-		/// Sends a score to a leaderboard; nothing is sent while not signed in.
-		/// </summary>
-		public virtual void PushScore(string sLeaderboardId, long iScore)
-		{
-		}
-	}
+        public static void RegisterGCSystem(IRenrenorSocialGameCenter pSystem)
+        {
+            m_pInstance = pSystem == null ? null : new RenrenorSocialGameCenter(pSystem);
+        }
+
+        public bool IsAuthenticated()
+        {
+            return m_pSystem.IsAuthenticated();
+        }
+
+        public void LogIn(Action<string> pOnResponse)
+        {
+            m_pSystem.LogIn(pOnResponse);
+        }
+
+        public void LogOut(Action<string> pOnResponse)
+        {
+            m_pSystem.LogOut(pOnResponse);
+        }
+
+        public string GetPlayerName()
+        {
+            return m_pSystem.GetPlayerName();
+        }
+
+        public void PushScore(string sLeaderboardId, int iScore)
+        {
+            m_pSystem.PushScore(sLeaderboardId, iScore);
+        }
+
+        public void ShowAchievements()
+        {
+            m_pSystem.ShowAchievements();
+        }
+
+        public void ShowLeaderboards(string sLeaderboardId)
+        {
+            m_pSystem.ShowLeaderboards(sLeaderboardId);
+        }
+    }
 }
