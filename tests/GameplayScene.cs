@@ -57,7 +57,7 @@ public static class GameplayScene
 		pChild.transform.parent = pGo.transform;
 		pChild.AddComponent<Motors>();
 		pChild.AddComponent<JetpackMotor>().m_MotorType = Motors.MotorType.Jetpack;
-		pChild.AddComponent<PowerUpsController>();
+		PowerUps(pChild.AddComponent<PowerUpsController>());
 		pChild.AddComponent<Animator>();
 		PlayerAnimation pAnim = pChild.AddComponent<PlayerAnimation>();
 		pAnim.motor = pMotor;
@@ -75,6 +75,53 @@ public static class GameplayScene
 		pCamera.offset = new Vector3(3f, 2f, 10f);
 		pCamera.ReadyGoAnim = new GameObject("ReadyGo").AddComponent<Animator>();
 		return pPlayer;
+	}
+
+	/// <summary>
+	/// The scene's power-ups under the controller, with their sounds, and the sound manager with one
+	/// clip per name (Sounds[i] is the clip last played on source i).
+	/// </summary>
+	public static void PowerUps(PowerUpsController pController)
+	{
+		foreach (PowerUpName eName in new[] { PowerUpName.Dash, PowerUpName.DoubleJump, PowerUpName.Invulnerability, PowerUpName.SecondChance, PowerUpName.SuperStart })
+		{
+			GameObject pGo = new GameObject(eName.ToString());
+			pGo.transform.SetParent(pController.transform);
+			System.Type pType = eName == PowerUpName.SecondChance ? typeof(SecondChance) : eName == PowerUpName.SuperStart ? typeof(SuperStart) : eName == PowerUpName.Dash ? typeof(Dash) : typeof(ChargedPowerUp);
+			PowerUpBehaviour pPowerUp = (PowerUpBehaviour)pGo.AddComponent(pType);
+			pPowerUp.powerUpName = eName;
+			pPowerUp.m_SoundFxName = eName == PowerUpName.Invulnerability ? "invincibility" : null;
+		}
+		pController.CollectGOReferences();
+
+		GameObject pFx = new GameObject("FXManager");
+		pFx.SetActive(false);
+		FXManager pManager = pFx.AddComponent<FXManager>();
+		pManager.audioSources = new List<AudioSource>();
+		for (int i = 0; i < 8; i++)
+			pManager.audioSources.Add(pFx.AddComponent<AudioSource>());
+		pManager.audioSourcesForLoop = new List<AudioSource> { pFx.AddComponent<AudioSource>() };
+		pManager.audios = new List<FXManager.AudioInformation>();
+		foreach (string sName in SOUNDS)
+			pManager.audios.Add(new FXManager.AudioInformation { name = sName, audioClip = new AudioClip { name = sName } });
+		pFx.SetActive(true);
+		Sounds = pManager.audioSources;
+	}
+
+	public static readonly string[] SOUNDS = { "jumping", "landing", "falling", "hurt", "dash", "invincibility", "box", "smash", "obstacle", "mission", "battery", "FootStep", "transition", "coins", "button", "error", "click", "back", "closeui", "openui", "countdown", "trampoline" };
+	public static List<AudioSource> Sounds;
+
+	/// <summary>Names of the sounds played since the last call.</summary>
+	public static List<string> Played()
+	{
+		List<string> lNames = new List<string>();
+		foreach (AudioSource pSource in Sounds)
+		{
+			if (pSource.m_pLastOneShot != null)
+				lNames.Add(pSource.m_pLastOneShot.name);
+			pSource.m_pLastOneShot = null;
+		}
+		return lNames;
 	}
 
 	/// <summary>The menu's play, then frames until the run is going.</summary>

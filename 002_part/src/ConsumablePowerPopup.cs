@@ -283,7 +283,7 @@ public class ConsumablePowerPopup : GameBasePopup
 
 	void OnAdResult(Solmevio.AdSystem.RenrenorAdSystem.AdResult eAdResult, UIViewPowerupItem pItemView)
 	{
-		if(eAdResult == Solmevio.AdSystem.RenrenorAdSystem.AdResult.OK)
+		if(eAdResult == Solmevio.AdSystem.RenrenorAdSystem.AdResult.Finished)
 		{
 			pItemView.GetPowerupItem().AddItemAmount(1);
 			m_pSelectedPowerup = pItemView;

@@ -44,4 +44,50 @@ public static class GameUtility
 		}
 		return null;
 	}
+
+	/// <summary>
+	/// Opens the power-up picker with the items; the choice, or null when none, goes to delOnSelect
+	/// once. The countdown lasts fTimeout seconds, or SELECT_POWERUP_TIME when it is not given.
+	/// </summary>
+	public static void OpenSelectPowerup(PowerupDataManager.PowerupItem[] vPowerups, System.Action<PowerupDataManager.PowerupItem> delOnSelect, float? fTimeout = null)
+	{
+		ConsumablePowerPopup pPopup = UIPopupManager.GetPopup<ConsumablePowerPopup>(true);
+		pPopup.SetPowerup(vPowerups);
+		pPopup.SetMaxTime(fTimeout ?? SELECT_POWERUP_TIME);
+		pPopup.AddSelectDelegate(delOnSelect);
+		pPopup.Open();
+	}
+
+	/// <summary>
+	/// Seconds the power-up picker stays open when its caller gives no time.
+	/// </summary>
+	public const float SELECT_POWERUP_TIME = 5.0f;
+
+	/// <summary>
+	/// True when the item has a level to buy and the wallet can pay for it.
+	/// </summary>
+	public static bool MayBuyPowerup(PowerupDataManager.PowerupItem pItem)
+	{
+		if (pItem.Upgradable && pItem.IsMaxLevel())
+		{
+			return false;
+		}
+		PowerupData.PowerupXmlReader.ItemLevel pLevel = pItem.GetItemLevelBuy();
+		return pLevel != null && Wallet.HasCurrency(pLevel.CurrencyType, pLevel.Price);
+	}
+
+	/// <summary>
+	/// Buys one unit (or the next level) of the item with the wallet and saves the stock when it is
+	/// bought.
+	/// </summary>
+	public static void DoBuyPowerupProcess(PowerupDataManager.PowerupItem pItem)
+	{
+		PowerupDataManager.Instance.BuyPowerup(pItem, (bBought) =>
+		{
+			if (bBought)
+			{
+				PowerupDataManager.Instance.Save();
+			}
+		});
+	}
 }

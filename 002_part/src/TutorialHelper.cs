@@ -20,4 +20,13 @@ public static class TutorialHelper
 	{
 		return sTag != null && sTag.StartsWith("GetStartTutorial");
 	}
+
+	/// <summary>
+	/// Adds the amount to the power-up's stock and saves it.
+	/// </summary>
+	public static void GivePowerup(PowerUpName ePowerupName, int iAmount)
+	{
+		PowerupDataManager.Instance.GetPowerupByName(ePowerupName).AddItemAmount(iAmount);
+		PowerupDataManager.Instance.Save();
+	}
 }
