@@ -5,7 +5,8 @@ using Solmevio.Trigger;
 
 /// <summary>
 /// The player's lives. A hit costs one; the last one, or a fall below fallDeathHeight, kills the
-/// player and ends the run. RevivePlayer gives the lives back on the last platform.
+/// player, and the second-chance offer revives the player or ends the run. RevivePlayer gives the
+/// lives back on the last platform.
 /// </summary>
 public class Health : MonoBehaviour
 {
@@ -99,7 +100,14 @@ public class Health : MonoBehaviour
 
 		GameManager.PlayerDeath();
 		RenrenorTriggerManager.TriggerEvent(GAME_TRIGGER.OnPlayerOnDeath);
-		GameCycle.GameOver(true);
+
+		// The second-chance offer decides between a revive and the game over; it is made only while
+		// the gameplay HUD is up.
+		SecondChance pSecondChance = GetComponentInChildren<SecondChance>(true);
+		if (pSecondChance != null && UIWindowManager.IsOpen<GameplayHUDWindow>())
+			pSecondChance.ShowPowerupOption(m_iLives);
+		else
+			GameCycle.GameOver(true);
 	}
 
 	private void GameCycle_OnGameInit(GameMode eMode)

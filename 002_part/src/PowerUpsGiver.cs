@@ -8,6 +8,7 @@ public class PowerUpsGiver : MonoBehaviour
 	{
 		public CameraZoom cameraZoom;
 		public string bonePath;
+		public GameObject prefab;
 	}
 
 	private static PowerUpsGiver instance;
@@ -132,7 +133,7 @@ public class PowerUpsGiver : MonoBehaviour
 		// Spawns 15 units above the given point.
 		position.y += 15;
 
-		GameObject prefab = null;
+		GameObject prefab = (Instance.type == Platform.InteractionObject.Boots ? Instance.boots : Instance.headphone).prefab;
 		Spawner.Spawn(prefab, position, prefab.transform.rotation, GameManager.Storage);
 
 		// Clears the pending distance so CanGivePowerUp returns false until the next Normal-mode

@@ -332,9 +332,11 @@ public class PowerupDataManager : SingletonClass<PowerupDataManager>, IPlayerDat
             if (bCanUpgrade)
             {
                 PowerupData.PowerupXmlReader.ItemLevel pItemLevel = pPowerup.GetItemLevelBuy();
-                if (SingletonComponent<Wallet>.HasInstance())
+                // An ad-priced level is paid by the watched ad; any other is granted only when paid.
+                if (SingletonComponent<Wallet>.HasInstance() && pItemLevel.CurrencyType != SHOP_ITEM_CURRENCY.ADS && !Wallet.UseCurrency(pItemLevel.CurrencyType, pItemLevel.Price))
                 {
-                    Wallet.UseCurrency(pItemLevel.CurrencyType, pItemLevel.Price);
+                    if (null != OnPowerupBought) { OnPowerupBought.Invoke(false); }
+                    return;
                 }
 
                 bSuccess = true;
