@@ -1,0 +1,268 @@
+using System.Collections.Generic;
+using System.Reflection;
+using Solmevio.Spawnpool;
+using Solmevio.Trigger;
+using Solmevio.Web;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Power-ups in a run: the per-run flow, catalogue and stock, the picker, the second chance, the
+/// giver, and the sounds (jobs 2 to 7 of the power-up issue).
+/// </summary>
+[Collection("Engine")]
+public class PowerUpTests
+{
+	const float DT = GameplayScene.DT;
+
+	static PowerupDataManager.PowerupItem Item(PowerUpName eName)
+	{
+		return PowerupDataManager.Instance.GetPowerupByName(eName);
+	}
+
+	/// <summary>The picker as the game scene holds it: a tile pool and the tiles' container.</summary>
+	static ConsumablePowerPopup Picker()
+	{
+		GameObject pGo = new GameObject("ConsumablePowerPopup", typeof(UIPanel));
+		ConsumablePowerPopup pPopup = pGo.AddComponent<ConsumablePowerPopup>();
+		GameObject pTile = new GameObject("Tile", typeof(UIWidget), typeof(UIViewPowerupItem));
+		pTile.SetActive(false);
+		SpawnPool pPool = new GameObject("Pool").AddComponent<SpawnPool>();
+		pPool.m_pPrefab = pTile;
+		GameObject pContainer = new GameObject("Container", typeof(UIRenrenorContainer));
+		pContainer.transform.SetParent(pGo.transform);
+		pContainer.GetComponent<UIRenrenorContainer>().m_AlignSettings = new AlignSetting();
+		BindingFlags eFlags = BindingFlags.Instance | BindingFlags.NonPublic;
+		typeof(ConsumablePowerPopup).GetField("m_poolPowerups", eFlags).SetValue(pPopup, pPool);
+		typeof(ConsumablePowerPopup).GetField("m_pContainerPowerup", eFlags).SetValue(pPopup, pContainer.GetComponent<UIRenrenorContainer>());
+		pGo.SetActive(false);
+		return pPopup;
+	}
+
+	static void Segment(string sTags)
+	{
+		PlayerPrefs.SetString(RenrenorGameWebServiceBase.PREFS_SEGMENT_KEY, sTags);
+	}
+
+	[Fact]
+	public void PerRun_PickerBeforeTheRunUsesStock_SpawnRuleBySegment()
+	{
+		Segment("");
+		RunnerPlayer pPlayer = GameplayScene.Build(false, 0f, 400f);
+		ConsumablePowerPopup pPicker = Picker();
+		Item(PowerUpName.Invulnerability).pItemSave.Quantity = 1;
+		GameplayScene.Play();
+		EngineHost.RunFrames(20, DT);
+		Assert.True(pPicker.IsOpen());
+		Assert.False(UIWindowManager.IsOpen<GameplayHUDWindow>());
+		GameplayScene.Played();
+
+		pPicker.GetPowerupItemByType(PowerUpName.Invulnerability).SendMessage("OnClick");
+		EngineHost.RunFrames(5, DT);
+		PowerUpBehaviour pInvulnerable = pPlayer.PowerUpsController.GetPowerup(PowerUpName.Invulnerability);
+		Assert.True(pInvulnerable.IsEnabled);
+		Assert.Equal(0, Item(PowerUpName.Invulnerability).Quantity);
+		Assert.True(UIWindowManager.IsOpen<GameplayHUDWindow>());
+		Assert.Contains("invincibility", GameplayScene.Played());
+		Assert.Equal("Default", pPlayer.PowerUpsController.MySpawnSelector.CurrentSelectorRule.Name);
+
+		// A newbie gets no picker, the HUD at once and the newbie's spawn rule.
+		Segment("NewbiePlayer");
+		GameUtility.LoadGame();
+		EngineHost.RunFrames(20, DT);
+		Assert.False(pPicker.IsOpen());
+		Assert.True(UIWindowManager.IsOpen<GameplayHUDWindow>());
+		Assert.Equal("NewbiePlayer", pPlayer.PowerUpsController.MySpawnSelector.CurrentSelectorRule.Name);
+		Assert.Equal("Dash", pPlayer.PowerUpsController.GetSpawnPowerupName(pPlayer.transform.position));
+		Segment("");
+	}
+
+	[Fact]
+	public void Catalogue_BuyChargesOrRefuses_UpgradeRaisesJumps_SaveAndLoad()
+	{
+		EngineHost.Reset();
+		new GameObject("PlayerData", typeof(Solmevio.FileSystem.RenrenorFileSystem), typeof(Profile), typeof(Wallet));
+		PowerupDataManager.PowerupItem pDash = Item(PowerUpName.Dash);
+		Assert.Equal(150, pDash.GetItemLevelBuy().Price);
+		Assert.Equal(SHOP_ITEM_CURRENCY.SOFT_CURRENCY, pDash.GetItemLevelBuy().CurrencyType);
+		Wallet.UseSoftCurrency(Wallet.CurrentSoftCurrency);
+		pDash.pItemSave.Quantity = 0;
+
+		Assert.False(GameUtility.MayBuyPowerup(pDash));
+		bool? bBought = null;
+		PowerupDataManager.Instance.BuyPowerup(pDash, b => bBought = b);
+		Assert.False(bBought);
+		Assert.Equal(0, pDash.Quantity);
+
+		Wallet.AddSoft(650);
+		GameUtility.DoBuyPowerupProcess(pDash);
+		Assert.Equal(1, pDash.Quantity);
+		Assert.Equal(500, Wallet.CurrentSoftCurrency);
+
+		PowerupDataManager.PowerupItem pJump = Item(PowerUpName.DoubleJump);
+		Assert.Equal(1f, pJump.GetItemLevel().Value);
+		GameUtility.DoBuyPowerupProcess(pJump);
+		Assert.Equal(2, pJump.pItemSave.CurrentLevel);
+		Assert.True(pJump.IsMaxLevel());
+		Assert.False(GameUtility.MayBuyPowerup(pJump));
+
+		// The saved stock comes back over changes made since.
+		pDash.pItemSave.Quantity = 9;
+		PowerupDataManager.Instance.LoadLocal();
+		Assert.Equal(1, Item(PowerUpName.Dash).Quantity);
+		Assert.Equal(2, Item(PowerUpName.DoubleJump).pItemSave.CurrentLevel);
+
+		// The run's extra jumps follow the DoubleJump level.
+		GameplayScene.Build(false, 0f, 400f);
+		GameplayScene.Play();
+		Assert.Equal(2, (int)typeof(MoveController).GetField("jumpCount", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(GameplayScene.Player.MoveController));
+		Item(PowerUpName.DoubleJump).pItemSave.CurrentLevel = 1;
+		PowerupDataManager.Instance.Save();
+	}
+
+	[Fact]
+	public void Picker_OneTilePerChoice_TicksEachSecond_ClosesAtZero_AdAddsTheItem()
+	{
+		EngineHost.Reset();
+		new GameObject("PlayerData", typeof(Solmevio.FileSystem.RenrenorFileSystem), typeof(Wallet));
+		ConsumablePowerPopup pPicker = Picker();
+		List<int> lTicks = new List<int>();
+		System.Action<RenrenorTriggerEvent> dTick = e => lTicks.Add(e.GetParam<int>(0));
+		RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnConsumableCountDown, dTick);
+		List<PowerupDataManager.PowerupItem> lChosen = new List<PowerupDataManager.PowerupItem>();
+		PowerupDataManager.PowerupItem[] vItems = PowerupDataManager.Instance.GetGameplayPowerups();
+		GameUtility.OpenSelectPowerup(vItems, lChosen.Add, 3f);
+		EngineHost.RunFrames(2, DT);
+		Assert.Equal(vItems.Length, pPicker.GetComponentsInChildren<UIViewPowerupItem>().Length);
+		EngineHost.RunFrames(240, DT);
+		RenrenorTriggerManager.RemoveEvent(GAME_TRIGGER.OnConsumableCountDown, dTick);
+		Assert.Equal(new[] { 3, 2, 1, 0 }, lTicks);
+		Assert.False(pPicker.IsOpen());
+		Assert.Equal(new PowerupDataManager.PowerupItem[] { null }, lChosen);
+
+		// An ad-priced choice: the finished ad adds one and picks it.
+		AdStandIn.Reset();
+		Segment("Ads");
+		AdTests.NewAdSystem();
+		AdStandIn.SetAvailable(AdStandIn.UNITY_ADS, true);
+		AdStandIn.NextOutcome = AdStandIn.Outcome.Finished;
+		PowerupDataManager.PowerupItem pReal = Item(PowerUpName.SecondChance);
+		PowerupDataManager.PowerupItem pAdItem = new PowerupDataManager.PowerupItem(PowerUpName.SecondChance);
+		PowerupData.PowerupXmlReader.ItemLevel pAdLevel = System.Array.Find(pReal.pItemData.ItemLevelList, l => l.CurrencyType == SHOP_ITEM_CURRENCY.ADS);
+		pAdItem.pItemData = new PowerupData.PowerupXmlReader.Item(PowerUpName.SecondChance, pReal.pItemData.Category, 0, 0, new[] { pAdLevel }, true);
+		lChosen.Clear();
+		GameUtility.OpenSelectPowerup(new[] { pAdItem }, lChosen.Add, 3f);
+		EngineHost.RunFrames(2, DT);
+		pPicker.GetPowerupItemByType(PowerUpName.SecondChance).SendMessage("OnClick");
+		EngineHost.RunFrames(30, DT);
+		Assert.Same(pAdItem, Assert.Single(lChosen));
+		Assert.Equal(1, pAdItem.Quantity);
+		Segment("");
+	}
+
+	[Fact]
+	public void SecondChance_TutorialStepFirst_RevivesWhenTaken_PriceRisesPerOffer_DeclineEndsRun()
+	{
+		Segment("NewbiePlayer");
+		RunnerPlayer pPlayer = GameplayScene.Build(false, 0f, 400f);
+		new GameObject("PlayerData", typeof(Solmevio.FileSystem.RenrenorFileSystem), typeof(Profile), typeof(Wallet));
+		Profile.Instance.load = true;
+		Profile.Instance.Load();
+		Profile.ResetAllTutorial();
+		ConsumablePowerPopup pPicker = Picker();
+		Item(PowerUpName.SecondChance).pItemSave.Quantity = 0;
+		Wallet.AddHard(10);
+		List<string> lSteps = new List<string>();
+		System.Action<RenrenorTriggerEvent> dStep = e => lSteps.Add(e.GetParam<string>(0));
+		RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnTutorialPlatformTrigger, dStep);
+		GameplayScene.Play();
+
+		pPlayer.Health.Damage();
+		Assert.Equal(new[] { "GetStartTutorial_LifePart" }, lSteps);
+		Profile.SetTutorialCompleted("GetStartTutorial_LifePart");
+		Profile.SetTutorialCompleted("GetStartTutorial_FreeLife");
+		RenrenorTriggerManager.RemoveEvent(GAME_TRIGGER.OnTutorialPlatformTrigger, dStep);
+
+		int[] vPrices = new int[2];
+		for (int i = 0; i < 2; i++)
+		{
+			GameUtility.LoadGame();
+			EngineHost.RunFrames(2, DT);
+			int iGems = Wallet.CurrentHardCurrency;
+			pPlayer.Health.Damage();
+			EngineHost.RunFrames(2, DT);
+			Assert.True(pPicker.IsOpen());
+			pPicker.GetPowerupItemByType(PowerUpName.SecondChance).SendMessage("OnClick");
+			EngineHost.RunFrames(10, DT);
+			Assert.False(pPlayer.Health.Dead);
+			vPrices[i] = iGems - Wallet.CurrentHardCurrency;
+			// A second offer in the same run costs the next level.
+			pPlayer.Health.Damage();
+			EngineHost.RunFrames(2, DT);
+			iGems = Wallet.CurrentHardCurrency;
+			pPicker.GetPowerupItemByType(PowerUpName.SecondChance).SendMessage("OnClick");
+			EngineHost.RunFrames(10, DT);
+			if (i == 0)
+				Assert.Equal(2, iGems - Wallet.CurrentHardCurrency);
+		}
+		Assert.Equal(new[] { 1, 1 }, vPrices);
+
+		// Declining (the countdown runs out) ends the run.
+		pPlayer.Health.Damage();
+		EngineHost.RunFrames(2, DT);
+		Assert.True(pPicker.IsOpen());
+		EngineHost.RunFrames(400, DT);
+		Assert.True(pPlayer.Health.Dead);
+		Assert.True(UIPopupManager.IsOpen<ResultsNormalPopup>());
+		Segment("");
+	}
+
+	[Fact]
+	public void Giver_ArmsTheMedianAtTheRunCount_GivesBootsAfterIt()
+	{
+		Segment("NewbiePlayer");
+		GameplayScene.Build(false, 0f, 400f);
+		new GameObject("PlayerData", typeof(Solmevio.FileSystem.RenrenorFileSystem), typeof(Profile), typeof(Wallet));
+		PowerUpsGiver pGiver = new GameObject("Giver").AddComponent<PowerUpsGiver>();
+		pGiver.easyPosition = new GameObject("Easy").transform;
+		pGiver.easyPosition.position = new Vector3(30f, 1f, 0f);
+		pGiver.boots = new PowerUpsGiver.Config { prefab = new GameObject("Boots") };
+		Profile.HeadphoneCollected = true;
+		Profile.BootsCollected = false;
+		Profile.LatestDistances = new List<int> { 100, 300, 200, 50, 500, 400 };
+		GameplayScene.Play();
+		float fDistance;
+		Assert.True(PowerUpsGiver.CanGivePowerUp(out fDistance));
+		Assert.Equal(250f, fDistance);
+
+		Profile.LatestDistances.Add(700);
+		GameUtility.LoadGame();
+		Assert.False(PowerUpsGiver.CanGivePowerUp(out fDistance));
+		GameObject pBoots = System.Array.Find(Object.FindObjectsOfType<GameObject>(), g => g.name.StartsWith("Boots") && g != pGiver.boots.prefab);
+		Assert.Equal(new Vector3(30f, 16f, 0f), pBoots.transform.position);
+		Segment("");
+	}
+
+	[Fact]
+	public void Sounds_GameAndUiEventsPlayTheirNames_VolumeOffIsSaved()
+	{
+		Segment("NewbiePlayer");
+		GameplayScene.Build(false, 0f, 400f);
+		GameplayScene.Play();
+		GameplayScene.Played();
+		GameManager.PlayerJump(true, Vector3.zero, 0);
+		GameManager.PlayerHit();
+		GameManager.ObstacleBroken();
+		RenrenorTriggerManager.TriggerEvent(GAME_TRIGGER.OnConsumableCountDown, 2);
+		RenrenorTriggerManager.TriggerEvent(RenrenorNGUI_TRIGGER.EVENT_ON_CLICK_BUTTON, new GameObject("B").AddComponent<UIRenrenorButton>());
+		Assert.Equal(new[] { "jumping", "hurt", "obstacle", "countdown", "click" }, GameplayScene.Played());
+
+		FXManager.ToggleOnOff();
+		Assert.False(FXManager.IsOn());
+		GameplayScene.Build(false, 0f, 400f);
+		Assert.False(FXManager.IsOn());
+		FXManager.SetVolume(1f);
+		Assert.True(FXManager.IsOn());
+		Segment("");
+	}
+}
