@@ -167,6 +167,9 @@ public static class Program
 
     public const string SCENE_GAME = "MainScene";
 
+    /// <summary>The sound manager's one-shot sources, read for the sounds the run played.</summary>
+    private static List<AudioSource> s_lSoundSources;
+
     /// <summary>
     /// Loads the game scene and plays one run through the menu's play (GameUtility.LoadGame) with the
     /// bot motor at the controls, until the results popup shows. Unity's contact solver is not
@@ -177,10 +180,19 @@ public static class Program
         EngineHost.RegisterScene(SCENE_GAME, BuildGameScene);
         SceneManager.LoadScene(SCENE_GAME);
         EngineHost.Step(FRAME_TIME);
+        // The get-start tutorial's life steps wait for a tutorial flow that is not in the tree: the
+        // example's player has seen them, so a death brings the second-chance offer.
+        Profile.SetTutorialCompleted("GetStartTutorial_LifePart");
+        Profile.SetTutorialCompleted("GetStartTutorial_FreeLife");
         GameUtility.LoadGame();
         Console.WriteLine("[Example] Run started in mode " + GameCycle.Mode);
 
         RunnerPlayer pPlayer = GameManager.Player;
+        pPlayer.PowerUpsController.OnStartPowerup += (pReference) => Console.WriteLine("[Example] Power-up on: " + pReference.m_PowerUpName + " at " + GameManager.Distance + " m");
+        Action<Mission> dMission = (pMission) => Console.WriteLine("[Example] Mission completed: " + pMission.name);
+        MissionManager.OnMissionCompleted += dMission;
+        List<string> lSounds = new List<string>();
+        bool bPicked = false;
         HashSet<ObstacleBehaviour> lTouched = new HashSet<ObstacleBehaviour>();
         int iLastLevel = -1;
         bool bResults = EngineHost.RunUntil(() =>
@@ -199,8 +211,33 @@ public static class Program
                 iLastLevel = LevelManager.Instance.CurrentLevelIdx;
                 Console.WriteLine("[Example] Level " + iLastLevel + " at " + GameManager.Distance + " m, speed target " + pPlayer.MovementMotor.targetSpeed);
             }
+            foreach (AudioSource pSource in s_lSoundSources)
+            {
+                if (pSource.m_pLastOneShot != null && !lSounds.Contains(pSource.m_pLastOneShot.name))
+                {
+                    lSounds.Add(pSource.m_pLastOneShot.name);
+                }
+                pSource.m_pLastOneShot = null;
+            }
+            // The player's tap on the picker: the first power-up it offers.
+            ConsumablePowerPopup pPicker = UIPopupManager.GetPopup<ConsumablePowerPopup>(false);
+            UIViewPowerupItem pTile = pPicker != null && pPicker.IsOpen() ? pPicker.GetComponentInChildren<UIViewPowerupItem>() : null;
+            if (!bPicked && pTile != null && pTile.ActionEnabled)
+            {
+                bPicked = true;
+                Console.WriteLine("[Example] Power-up picker: the player picks " + pTile.GetPowerupItem().PowerUpName);
+                pTile.SendMessage("OnClick");
+            }
+            if (pPlayer.Health.Dead && pPicker != null && pPicker.IsOpen() && !lSounds.Contains("second chance"))
+            {
+                lSounds.Add("second chance");
+                Console.WriteLine("[Example] Second-chance offer shown; the player lets it run out");
+            }
             return UIPopupManager.IsOpen<ResultsNormalPopup>();
         }, 6000, FRAME_TIME);
+        lSounds.Remove("second chance");
+        MissionManager.OnMissionCompleted -= dMission;
+        Console.WriteLine("[Example] Sounds played: " + string.Join(", ", lSounds));
 
         if (!bResults)
         {
@@ -277,7 +314,17 @@ public static class Program
         pBody.transform.SetParent(pGo.transform);
         pBody.AddComponent<Motors>();
         pBody.AddComponent<JetpackMotor>().m_MotorType = Motors.MotorType.Jetpack;
-        pBody.AddComponent<PowerUpsController>();
+        PowerUpsController pPowerUps = pBody.AddComponent<PowerUpsController>();
+        foreach (PowerUpName eName in new[] { PowerUpName.Dash, PowerUpName.DoubleJump, PowerUpName.Invulnerability, PowerUpName.SecondChance, PowerUpName.SuperStart })
+        {
+            GameObject pPowerUp = new GameObject(eName.ToString());
+            pPowerUp.transform.SetParent(pBody.transform);
+            Type pType = eName == PowerUpName.SecondChance ? typeof(SecondChance) : eName == PowerUpName.SuperStart ? typeof(SuperStart) : eName == PowerUpName.Dash ? typeof(Dash) : typeof(ChargedPowerUp);
+            PowerUpBehaviour pBehaviour = (PowerUpBehaviour)pPowerUp.AddComponent(pType);
+            pBehaviour.powerUpName = eName;
+            pBehaviour.m_SoundFxName = eName == PowerUpName.Invulnerability ? "invincibility" : null;
+        }
+        pPowerUps.CollectGOReferences();
         pBody.AddComponent<Animator>();
         PlayerAnimation pAnimation = pBody.AddComponent<PlayerAnimation>();
         pAnimation.motor = pMotor;
@@ -289,6 +336,40 @@ public static class Program
         pAnimation.fallName = vClips[4]; pAnimation.landingName = vClips[5]; pAnimation.rollingName = vClips[6];
         pAnimation.glideJump = vClips[7]; pAnimation.glideStart = vClips[8]; pAnimation.glideFinish = vClips[9];
         pGo.SetActive(true);
+
+        // The sound manager, one clip per sound name, and the missions of the run.
+        GameObject pFx = new GameObject("FXManager");
+        pFx.SetActive(false);
+        FXManager pFxManager = pFx.AddComponent<FXManager>();
+        pFxManager.audioSources = new List<AudioSource>();
+        for (int i = 0; i < 8; i++)
+        {
+            pFxManager.audioSources.Add(pFx.AddComponent<AudioSource>());
+        }
+        pFxManager.audioSourcesForLoop = new List<AudioSource> { pFx.AddComponent<AudioSource>() };
+        pFxManager.audios = new List<FXManager.AudioInformation>();
+        foreach (string sName in new[] { "jumping", "landing", "falling", "hurt", "dash", "invincibility", "obstacle", "mission", "transition", "click", "closeui", "openui", "countdown" })
+        {
+            pFxManager.audios.Add(new FXManager.AudioInformation { name = sName, audioClip = new AudioClip { name = sName } });
+        }
+        pFx.SetActive(true);
+        s_lSoundSources = pFxManager.audioSources;
+        new GameObject("NinjaStyle").AddComponent<NinjaStyle>().obstaclesEvaded = 1;
+
+        // The power-up picker with its tile pool and container (the scene's own references).
+        GameObject pPicker = new GameObject("ConsumablePowerPopup", typeof(UIPanel));
+        ConsumablePowerPopup pPopup = pPicker.AddComponent<ConsumablePowerPopup>();
+        GameObject pTile = new GameObject("PowerupTile", typeof(UIWidget), typeof(UIViewPowerupItem));
+        pTile.SetActive(false);
+        Solmevio.Spawnpool.SpawnPool pPool = new GameObject("PowerupPool").AddComponent<Solmevio.Spawnpool.SpawnPool>();
+        pPool.m_pPrefab = pTile;
+        UIRenrenorContainer pContainer = new GameObject("PowerupContainer").AddComponent<UIRenrenorContainer>();
+        pContainer.m_AlignSettings = new AlignSetting();
+        pContainer.transform.SetParent(pPicker.transform);
+        System.Reflection.BindingFlags eFlags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+        typeof(ConsumablePowerPopup).GetField("m_poolPowerups", eFlags).SetValue(pPopup, pPool);
+        typeof(ConsumablePowerPopup).GetField("m_pContainerPowerup", eFlags).SetValue(pPopup, pContainer);
+        pPicker.SetActive(false);
 
         GameObject pCamera = new GameObject("GameplayCamera", typeof(Camera));
         GameplayCamera pGameplayCamera = pCamera.AddComponent<GameplayCamera>();
