@@ -226,7 +226,15 @@ public class PowerUpTests
 		PowerUpsGiver pGiver = new GameObject("Giver").AddComponent<PowerUpsGiver>();
 		pGiver.easyPosition = new GameObject("Easy").transform;
 		pGiver.easyPosition.position = new Vector3(30f, 1f, 0f);
-		pGiver.boots = new PowerUpsGiver.Config { prefab = new GameObject("Boots") };
+		GameObject pPrefab = new GameObject("Boots");
+		TriggerEvent pPickup = pPrefab.AddComponent<TriggerEvent>();
+		pPickup.TargetTag = "Player";
+		pPickup.m_TriggerEnterEvent = new UnityEngine.Events.UnityEvent();
+		pPickup.m_TriggerEnterEvent.AddListener(GameManager.BootsCollected);
+		pGiver.boots = new PowerUpsGiver.Config { prefab = pPrefab, cameraZoom = new GameObject("Zoom").AddComponent<CameraZoom>(), bonePath = "Foot" };
+		pGiver.boots.cameraZoom.enabled = false;
+		pGiver.playerMesh = GameplayScene.Player.gameObject.AddComponent<PlayerMesh>();
+		new GameObject("Foot").transform.SetParent(GameplayScene.Player.transform, false);
 		Profile.HeadphoneCollected = true;
 		Profile.BootsCollected = false;
 		Profile.LatestDistances = new List<int> { 100, 300, 200, 50, 500, 400 };
@@ -240,6 +248,12 @@ public class PowerUpTests
 		Assert.False(PowerUpsGiver.CanGivePowerUp(out fDistance));
 		GameObject pBoots = System.Array.Find(Object.FindObjectsOfType<GameObject>(), g => g.name.StartsWith("Boots") && g != pGiver.boots.prefab);
 		Assert.Equal(new Vector3(30f, 16f, 0f), pBoots.transform.position);
+
+		GameplayScene.Player.gameObject.tag = "Player";
+		pBoots.SendMessage("OnTriggerEnter", GameplayScene.Player.GetComponent<Collider>());
+		Assert.True(Profile.BootsCollected);
+		Assert.True(pGiver.boots.cameraZoom.enabled);
+		Assert.Equal("Foot", pGiver.boots.cameraZoom.focus.name);
 		Segment("");
 	}
 

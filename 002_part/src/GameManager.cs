@@ -117,6 +117,26 @@ public static class GameManager
 			OnDoubleJump();
 	}
 
+	/// <summary>
+	/// The boots pickup was collected: the profile keeps it and the run is told.
+	/// </summary>
+	public static void BootsCollected()
+	{
+		Profile.BootsCollected = true;
+		if (OnBootsCollected != null)
+			OnBootsCollected();
+	}
+
+	/// <summary>
+	/// The headphone pickup was collected: the profile keeps it and the run is told.
+	/// </summary>
+	public static void HeadphoneCollected()
+	{
+		Profile.HeadphoneCollected = true;
+		if (OnHeadphoneCollected != null)
+			OnHeadphoneCollected();
+	}
+
 	public static void PlayerHit()
 	{
 		if (OnPlayerHit != null)
