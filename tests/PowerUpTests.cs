@@ -74,6 +74,18 @@ public class PowerUpTests
 		Assert.True(UIWindowManager.IsOpen<GameplayHUDWindow>());
 		Assert.Equal("NewbiePlayer", pPlayer.PowerUpsController.MySpawnSelector.CurrentSelectorRule.Name);
 		Assert.Equal("Dash", pPlayer.PowerUpsController.GetSpawnPowerupName(pPlayer.transform.position));
+
+		// Back on the default floor, the special floor's obstacles become the SuperStart dash.
+		FloorTransition.StartTransition(Platform.Floor.Mod_1);
+		EngineHost.RunFrames(300, DT);
+		GameManager.ObstacleBroken();
+		GameManager.ObstacleBroken();
+		FloorTransition.StartTransition(Platform.Floor.Default);
+		EngineHost.RunFrames(300, DT);
+		PowerUpBehaviour pSuperStart = pPlayer.PowerUpsController.GetPowerup(PowerUpName.SuperStart);
+		Assert.True(GameCycle.IsNormalMode);
+		Assert.True(pSuperStart.IsEnabled);
+		Assert.Equal(2f, pSuperStart.PowerupValue);
 		Segment("");
 	}
 
