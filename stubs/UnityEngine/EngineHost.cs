@@ -472,7 +472,10 @@ namespace UnityEngine
             {
                 Message(c, "OnDestroy");
             }
-            c.m_bDestroyed = bMark || c.m_bDestroyed;
+            if (bMark)
+            {
+                c.m_bDestroyed = true;
+            }
         }
 
         private static readonly HashSet<Type> s_vEngineTypes = new HashSet<Type>
