@@ -16,16 +16,6 @@ public class BehaviourTests
 		void OnValue(object o) { m_lGot.Add(o); }
 	}
 
-	static T Make<T>(string sName, System.Action<T> dSetup = null) where T : Component
-	{
-		GameObject pGo = new GameObject(sName);
-		pGo.SetActive(false);
-		T pComp = pGo.AddComponent<T>();
-		if (dSetup != null) dSetup(pComp);
-		pGo.SetActive(true);
-		return pComp;
-	}
-
 	static Collider Other(string sTag)
 	{
 		GameObject pGo = new GameObject("other");
@@ -37,17 +27,17 @@ public class BehaviourTests
 	public void DestroyHelpersAndSpawnerPool()
 	{
 		EngineHost.Reset();
-		DestroyObjectOnTrigger pTrigger = Make<DestroyObjectOnTrigger>("t", c => c.targetTag = "Player");
+		DestroyObjectOnTrigger pTrigger = GameplayScene.Make<DestroyObjectOnTrigger>("t", c => c.targetTag = "Player");
 		pTrigger.SendMessage("OnTriggerEnter", Other("Enemy"));
-		DestroyObjectOnTrigger pDisable = Make<DestroyObjectOnTrigger>("d", c => { c.targetTag = "Player"; c.DisableOnly = true; });
+		DestroyObjectOnTrigger pDisable = GameplayScene.Make<DestroyObjectOnTrigger>("d", c => { c.targetTag = "Player"; c.DisableOnly = true; });
 		pDisable.SendMessage("OnTriggerEnter", Other("Player"));
-		DestroyObjectOnCollision pCollision = Make<DestroyObjectOnCollision>("c", c => c.targetTag = "Player");
+		DestroyObjectOnCollision pCollision = GameplayScene.Make<DestroyObjectOnCollision>("c", c => c.targetTag = "Player");
 		pCollision.SendMessage("OnCollisionEnter", new Collision(Other("Player")));
-		DestroyOnStart pOnStart = Make<DestroyOnStart>("s");
+		DestroyOnStart pOnStart = GameplayScene.Make<DestroyOnStart>("s");
 		GameObject pChild = new GameObject("child");
-		DestroyObjectTimed pTimed = Make<DestroyObjectTimed>("timed", c => { c.timeOut = 0.5f; c.detachChildren = true; c.objectToDestroy = c.gameObject; });
+		DestroyObjectTimed pTimed = GameplayScene.Make<DestroyObjectTimed>("timed", c => { c.timeOut = 0.5f; c.detachChildren = true; c.objectToDestroy = c.gameObject; });
 		pChild.transform.SetParent(pTimed.transform);
-		ParticleSystem pParticles = Make<CFX_AutoDestructShuriken>("fx").GetComponent<ParticleSystem>();
+		ParticleSystem pParticles = GameplayScene.Make<CFX_AutoDestructShuriken>("fx").GetComponent<ParticleSystem>();
 		pParticles.Play();
 
 		EngineHost.Step(DT);
@@ -82,7 +72,7 @@ public class BehaviourTests
 	public void ColliderTimerAndReattach()
 	{
 		EngineHost.Reset();
-		DisableColliderTimed pTimer = Make<DisableColliderTimed>("timer", c => { c.duration = 0.1f; c.gameObject.AddComponent<BoxCollider>().enabled = false; });
+		DisableColliderTimed pTimer = GameplayScene.Make<DisableColliderTimed>("timer", c => { c.duration = 0.1f; c.gameObject.AddComponent<BoxCollider>().enabled = false; });
 		Collider pCollider = pTimer.GetComponent<Collider>();
 		Assert.True(pCollider.enabled);
 		EngineHost.RunFrames(10, DT);
@@ -91,7 +81,7 @@ public class BehaviourTests
 		Assert.True(pCollider.enabled);
 
 		GameObject pLoose = new GameObject("loose");
-		ReattachObject pReattach = Make<ReattachObject>("holder", c => c.objectsToReattach = new[] { pLoose, null });
+		ReattachObject pReattach = GameplayScene.Make<ReattachObject>("holder", c => c.objectsToReattach = new[] { pLoose, null });
 		pReattach.gameObject.SetActive(false);
 		Assert.Same(pReattach.transform, pLoose.transform.parent);
 	}
@@ -100,11 +90,11 @@ public class BehaviourTests
 	public void SignalSenderAndTriggerEvent()
 	{
 		EngineHost.Reset();
-		Receiver pReceiver = Make<Receiver>("receiver");
+		Receiver pReceiver = GameplayScene.Make<Receiver>("receiver");
 		ReceiverItem pItem = new ReceiverItem(pReceiver.gameObject);
 		pItem.delay = 0.1f;
 		SignalSender pSender = new SignalSender(pItem, true);
-		Receiver pHost = Make<Receiver>("sender");
+		Receiver pHost = GameplayScene.Make<Receiver>("sender");
 		pSender.SendSignals(pHost);
 		pSender.SendSignals(pHost);
 		Assert.Empty(pReceiver.m_lGot);
@@ -117,7 +107,7 @@ public class BehaviourTests
 		Assert.Equal(new object[] { "signal", 7 }, pReceiver.m_lGot);
 
 		int iCalls = 0;
-		TriggerEvent pEvent = Make<TriggerEvent>("zone", c => { c.TargetTag = "Player"; c.m_TriggerEnterEvent = new UnityEvent(); });
+		TriggerEvent pEvent = GameplayScene.Make<TriggerEvent>("zone", c => { c.TargetTag = "Player"; c.m_TriggerEnterEvent = new UnityEvent(); });
 		pEvent.m_TriggerEnterEvent.AddListener(() => iCalls++);
 		pEvent.SendMessage("OnTriggerEnter", Other("Enemy"));
 		pEvent.SendMessage("OnTriggerEnter", Other("Player"));
@@ -128,7 +118,7 @@ public class BehaviourTests
 	public void ColourPingPongAndFrameAnimation()
 	{
 		EngineHost.Reset();
-		PingPongColor pPing = Make<PingPongColor>("ping", c =>
+		PingPongColor pPing = GameplayScene.Make<PingPongColor>("ping", c =>
 		{
 			c.colorNameInShader = "";
 			c.gameObject.AddComponent<MeshRenderer>();
@@ -146,7 +136,7 @@ public class BehaviourTests
 		Assert.Equal(Color.red, pMaterial.color);
 
 		Sprite[] vSprites = { new Sprite(), new Sprite(), new Sprite() };
-		FrameByFrameAnimation pAnim = Make<FrameByFrameAnimation>("anim", c =>
+		FrameByFrameAnimation pAnim = GameplayScene.Make<FrameByFrameAnimation>("anim", c =>
 		{
 			c.m_SpriteRenderer = c.gameObject.AddComponent<SpriteRenderer>();
 			c.SpriteList = vSprites;
@@ -167,7 +157,7 @@ public class BehaviourTests
 	{
 		EngineHost.Reset();
 		Transform pFallRoot = new GameObject("fallroot").transform;
-		BecameVisibleFall pFall = Make<BecameVisibleFall>("fall", c => { c.m_Root = pFallRoot; c.m_Animator = c.gameObject.AddComponent<Animator>(); });
+		BecameVisibleFall pFall = GameplayScene.Make<BecameVisibleFall>("fall", c => { c.m_Root = pFallRoot; c.m_Animator = c.gameObject.AddComponent<Animator>(); });
 		pFall.SendMessage("OnBecameVisible");
 		Assert.True(pFall.Visible);
 		Assert.True(pFall.m_Animator.IsTriggerSet("OnVisible"));
@@ -176,7 +166,7 @@ public class BehaviourTests
 		Assert.Equal(0f, pFallRoot.localPosition.y, 3);
 
 		Transform pScaleRoot = new GameObject("scaleroot").transform;
-		BecameVisibleScale pScale = Make<BecameVisibleScale>("scale", c => { c.m_Root = pScaleRoot; c.ScaleTo = 2f; });
+		BecameVisibleScale pScale = GameplayScene.Make<BecameVisibleScale>("scale", c => { c.m_Root = pScaleRoot; c.ScaleTo = 2f; });
 		pScale.SendMessage("OnBecameVisible");
 		EngineHost.RunFrames(10, DT);
 		Assert.Equal(1f, pScaleRoot.localScale.x, 1);
@@ -184,7 +174,7 @@ public class BehaviourTests
 		Assert.Equal(2f, pScaleRoot.localScale.x, 3);
 
 		ParticleSystem pParticles = null;
-		BecameVisibleMove pMove = Make<BecameVisibleMove>("walker", c =>
+		BecameVisibleMove pMove = GameplayScene.Make<BecameVisibleMove>("walker", c =>
 		{
 			c.CachedTransform = c.transform;
 			c.VelocityMin = c.VelocityMax = new Vector3(-2f, 0f, 0f);
@@ -192,7 +182,7 @@ public class BehaviourTests
 			pParticles = c.gameObject.AddComponent<ParticleSystem>();
 			c.gameObject.AddComponent<PlayParticlesOnVisible>().becameVisible = c;
 		});
-		Spin pSpin = Make<Spin>("spin", c => { c.becameVisible = pMove; c.spin = new Vector3(0f, 0f, 90f); });
+		Spin pSpin = GameplayScene.Make<Spin>("spin", c => { c.becameVisible = pMove; c.spin = new Vector3(0f, 0f, 90f); });
 		EngineHost.RunFrames(10, DT);
 		Assert.Equal(0f, pSpin.transform.localEulerAngles.z, 3);
 		pMove.SendMessage("OnBecameVisible");
@@ -208,7 +198,7 @@ public class BehaviourTests
 
 		int iButtons = 0;
 		GameManager.OnGUIButton += () => iButtons++;
-		ForwardGuiButtonToGameManager pForward = Make<ForwardGuiButtonToGameManager>("button", c => c.trigger = ForwardGuiButtonToGameManager.Trigger.OnRelease);
+		ForwardGuiButtonToGameManager pForward = GameplayScene.Make<ForwardGuiButtonToGameManager>("button", c => c.trigger = ForwardGuiButtonToGameManager.Trigger.OnRelease);
 		pForward.SendMessage("OnClick");
 		pForward.SendMessage("OnPress", true);
 		pForward.SendMessage("OnPress", false);

@@ -7,16 +7,6 @@ public class FxTests
 {
 	const float DT = 0.02f;
 
-	static T Make<T>(string sName, System.Action<T> dSetup = null) where T : Component
-	{
-		GameObject pGo = new GameObject(sName);
-		pGo.SetActive(false);
-		T pComp = pGo.AddComponent<T>();
-		if (dSetup != null) dSetup(pComp);
-		pGo.SetActive(true);
-		return pComp;
-	}
-
 	[Fact]
 	public void PowerUpSwitchActivatesWithHudBarAndFinishesOnce()
 	{
@@ -24,7 +14,7 @@ public class FxTests
 		GameplayHUDWindow pHud = UIWindowManager.GetWindow<GameplayHUDWindow>(true);
 		pHud.energy = new GameObject("energy").AddComponent<GameplayHUDWindow.PowerBar>();
 		pHud.energy.gameObject.SetActive(false);
-		Dash pDash = Make<Dash>("dash", c => { c.powerUpName = PowerUpName.Dash; c.m_UsesEnergyBar = true; });
+		Dash pDash = GameplayScene.Make<Dash>("dash", c => { c.powerUpName = PowerUpName.Dash; c.m_UsesEnergyBar = true; });
 		Assert.False(pDash.gameObject.activeSelf);
 
 		int iDashEvents = 0, iFinished = 0;
@@ -55,15 +45,15 @@ public class FxTests
 	public void EffectsFollowPowerUpDashAndDamage()
 	{
 		EngineHost.Reset();
-		PlayerMesh pMesh = Make<PlayerMesh>("mesh");
-		Dash pDash = Make<Dash>("dash", c => c.powerUpName = PowerUpName.Dash);
+		PlayerMesh pMesh = GameplayScene.Make<PlayerMesh>("mesh");
+		Dash pDash = GameplayScene.Make<Dash>("dash", c => c.powerUpName = PowerUpName.Dash);
 		GameObject pComet = new GameObject("comet");
-		DashFX pDashFx = Make<DashFX>("dashfx", c => { c.powerUp = pDash; c.comet = pComet; c.playerMesh = pMesh; });
+		DashFX pDashFx = GameplayScene.Make<DashFX>("dashfx", c => { c.powerUp = pDash; c.comet = pComet; c.playerMesh = pMesh; });
 		Assert.False(pComet.activeSelf);
 
-		ChargedPowerUp pBoots = Make<ChargedPowerUp>("boots");
+		ChargedPowerUp pBoots = GameplayScene.Make<ChargedPowerUp>("boots");
 		GameObject pLeft = new GameObject("left"), pRight = new GameObject("right");
-		BootsFX pBootsFx = Make<BootsFX>("bootsfx", c => { c.powerUp = pBoots; c.dash = pDash; c.leftMesh = pLeft; c.rightMesh = pRight; });
+		BootsFX pBootsFx = GameplayScene.Make<BootsFX>("bootsfx", c => { c.powerUp = pBoots; c.dash = pDash; c.leftMesh = pLeft; c.rightMesh = pRight; });
 
 		pBoots.Activate(1f, 5f);
 		Assert.True(pLeft.activeSelf);
@@ -83,10 +73,10 @@ public class FxTests
 		Assert.False(pLeft.activeSelf);
 
 		// A hit flashes the colour for `time` seconds and leaves particles on the player.
-		Health pHealth = Make<Health>("player");
+		Health pHealth = GameplayScene.Make<Health>("player");
 		GameObject pFlash = new GameObject("flash");
 		PingPongColor pColor = pFlash.AddComponent<PingPongColor>();
-		HealthFX pHealthFx = Make<HealthFX>("healthfx", c =>
+		HealthFX pHealthFx = GameplayScene.Make<HealthFX>("healthfx", c =>
 		{
 			c.health = pHealth; c.playerMesh = pMesh; c.colorChanger = pColor; c.particles = new GameObject("hit"); c.time = 0.5f;
 		});

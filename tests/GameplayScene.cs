@@ -11,6 +11,17 @@ public static class GameplayScene
 
 	public static RunnerPlayer Player;
 
+	/// <summary>A component on a new object, its fields set before it wakes, as a scene holds it.</summary>
+	public static T Make<T>(string sName, System.Action<T> dSetup = null) where T : Component
+	{
+		GameObject pGo = new GameObject(sName);
+		pGo.SetActive(false);
+		T pComp = pGo.AddComponent<T>();
+		if (dSetup != null) dSetup(pComp);
+		pGo.SetActive(true);
+		return pComp;
+	}
+
 	public static GameObject Platform(string sName, float fX, float fLength, float fY = 0f)
 	{
 		GameObject pGo = new GameObject(sName);
