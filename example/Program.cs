@@ -53,6 +53,7 @@ public static class Program
         }
         bool bMainMenu = RunPreloader("First start, empty data folder");
         Console.WriteLine("[Example] Web service ready: " + GameWebService.GetInstance().IsReady() + ", server actions: " + string.Join(", ", pServer.Actions));
+        TryStore();
         if (!bMainMenu || !PlayRun())
         {
             return 1;
@@ -89,6 +90,29 @@ public static class Program
             + "; player " + pProfile.PlayerId + ", country " + pProfile.CountryId + ", best run " + pProfile.BestRun
             + "; coins " + Wallet.CurrentSoftCurrency + ", gems " + Wallet.CurrentHardCurrency);
         return s_bMainMenu;
+    }
+
+    /// <summary>
+    /// The store that the boot started (after which it validated the queued receipts): its products with
+    /// their prices, and one purchase, which the billing stand-in answers unpaid.
+    /// </summary>
+    public static void TryStore()
+    {
+        Solmevio.Store.RenrenorStoreManager pStore = RenrenorDirect.Store;
+        EngineHost.RunUntil(() => pStore.IsInitialized, 60, FRAME_TIME);
+        Console.WriteLine("[Example] Store started: " + pStore.IsInitialized + "; receipts still queued: " + pStore.HasUnvalidatedPurchases());
+        foreach (Solmevio.Store.IRenrenorStore pShop in pStore.Stores)
+        {
+            foreach (Solmevio.Store.RenrenorStoreProduct pProduct in pShop.AvailableProducts ?? new List<Solmevio.Store.RenrenorStoreProduct>())
+            {
+                Console.WriteLine("[Example] Store product " + pProduct.Name + " (" + pProduct.ProductIdentifier + "): " + pProduct.Title + ", " + pProduct.GetFormattedPrice());
+            }
+        }
+        string sResult = null;
+        int iGems = Wallet.CurrentHardCurrency;
+        pStore.PurchaseProductByProductName("coins_pack_1", 1, s => sResult = "paid", s => sResult = "failed, " + s, s => sResult = "cancelled");
+        EngineHost.RunUntil(() => sResult != null, 60, FRAME_TIME);
+        Console.WriteLine("[Example] Purchase of coins_pack_1: " + sResult + "; gems " + iGems + " before, " + Wallet.CurrentHardCurrency + " after");
     }
 
     /// <summary>
@@ -142,6 +166,10 @@ public static class Program
         pPlayerData.AddComponent<SessionTracker>();
         pPlayerData.AddComponent<DeviceDataManager>();
         UnityEngine.Object.DontDestroyOnLoad(pPlayerData);
+        // The store, kept across scenes: the manager, the receipt validator and the Unity IAP store under them.
+        GameObject pStore = new GameObject("Store", typeof(Solmevio.Store.RenrenorStoreManager), typeof(RenrenorUnityIAPPurchaseValidator));
+        new GameObject("UnityIAP", typeof(RenrenorUnityIAP)).transform.SetParent(pStore.transform);
+        UnityEngine.Object.DontDestroyOnLoad(pStore);
         Console.WriteLine("[Example] Boot scene built; version " + pInitializer.GetCi());
     }
 

@@ -136,7 +136,7 @@ public class PreloaderTests : ServerFixture
 
             Start(true);
             pStore = AddStore();
-            Assert.True(RunUntil(() => m_bMainMenu && UnityPurchasing.PendingPurchaseCount == 0 && Wallet.CurrentHardCurrency > iGems));
+            Assert.True(RunUntil(() => m_bMainMenu && UnityPurchasing.PendingPurchaseCount == 0 && Wallet.CurrentHardCurrency > iGems && !pStore.HasUnvalidatedPurchases()));
             Assert.Equal(iGems + 100, Wallet.CurrentHardCurrency);
         }
         finally

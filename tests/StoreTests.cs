@@ -185,6 +185,28 @@ public class StoreTests : ServerFixture
 	}
 
 	[Fact]
+	public void Validation_ServerSilent_ReceiptKeptThenGrantedOnceWhenItAnswers()
+	{
+		RenrenorStoreManager pManager = PaidStore(out RenrenorFileSystem pFiles);
+		int iGems = Wallet.CurrentHardCurrency;
+		List<PurchaseValidationResult> lResults = new List<PurchaseValidationResult>();
+		m_pServer.Mute = true;
+		pManager.ValidateAllPurchases(RenrenorStoreManager.SEQUENTIAL_VALIDATION, (e, d) => lResults.Add(e));
+		// The first receipt is sent after a second and never answered; the connection then drops.
+		RunUntil(() => false, 2);
+		m_pServer.Mute = false;
+		Assert.True(RunUntil(() => lResults.Count == 2));
+		Assert.Equal(new[] { PurchaseValidationResult.Exception, PurchaseValidationResult.RequestSuccessful }, lResults);
+		Assert.True(pManager.HasUnvalidatedPurchases());
+
+		lResults.Clear();
+		pManager.ValidateAllPurchases(RenrenorStoreManager.SEQUENTIAL_VALIDATION, (e, d) => lResults.Add(e));
+		Assert.True(RunUntil(() => lResults.Count == 1 && !pManager.HasUnvalidatedPurchases()));
+		Assert.Equal(PurchaseValidationResult.RequestSuccessful, lResults[0]);
+		Assert.Equal(iGems + 350, Wallet.CurrentHardCurrency);
+	}
+
+	[Fact]
 	public void Validation_SequentialDoneAfterLastReply_FailureBeforeSendingKeepsTheReceipt()
 	{
 		RenrenorStoreManager pManager = PaidStore(out RenrenorFileSystem pFiles);

@@ -104,7 +104,10 @@ public class RenrenorUnityIAPPurchaseValidator : MonoBehaviour, IPurchaseValidat
             }
             else if (dDone != null)
             {
-                dDone(PurchaseValidationResult.RequestTampered, dPurchaseParameters);
+                // Only a reply of the server's (refused, or whose signature fails) is tampered; with no
+                // reply (server silent or down, service offline) the receipt stays queued.
+                bool bAnswered = new JsonObjectHelper(pResponse.sResponse).IsInitialized();
+                dDone(bAnswered ? PurchaseValidationResult.RequestTampered : PurchaseValidationResult.Exception, dPurchaseParameters);
             }
         }
         catch (System.Exception)

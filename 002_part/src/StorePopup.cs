@@ -1,5 +1,5 @@
 /// <summary>
-/// The store popup; reward banners are shown or preloaded when it wakes.
+/// The store popup; its reward ads ("RewardPowerup", "RewardRuby") are preloaded when it wakes.
 /// </summary>
 public class StorePopup : GameBasePopup
 {

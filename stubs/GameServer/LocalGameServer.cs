@@ -27,7 +27,6 @@ namespace GameServer
         private readonly string m_sSettingsFolder;
         private readonly string m_sKey;
         private readonly Dictionary<int, JObject> m_dPlayers = new Dictionary<int, JObject>();
-        private readonly HashSet<string> m_vValidReceipts = new HashSet<string>();
         private int m_iBestScore;
         private int m_iNextPlayerId = 1000;
         private volatile bool m_bRunning;
@@ -73,15 +72,6 @@ namespace GameServer
         public string ServerListUrl
         {
             get { return BaseUrl + "/serverlist"; }
-        }
-
-        /// <summary>Lets a later receipt validation with this receipt pass (billing answers unpaid otherwise).</summary>
-        public void AcceptReceipt(string sReceipt)
-        {
-            lock (m_vValidReceipts)
-            {
-                m_vValidReceipts.Add(sReceipt);
-            }
         }
 
         public void Dispose()
@@ -318,12 +308,7 @@ namespace GameServer
                         return Pass(new JArray(Notifications.Select(n => (object)n.DeepClone())));
                     }
                 case "ProcessReceiptValidation":
-                    bool bValid;
-                    lock (m_vValidReceipts)
-                    {
-                        bValid = dForm.TryGetValue("receipt", out sValue) && m_vValidReceipts.Contains(sValue);
-                    }
-                    return bValid ? Pass(new JObject(new JProperty("receipt_valid", 1))) : ValidateStoreReceipt(sValue);
+                    return ValidateStoreReceipt(dForm.TryGetValue("receipt", out sValue) ? sValue : null);
                 default:
                     return Fail("unknown action " + sAction);
             }

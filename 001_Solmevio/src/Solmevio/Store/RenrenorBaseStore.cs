@@ -245,8 +245,12 @@ namespace Solmevio.Store
                     pPreviouslyPendingValidation = new List<PurchaseValidationData>(JsonObjectHelper.ParseJsonArray<PurchaseValidationData>(sValidationData));
                 }
 
-                // Add the new validation data to the existing one and save the result                
-                pPreviouslyPendingValidation.Add(pValidationData);
+                // Add the new validation data to the existing one and save the result; a receipt
+                // that billing delivers again while it is queued stays queued once.
+                if (!pPreviouslyPendingValidation.Contains(pValidationData))
+                {
+                    pPreviouslyPendingValidation.Add(pValidationData);
+                }
                 // The full list is encoded, so with three pending receipts and one new purchase
                 // the saved array has four entries.
                 string sJson = JsonObjectHelper.EncodeJsonArray(pPreviouslyPendingValidation.ToArray());
