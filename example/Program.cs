@@ -53,10 +53,12 @@ public static class Program
         }
         bool bMainMenu = RunPreloader("First start, empty data folder");
         Console.WriteLine("[Example] Web service ready: " + GameWebService.GetInstance().IsReady() + ", server actions: " + string.Join(", ", pServer.Actions));
+        SignInPlayGames();
         if (!bMainMenu || !PlayRun())
         {
             return 1;
         }
+        PrintBoards();
         EngineHost.Quit();
 
         // The second start: the same data folder, the engine started again.
@@ -112,10 +114,46 @@ public static class Program
         SelectCountryPopup pCountry = UIPopupManager.GetPopup<SelectCountryPopup>(false);
         if (pCountry != null && pCountry.IsOpen() && !pCountry.IsAnimating())
         {
+            PressBackOnCountry(pCountry);
             CountryData pFirst = pCountry.GetCountries()[0];
             Console.WriteLine("[Example] Country popup: the player picks country " + pFirst.Id);
             pCountry.SelectCountry(pFirst.Id);
         }
+    }
+
+    private static bool s_bBackPressed;
+
+    /// <summary>The player first tries the back key on the forced country choice, once.</summary>
+    public static void PressBackOnCountry(SelectCountryPopup pCountry)
+    {
+        if (!s_bBackPressed)
+        {
+            s_bBackPressed = true;
+            Input.PressKey(KeyCode.Escape);
+            EngineHost.Step(FRAME_TIME);
+            Console.WriteLine("[Example] Country popup: the back key pressed, the popup still open: " + pCountry.IsOpen());
+        }
+    }
+
+    /// <summary>
+    /// The player signs in to Play Games: the stand-in accepts the next sign-in, and the game logs in
+    /// through RenrenorDirect.GameCenter.
+    /// </summary>
+    public static void SignInPlayGames()
+    {
+        GooglePlayGames.PlayGamesPlatform.Instance.AcceptSignIn("Runner", "g1");
+        RenrenorDirect.GameCenter.LogIn((sError) => Console.WriteLine("[Example] Play Games sign-in: " + (sError ?? "signed in as " + RenrenorDirect.GameCenter.GetPlayerName())));
+    }
+
+    /// <summary>The best run and the scores that the run pushed to the Play Games boards.</summary>
+    public static void PrintBoards()
+    {
+        List<string> lScores = new List<string>();
+        foreach (KeyValuePair<string, long> pScore in GooglePlayGames.PlayGamesPlatform.Instance.m_dScores)
+        {
+            lScores.Add(pScore.Key + " " + pScore.Value);
+        }
+        Console.WriteLine("[Example] Best run " + Profile.BestRun + "; pushed to the boards: " + string.Join(", ", lScores));
     }
 
     /// <summary>
@@ -142,6 +180,8 @@ public static class Program
         pPlayerData.AddComponent<SessionTracker>();
         pPlayerData.AddComponent<DeviceDataManager>();
         UnityEngine.Object.DontDestroyOnLoad(pPlayerData);
+        // The Play Games bridge (it registers as RenrenorDirect.GameCenter) and the leaderboard manager.
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameCenter", typeof(RenrenorGooglePlayGames), typeof(LeaderboardManager)));
         Console.WriteLine("[Example] Boot scene built; version " + pInitializer.GetCi());
     }
 

@@ -169,5 +169,27 @@ public class GameBasePopup : UIPopup {
     {
         m_bCloseOnClickShadow = bEnabled;
     }
+
+    protected UIRenrenorLabel CreateLabel(string sName, Transform pParent)
+    {
+        GameObject pObject = new GameObject(sName);
+        pObject.transform.SetParent(pParent, false);
+        return pObject.AddComponent<UIRenrenorLabel>();
+    }
+
+    /// <summary>
+    /// A button with a sprite, a collider and a label under the popup, which runs delOnClick when clicked.
+    /// </summary>
+    protected UIRenrenorButton CreateButton(string sName, Action delOnClick)
+    {
+        GameObject pObject = new GameObject(sName);
+        pObject.transform.SetParent(transform, false);
+        pObject.AddComponent<UISprite>();
+        pObject.AddComponent<BoxCollider>();
+        UIRenrenorButton pButton = pObject.AddComponent<UIRenrenorButton>();
+        pButton.m_pTextLabel = CreateLabel("Label", pObject.transform);
+        pButton.onClick.Add(delOnClick);
+        return pButton;
+    }
     #endregion
 }

@@ -42,19 +42,13 @@ public class GenericPopup : GameBasePopup
 	}
 
 	/// <summary>
-	/// Yes runs delOnYes and closes; cancel only closes. A null label leaves the button's own text.
+	/// Yes runs delOnYes and closes; cancel only closes. A null label shows the generic "Yes" or "Cancel" text.
 	/// </summary>
 	public static GenericPopup SpawnYesCancel(string sTitle, string sText, string sYesLabel, string sCancelLabel, Action delOnYes)
 	{
 		GenericPopup pPopup = Spawn(sTitle, sText);
-		if (sYesLabel != null)
-		{
-			pPopup.m_pYesButton.text = sYesLabel;
-		}
-		if (sCancelLabel != null)
-		{
-			pPopup.m_pCancelButton.text = sCancelLabel;
-		}
+		pPopup.m_pYesButton.text = sYesLabel ?? Lokaki.GetText(271);
+		pPopup.m_pCancelButton.text = sCancelLabel ?? Lokaki.GetText(273);
 		pPopup.m_delOnYes = delOnYes;
 		pPopup.m_pConfirmButton.gameObject.SetActive(false);
 		pPopup.Open();
@@ -104,25 +98,6 @@ public class GenericPopup : GameBasePopup
 		{
 			m_pCancelButton = CreateButton("Cancel", OnClickClose);
 		}
-	}
-
-	protected UIRenrenorLabel CreateLabel(string sName, Transform pParent)
-	{
-		GameObject pObject = new GameObject(sName);
-		pObject.transform.SetParent(pParent, false);
-		return pObject.AddComponent<UIRenrenorLabel>();
-	}
-
-	protected UIRenrenorButton CreateButton(string sName, Action delOnClick)
-	{
-		GameObject pObject = new GameObject(sName);
-		pObject.transform.SetParent(transform, false);
-		pObject.AddComponent<UISprite>();
-		pObject.AddComponent<BoxCollider>();
-		UIRenrenorButton pButton = pObject.AddComponent<UIRenrenorButton>();
-		pButton.m_pTextLabel = CreateLabel("Label", pObject.transform);
-		pButton.onClick.Add(delOnClick);
-		return pButton;
 	}
 
 	protected void OnClickYes()

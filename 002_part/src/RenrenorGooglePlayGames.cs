@@ -125,12 +125,12 @@ public class RenrenorGooglePlayGames : MonoBehaviour, IRenrenorSocialGameCenter
         GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI(sLeaderboardId);
     }
 
-    public void PushAchievement(string sAchievementIdentifier, float fPercent)
+    public void PushAchievement(string sAchievementIdentifier, float fPercent, Action<bool> pOnDone = null)
     {
         // Callers pass a 0..1 fraction while the platform expects 0..100, for example 0.25 becomes
         // 25.
         double fCompletePercent = Convert.ToDouble(fPercent * 100);
-        Social.Active.ReportProgress(sAchievementIdentifier, fCompletePercent, null);
+        Social.Active.ReportProgress(sAchievementIdentifier, fCompletePercent, pOnDone);
     }
 
     public void ShowAchievements()
@@ -165,11 +165,12 @@ public class RenrenorGooglePlayGames : MonoBehaviour, IRenrenorSocialGameCenter
         {
             try
             {
+                // An unlocked achievement is complete; else the steps done as a percentage, for
+                // example current 4 of total 10 gives 40, and 0 while no step is done.
                 double fCompletion = 100;
-                if (pData.CurrentSteps > 0 && pData.TotalSteps > 0)
+                if (!pData.IsUnlocked)
                 {
-                    // Steps done as a percentage, for example current 4 of total 10 gives 40.
-                    fCompletion = 100.0 * pData.CurrentSteps / pData.TotalSteps;
+                    fCompletion = pData.TotalSteps > 0 ? 100.0 * pData.CurrentSteps / pData.TotalSteps : 0;
                 }
 
                 RenrenorAchievementData pAchievement = new RenrenorAchievementData(this, pData.IsUnlocked, pData.IsRevealed, 

@@ -5,6 +5,18 @@ using UnityEngine;
 /// </summary>
 public class SelectCountryPopup : GameBasePopup
 {
+	/// <summary>
+	/// The popup holds its close button, which SetCloseButtonVisible shows and hides.
+	/// </summary>
+	protected override void Awake()
+	{
+		base.Awake();
+		if (m_buttonClose == null)
+		{
+			m_buttonClose = CreateButton("Close", OnClickCloseButton);
+		}
+	}
+
 	public void SetCloseButtonVisible(bool bVisible)
 	{
 		if (m_buttonClose != null)

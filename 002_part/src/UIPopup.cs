@@ -50,7 +50,7 @@ public class UIPopup : UIRenrenorPanel
 	/// </summary>
 	protected void CreateShadow()
 	{
-		m_pShadow = new GameObject("Shadow");
+		m_pShadow = new GameObject("Popup Shadow");
 		m_pShadow.transform.SetParent(transform, false);
 		m_pShadow.transform.localPosition = new Vector3(0f, 0f, 1f);
 

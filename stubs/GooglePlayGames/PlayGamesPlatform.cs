@@ -1,5 +1,6 @@
 // Stand-in for the Google Play Games plugin: a sign-in service, not rebuilt. Nobody is signed in
-// until a test calls AcceptSignIn; then the scores and achievement progress reported are kept.
+// until a test calls AcceptSignIn; then the scores and achievement progress reported are kept, and
+// the progress reported for a known achievement moves its steps.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -69,11 +70,12 @@ namespace GooglePlayGames
             m_bSignedIn = false;
         }
 
+        /// <summary>The known achievements with their progress; none while signed out.</summary>
         public void LoadAchievements(Action<IAchievement[]> callback)
         {
             if (callback != null)
             {
-                callback(new IAchievement[0]);
+                callback(m_bSignedIn ? new List<IAchievement>(m_dAchievements.Values).ToArray() : new IAchievement[0]);
             }
         }
 
@@ -94,6 +96,11 @@ namespace GooglePlayGames
             if (m_bSignedIn)
             {
                 m_dProgress[achievementID] = progress;
+                BasicApi.Achievement pAchievement;
+                if (m_dAchievements.TryGetValue(achievementID, out pAchievement))
+                {
+                    pAchievement.percentCompleted = progress;
+                }
             }
             if (callback != null)
             {
@@ -130,12 +137,35 @@ namespace GooglePlayGames
 
 namespace GooglePlayGames.BasicApi
 {
-    public class Achievement
+    /// <summary>An achievement: unlocked, or the steps done of its total (none for a one-step achievement).</summary>
+    public class Achievement : IAchievement
     {
         public string Id;
         public bool IsUnlocked;
         public bool IsRevealed;
         public int CurrentSteps;
         public int TotalSteps;
+
+        string IAchievement.id { get { return Id; } set { Id = value; } }
+        public bool completed { get { return IsUnlocked; } }
+        public bool hidden { get { return !IsRevealed; } }
+        public DateTime lastReportedDate { get; private set; }
+
+        /// <summary>0..100: 100 once unlocked, else the steps done over the total. Setting it moves the steps; 100 unlocks.</summary>
+        public double percentCompleted
+        {
+            get { return IsUnlocked ? 100 : TotalSteps > 0 ? 100.0 * CurrentSteps / TotalSteps : 0; }
+            set
+            {
+                IsUnlocked = value >= 100;
+                CurrentSteps = IsUnlocked ? TotalSteps : (int)(value * TotalSteps / 100);
+                lastReportedDate = DateTime.Now;
+            }
+        }
+
+        public void ReportProgress(Action<bool> callback)
+        {
+            PlayGamesPlatform.Instance.ReportProgress(Id, percentCompleted, callback);
+        }
     }
 }

@@ -78,10 +78,45 @@ namespace UnityEngine
             this.height = height;
         }
 
+        /// <summary>
+        /// Keeps the bytes and takes the width and height from a PNG's header or a JPEG's frame
+        /// marker; false, and the size left, for other data. Pixels are not decoded.
+        /// </summary>
         public bool LoadImage(byte[] data)
         {
             m_vData = data;
-            return data != null && data.Length > 0;
+            if (data == null || data.Length < 24)
+            {
+                return false;
+            }
+            if (data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+            {
+                width = ReadBigEndian(data, 16, 4);
+                height = ReadBigEndian(data, 20, 4);
+                return true;
+            }
+            // JPEG: markers after the start of image; a start of frame (C0..CF but not C4, C8, CC) holds the size.
+            for (int i = 2; data[0] == 0xFF && data[1] == 0xD8 && i + 9 < data.Length && data[i] == 0xFF; i += 2 + ReadBigEndian(data, i + 2, 2))
+            {
+                byte bMarker = data[i + 1];
+                if (bMarker >= 0xC0 && bMarker <= 0xCF && bMarker != 0xC4 && bMarker != 0xC8 && bMarker != 0xCC)
+                {
+                    height = ReadBigEndian(data, i + 5, 2);
+                    width = ReadBigEndian(data, i + 7, 2);
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private static int ReadBigEndian(byte[] data, int index, int count)
+        {
+            int iValue = 0;
+            for (int i = 0; i < count; i++)
+            {
+                iValue = (iValue << 8) | data[index + i];
+            }
+            return iValue;
         }
 
         public void Apply()

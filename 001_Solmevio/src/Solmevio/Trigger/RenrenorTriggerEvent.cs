@@ -180,14 +180,14 @@ namespace Solmevio.Trigger
 		/// <returns><c>true</c>, if it is the last call, <c>false</c> otherwise.</returns>
 		public bool IsLastCall()
 		{
-			// Always return false for an infinite length process (-1)
-			if (m_iRemainingCalls <= 0)
+			// Always return false for an infinite length process (-1, lowered further on each call)
+			if (m_iRemainingCalls < 0)
 			{
 				return false;
 			}
 
-			// Check if only 1 call is left
-			return m_iRemainingCalls == 1;
+			// Execute lowers the count before the delegate runs: none left means this is the last call
+			return m_iRemainingCalls == 0;
 		}
 
 		/// <summary>

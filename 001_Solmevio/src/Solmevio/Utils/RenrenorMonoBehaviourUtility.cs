@@ -45,7 +45,8 @@ namespace Solmevio.Utils
 				if( bReset == false && bInverse == false) 
 				{
 					object oValue = pField.GetValue(pMonoBehavior);
-					if((oValue != null) && object.ReferenceEquals(oValue, null))
+					// A field already set is kept; Equals(null) holds for a destroyed object, which is replaced.
+					if((oValue != null) && !oValue.Equals(null))
 						continue;
 				}
 

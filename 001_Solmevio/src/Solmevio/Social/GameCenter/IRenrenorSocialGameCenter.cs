@@ -17,7 +17,8 @@ namespace Solmevio.Social.GameCenter
         string GetServiceName();
         void PushScore(string sLeaderboardId, long iScore);
         void ShowLeaderboards(string sLeaderboardId);
-        void PushAchievement(string sAchievementIdentifier, float fPercent);
+        /// <summary>fPercent is 0..1; pOnDone, if given, gets the platform's answer (false when it refused).</summary>
+        void PushAchievement(string sAchievementIdentifier, float fPercent, Action<bool> pOnDone = null);
         void ShowAchievements();
         IAchievement[] GetAchievementList();
         IAchievement GetAchievementById(string sId);

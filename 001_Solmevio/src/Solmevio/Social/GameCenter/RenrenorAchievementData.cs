@@ -30,11 +30,7 @@ namespace Solmevio.Social.GameCenter
 
         public void ReportProgress(Action<bool> pCallback)
         {
-            m_pOwner.PushAchievement(id, (float)(percentCompleted / 100.0));
-            if (pCallback != null)
-            {
-                pCallback(true);
-            }
+            m_pOwner.PushAchievement(id, (float)(percentCompleted / 100.0), pCallback);
         }
     }
 }
