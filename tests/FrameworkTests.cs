@@ -156,6 +156,12 @@ public class FrameworkTests
         Assert.Equal("Title", pPanel.Title.name);
         Assert.Equal(new[] { "Items[0]", "Items[1]" }, System.Array.ConvertAll(pPanel.Items, g => g.name));
         Assert.Null(pPanel.Skip);
+        Transform pOwn = new GameObject("Own").transform;
+        pPanel.Title = pOwn;
+        RenrenorMonoBehaviourUtility.ScanFieldReferences(pPanel);
+        Assert.Same(pOwn, pPanel.Title);
+        RenrenorMonoBehaviourUtility.ScanFieldReferences(pPanel, true);
+        Assert.Equal("Title", pPanel.Title.name);
 
         pPanel.Title.name = "Header";
         pPanel.Items = new[] { pPanel.Items[1], pPanel.Items[0] };

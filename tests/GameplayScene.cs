@@ -88,10 +88,7 @@ public static class GameplayScene
 		return pPlayer;
 	}
 
-	/// <summary>
-	/// The scene's power-ups under the controller, with their sounds, and the sound manager with one
-	/// clip per name (Sounds[i] is the clip last played on source i).
-	/// </summary>
+	/// <summary>The scene's power-ups under the controller, with their sounds, and the sound manager.</summary>
 	public static void PowerUps(PowerUpsController pController)
 	{
 		foreach (PowerUpName eName in new[] { PowerUpName.Dash, PowerUpName.DoubleJump, PowerUpName.Invulnerability, PowerUpName.SecondChance, PowerUpName.SuperStart })
@@ -104,7 +101,12 @@ public static class GameplayScene
 			pPowerUp.m_SoundFxName = eName == PowerUpName.Invulnerability ? "invincibility" : null;
 		}
 		pController.CollectGOReferences();
+		FxManager();
+	}
 
+	/// <summary>The sound manager with one clip per name (Sounds[i] is the clip last played on source i).</summary>
+	public static void FxManager()
+	{
 		GameObject pFx = new GameObject("FXManager");
 		pFx.SetActive(false);
 		FXManager pManager = pFx.AddComponent<FXManager>();

@@ -55,6 +55,7 @@ public class PopupTests
         Assert.False(pPopup.IsOpen());
 
         pPopup.Open();
+        GameplayScene.FxManager();
         List<object> lClicks = new List<object>();
         System.Action<RenrenorTriggerEvent> dOnClick = e => lClicks.Add(e.GetParam<GameObject>(0));
         RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnClickButton, dOnClick);
@@ -63,6 +64,7 @@ public class PopupTests
         RenrenorTriggerManager.RemoveEvent(GAME_TRIGGER.OnClickButton, dOnClick);
         Assert.False(pPopup.IsOpen());
         Assert.Equal(new object[] { pShadow }, lClicks);
+        Assert.Equal(new[] { "closeui" }, GameplayScene.Played());
 
         GameBasePopup pShadowOnly = Build<GameBasePopup>(p => UiTests.Set(p, "m_bShadowReceiveInput", true));
         pShadowOnly.Open();

@@ -53,6 +53,10 @@ public class PreloaderTests : ServerFixture
     {
         return RunUntil(() =>
         {
+            if (dCondition())
+            {
+                return true;
+            }
             LoginWindow pLogin = UIWindowManager.GetWindow<LoginWindow>(false);
             if (pLogin != null && pLogin.IsOpen() && !pLogin.IsAnimating())
             {
@@ -75,6 +79,10 @@ public class PreloaderTests : ServerFixture
         try
         {
             Start(true);
+            Assert.True(Play(() => UIPopupManager.IsOpen<SelectCountryPopup>() && !UIPopupManager.GetPopup<SelectCountryPopup>(false).IsAnimating()));
+            Input.PressKey(KeyCode.Escape);
+            EngineHost.Step(0.02f);
+            Assert.True(UIPopupManager.IsOpen<SelectCountryPopup>());
             Assert.True(Play(() => m_bMainMenu));
             Assert.False(GameUtility.IsFirstLogin());
             Assert.Contains("RequestSettingsChangedDates", m_pServer.Actions);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using GooglePlayGames;
+using GooglePlayGames.BasicApi;
 using Solmevio.Social.GameCenter;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -23,6 +24,9 @@ public class SocialTests
     {
         RenrenorGooglePlayGames pBridge = StartBridge();
         List<string> lAnswers = new List<string>();
+        Dictionary<string, Achievement> dKept = PlayGamesPlatform.Instance.m_dAchievements;
+        dKept.Clear();
+        dKept["steps"] = new Achievement { Id = "steps", CurrentSteps = 3, TotalSteps = 8, IsRevealed = true };
 
         pBridge.LogIn(lAnswers.Add);
         Assert.Equal("Service is unavailable.", lAnswers[0]);
@@ -33,21 +37,32 @@ public class SocialTests
         Assert.Null(lAnswers[1]);
         Assert.Equal("Runner", RenrenorDirect.GameCenter.GetPlayerName());
         Assert.Equal("g42", pBridge.GetPlayerIdentifier());
+        Assert.Equal(37.5, Assert.Single(pBridge.GetAchievementList()).percentCompleted, 3);
 
         RenrenorDirect.GameCenter.PushScore("board", 1200);
         pBridge.PushAchievement("ach", 0.25f);
         Assert.Equal(1200, PlayGamesPlatform.Instance.m_dScores["board"]);
         Assert.Equal(25.0, PlayGamesPlatform.Instance.m_dProgress["ach"], 3);
 
-        PlayGamesPlatform.Instance.m_dAchievements["steps"] = new GooglePlayGames.BasicApi.Achievement { Id = "steps", CurrentSteps = 4, TotalSteps = 10, IsRevealed = true };
-        IAchievement pAchievement = pBridge.GetAchievementById("steps");
-        Assert.Equal(40.0, pAchievement.percentCompleted, 3);
-        Assert.Same(pAchievement, pBridge.GetAchievementList()[0]);
+        // Asked for after the login: 0 % until a step is done or it is unlocked.
+        dKept["locked"] = new Achievement { Id = "locked" };
+        dKept["more"] = new Achievement { Id = "more", TotalSteps = 8 };
+        Assert.Equal(0.0, pBridge.GetAchievementById("locked").percentCompleted);
+        IAchievement pMore = pBridge.GetAchievementById("more");
+        Assert.Equal(0.0, pMore.percentCompleted);
         Assert.Null(pBridge.GetAchievementById("unknown"));
+        List<bool> lReported = new List<bool>();
+        pMore.percentCompleted = 50;
+        pMore.ReportProgress(lReported.Add);
+        Assert.Equal(4, PlayGamesPlatform.Instance.GetAchievement("more").CurrentSteps);
 
         RenrenorDirect.GameCenter.LogOut(lAnswers.Add);
         Assert.Equal(string.Empty, lAnswers[2]);
         Assert.False(pBridge.IsAuthenticated());
+        pMore.percentCompleted = 100;
+        pMore.ReportProgress(lReported.Add);
+        Assert.Equal(new[] { true, false }, lReported);
+        Assert.False(PlayGamesPlatform.Instance.GetAchievement("more").IsUnlocked);
     }
 
     [Fact]
@@ -97,7 +112,7 @@ public class SocialTests
         Object.DestroyImmediate(Object.FindObjectOfType<GenericPopup>().gameObject);
 
         GameSocialGameCenter.ToggleGameCenterLoggedState();
-        Assert.Contains("Sign out Game center?", PopupTexts());
+        Assert.Equal(new[] { "Game center", "Sign out Game center?", "Yes", "Cancel" }, PopupTexts());
         Assert.True(GameSocialGameCenter.IsLoggedIn());
         Object.FindObjectOfType<GenericPopup>().transform.Find("Yes").SendMessage("OnClick");
         EngineHost.RunFrames(3, 0.5f);

@@ -8,12 +8,14 @@ public class TriggerTests
     {
         public readonly List<RenrenorTriggerEvent> m_lEvents = new List<RenrenorTriggerEvent>();
         public readonly List<object[]> m_lParams = new List<object[]>();
+        public readonly List<bool> m_lLastCall = new List<bool>();
         public bool m_bCancel;
 
         public void On(RenrenorTriggerEvent pEvent)
         {
             m_lEvents.Add(pEvent);
             m_lParams.Add(pEvent.GetParams());
+            m_lLastCall.Add(pEvent.IsLastCall());
             if (m_bCancel)
             {
                 pEvent.Cancel();
@@ -52,7 +54,7 @@ public class TriggerTests
         {
             RenrenorTriggerManager.TriggerEvent(GAME_TRIGGER.OnDataDownloadFinish, i);
         }
-        Assert.Equal(2, pA.m_lEvents.Count);
+        Assert.Equal(new[] { false, true }, pA.m_lLastCall);
         RenrenorTriggerManager.RemoveEvent(pA);
     }
 
