@@ -180,10 +180,6 @@ public static class Program
         EngineHost.RegisterScene(SCENE_GAME, BuildGameScene);
         SceneManager.LoadScene(SCENE_GAME);
         EngineHost.Step(FRAME_TIME);
-        // The get-start tutorial's life steps wait for a tutorial flow that is not in the tree: the
-        // example's player has seen them, so a death brings the second-chance offer.
-        Profile.SetTutorialCompleted("GetStartTutorial_LifePart");
-        Profile.SetTutorialCompleted("GetStartTutorial_FreeLife");
         GameUtility.LoadGame();
         Console.WriteLine("[Example] Run started in mode " + GameCycle.Mode);
 
@@ -228,6 +224,7 @@ public static class Program
                 Console.WriteLine("[Example] Power-up picker: the player picks " + pTile.GetPowerupItem().PowerUpName);
                 pTile.SendMessage("OnClick");
             }
+            TutorialTap();
             if (pPlayer.Health.Dead && pPicker != null && pPicker.IsOpen() && !lSounds.Contains("second chance"))
             {
                 lSounds.Add("second chance");
@@ -247,6 +244,19 @@ public static class Program
         ResultsNormalPopup.SummaryData pSummary = UIPopupManager.GetPopup<ResultsNormalPopup>(false).GetSummaryData();
         Console.WriteLine("[Example] Game over after " + GameCycle.Duration.ToString("0.0") + " s: distance " + pSummary.GetDistance() + " m, obstacles " + pSummary.GetObstacles() + ", currency " + pSummary.GetSoftCurrency() + ", new record " + pSummary.IsNewRecord());
         return true;
+    }
+
+    /// <summary>
+    /// The player's tap on the tutorial dialog (the get-start steps of a first death) closes it.
+    /// </summary>
+    public static void TutorialTap()
+    {
+        UITutorialManager pTutorial = UnityEngine.Object.FindObjectOfType<UITutorialManager>();
+        if (pTutorial.IsOpen)
+        {
+            Console.WriteLine("[Example] Tutorial step: \"" + pTutorial.Text + "\"; the player closes it");
+            pTutorial.CloseDialog();
+        }
     }
 
     /// <summary>
@@ -370,6 +380,13 @@ public static class Program
         typeof(ConsumablePowerPopup).GetField("m_poolPowerups", eFlags).SetValue(pPopup, pPool);
         typeof(ConsumablePowerPopup).GetField("m_pContainerPowerup", eFlags).SetValue(pPopup, pContainer);
         pPicker.SetActive(false);
+
+        // The tutorial HUD with its dialog, closed.
+        UITutorialManager pTutorialHud = new GameObject("TutorialHud").AddComponent<UITutorialManager>();
+        pTutorialHud.dialog = new GameObject("TutorialDialog");
+        pTutorialHud.dialog.transform.SetParent(pTutorialHud.transform);
+        pTutorialHud.label = pTutorialHud.dialog.AddComponent<UILabel>();
+        pTutorialHud.dialog.SetActive(false);
 
         GameObject pCamera = new GameObject("GameplayCamera", typeof(Camera));
         GameplayCamera pGameplayCamera = pCamera.AddComponent<GameplayCamera>();

@@ -5,12 +5,14 @@ public static class GameUtility
 {
 	/// <summary>
 	/// The menu's play: prepares a new run of the game in the loaded scene and starts it. A run
-	/// that ends on a tutorial platform comes back here to play again.
+	/// that ends on a tutorial platform comes back here to play again. A player marked for the
+	/// tutorial plays it until it is completed.
 	/// </summary>
 	public static void LoadGame()
 	{
-		GameCycle.PreloadGame(GameMode.Normal);
-		GameCycle.InitGame(GameMode.Normal);
+		GameMode eMode = Tutorial.GetRunMode();
+		GameCycle.PreloadGame(eMode);
+		GameCycle.InitGame(eMode);
 	}
 
 	/// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Solmevio.Spawnpool;
 
 /// <summary>
 /// Keeps the platforms of the run in x order. The platform the player has left behind is the one
@@ -80,5 +81,29 @@ public static class PlatformManager
 		pFirst.transform.position = pLast.transform.position + new Vector3(pLast.m_Length, 0f, 0f);
 		pFirst.gameObject.SetActive(false);
 		pFirst.gameObject.SetActive(true);
+		SpawnPickups(pFirst);
+	}
+
+	/// <summary>
+	/// A platform brought up gets the pickup the power-ups controller names when one is due (from
+	/// the scene's pool of that name), and the giver's boots once it lies past the giver's distance.
+	/// </summary>
+	private static void SpawnPickups(PlatformPosition pPlatform)
+	{
+		PowerUpsController pPowerUps = GameManager.Player.PowerUpsController;
+		if (GameManager.GameJudge == null || pPowerUps == null)
+			return;
+
+		Vector3 vPosition = pPlatform.transform.position + new Vector3(pPlatform.m_Length * 0.5f, 1f, 0f);
+		if (pPowerUps.ShouldSpawnPowerup(vPosition))
+		{
+			SpawnPool pPool = PoolManager.GetInstance().GetPool<SpawnPool>(pPowerUps.GetSpawnPowerupName(vPosition));
+			if (pPool != null)
+				Spawner.Spawn((GameObject)pPool.GetPrefab(), vPosition, Quaternion.identity, GameManager.Storage);
+		}
+
+		float fDistance;
+		if (Object.FindObjectOfType<PowerUpsGiver>() != null && PowerUpsGiver.CanGivePowerUp(out fDistance) && GameManager.GameJudge.DistanceFrom(vPosition) >= fDistance)
+			PowerUpsGiver.GivePowerUp(vPosition);
 	}
 }

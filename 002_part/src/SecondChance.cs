@@ -84,6 +84,9 @@ public class SecondChance : PowerUpBehaviour {
 			var startStep = "GetStartTutorial_LifePart";
 			var freeStep = "GetStartTutorial_FreeLife";
 			if(Profile.IsTutorialCompleted(startStep) == false){
+				// Once the step is completed the offer comes again, on the free-life step (unless this
+				// run's object is gone by then).
+				RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnTutorialCompleted, (pEvent) => { if (this != null) ShowPowerupOption(iLives); }, 1);
 				RenrenorTriggerManager.TriggerEvent(GAME_TRIGGER.OnTutorialPlatformTrigger, startStep);
 				
 				// The first tutorial step replaces the picker and game over entirely.

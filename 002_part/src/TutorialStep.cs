@@ -28,8 +28,9 @@ public abstract class TutorialStep : MonoBehaviour
 	{
 		if (isTheLast)
 		{
-			// Only the last step returns the game to normal mode.
+			// Only the last step returns the game to normal mode and completes the tutorial.
 			GameCycle.ChangeGameMode(GameMode.Normal);
+			Solmevio.Trigger.RenrenorTriggerManager.TriggerEvent(GAME_TRIGGER.OnTutorialCompleted, Tutorial.Name);
 		}
 		tutorialHud.CloseDialog();
 	}

@@ -1,7 +1,11 @@
 using UnityEngine;
+using Solmevio.Localization;
+using Solmevio.Trigger;
 
 /// <summary>
-/// Tutorial HUD: shows one dialog with a step's text and hides it when the step ends.
+/// Tutorial HUD: shows one dialog with a step's text and hides it when the step ends. A get-start
+/// step raised as OnTutorialPlatformTrigger shows its text from the language table, and closing it
+/// completes the step (OnTutorialCompleted).
 /// </summary>
 public class UITutorialManager : MonoBehaviour
 {
@@ -11,7 +15,29 @@ public class UITutorialManager : MonoBehaviour
 	string m_sText;
 	public string Text { get { return m_sText; } }
 
+	string m_sGetStartStep;
+
 	public bool IsOpen { get { return dialog != null && dialog.activeSelf; } }
+
+	void Awake()
+	{
+		RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnTutorialPlatformTrigger, OnTutorialPlatformTrigger);
+	}
+
+	void OnDestroy()
+	{
+		RenrenorTriggerManager.RemoveEvent(this);
+	}
+
+	void OnTutorialPlatformTrigger(RenrenorTriggerEvent pEvent)
+	{
+		string sStep = pEvent.GetParam<string>(0);
+		if (TutorialHelper.IsGetStartTutorial(sStep) && !Profile.IsTutorialCompleted(sStep) && sStep != m_sGetStartStep)
+		{
+			OpenDialog(Lokaki.GetText(sStep));
+			m_sGetStartStep = sStep;
+		}
+	}
 
 	public void OpenDialog(string text)
 	{
@@ -24,5 +50,10 @@ public class UITutorialManager : MonoBehaviour
 	public void CloseDialog()
 	{
 		dialog.SetActive(false);
+
+		string sStep = m_sGetStartStep;
+		m_sGetStartStep = null;
+		if (sStep != null)
+			RenrenorTriggerManager.TriggerEvent(GAME_TRIGGER.OnTutorialCompleted, sStep);
 	}
 }
