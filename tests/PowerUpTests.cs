@@ -15,13 +15,13 @@ public class PowerUpTests
 {
 	const float DT = GameplayScene.DT;
 
-	static PowerupDataManager.PowerupItem Item(PowerUpName eName)
+	internal static PowerupDataManager.PowerupItem Item(PowerUpName eName)
 	{
 		return PowerupDataManager.Instance.GetPowerupByName(eName);
 	}
 
 	/// <summary>The picker as the game scene holds it: a tile pool and the tiles' container.</summary>
-	static ConsumablePowerPopup Picker()
+	internal static ConsumablePowerPopup Picker()
 	{
 		GameObject pGo = new GameObject("ConsumablePowerPopup", typeof(UIPanel));
 		ConsumablePowerPopup pPopup = pGo.AddComponent<ConsumablePowerPopup>();
@@ -39,7 +39,7 @@ public class PowerUpTests
 		return pPopup;
 	}
 
-	static void Segment(string sTags)
+	internal static void Segment(string sTags)
 	{
 		PlayerPrefs.SetString(RenrenorGameWebServiceBase.PREFS_SEGMENT_KEY, sTags);
 	}
@@ -266,6 +266,30 @@ public class PowerUpTests
 		Assert.True(Profile.BootsCollected);
 		Assert.True(pGiver.boots.cameraZoom.enabled);
 		Assert.Equal("Foot", pGiver.boots.cameraZoom.focus.name);
+		Segment("");
+	}
+
+	[Fact]
+	public void PlatformBroughtUp_SpawnsTheNamedPickup_TouchCollectsIt()
+	{
+		Segment("NewbiePlayer");
+		RunnerPlayer pPlayer = GameplayScene.Build(true, 0f, 100f, 100f, 100f);
+		GameObject pPrefab = new GameObject("DashPickup", typeof(BoxCollider));
+		pPrefab.AddComponent<PowerupPickup>().powerUpName = PowerUpName.Dash;
+		pPrefab.SetActive(false);
+		SpawnPool pPool = new GameObject("DashPool").AddComponent<SpawnPool>();
+		pPool.m_sPoolName = "Dash";
+		pPool.m_pPrefab = pPrefab;
+		Item(PowerUpName.Dash).pItemSave.Quantity = 1;
+		GameplayScene.Play();
+
+		Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<PowerupPickup>() != null, 3000, DT));
+		PowerupPickup pPickup = Object.FindObjectOfType<PowerupPickup>();
+		Assert.Equal(250f, pPickup.transform.position.x);
+		pPlayer.gameObject.tag = "Player";
+		pPickup.SendMessage("OnTriggerEnter", pPlayer.CapsCollider);
+		Assert.True(pPlayer.PowerUpsController.GetPowerup(PowerUpName.Dash).IsEnabled);
+		Assert.False(pPickup.gameObject.activeSelf);
 		Segment("");
 	}
 

@@ -1,3 +1,4 @@
+using Solmevio.Localization;
 using UnityEngine;
 using Xunit;
 
@@ -5,6 +6,85 @@ using Xunit;
 public class TutorialTests
 {
 	const float DT = 0.02f;
+
+	/// <summary>The tutorial HUD with its dialog closed, as the game scene holds it.</summary>
+	static UITutorialManager Hud()
+	{
+		UITutorialManager pHud = new GameObject("hud").AddComponent<UITutorialManager>();
+		pHud.dialog = new GameObject("dialog");
+		pHud.label = new GameObject("label").AddComponent<UILabel>();
+		pHud.dialog.SetActive(false);
+		return pHud;
+	}
+
+	/// <summary>A new player's data: profile with no tutorial done, and the manager that records them.</summary>
+	static void NewPlayer()
+	{
+		new GameObject("PlayerData", typeof(Solmevio.FileSystem.RenrenorFileSystem), typeof(Profile), typeof(Wallet), typeof(ResourceLogManager), typeof(DeviceDataManager));
+		Profile.Instance.load = true;
+		Profile.Instance.Load();
+		Profile.ResetAllTutorial();
+		PlayerDataManager.GetInstance();
+	}
+
+	[Fact]
+	public void FirstDeath_ShowsTheLifeStepThenTheFreeLifeOffer_EachRecordedWhenClosed()
+	{
+		PowerUpTests.Segment("NewbiePlayer");
+		RunnerPlayer pPlayer = GameplayScene.Build(false, 0f, 400f);
+		NewPlayer();
+		ConsumablePowerPopup pPicker = PowerUpTests.Picker();
+		UITutorialManager pHud = Hud();
+		PowerUpTests.Item(PowerUpName.SecondChance).pItemSave.Quantity = 0;
+		GameplayScene.Play();
+
+		pPlayer.Health.Damage();
+		Assert.True(pHud.IsOpen);
+		Assert.Equal(Lokaki.GetText("GetStartTutorial_LifePart"), pHud.Text);
+		Assert.NotEmpty(pHud.Text);
+		EngineHost.RunFrames(300, DT);
+		Assert.False(pPicker.IsOpen());
+		Assert.False(UIPopupManager.IsOpen<ResultsNormalPopup>());
+
+		pHud.CloseDialog();
+		Assert.True(Profile.IsTutorialCompleted("GetStartTutorial_LifePart"));
+		Assert.Equal(Lokaki.GetText("GetStartTutorial_FreeLife"), pHud.Text);
+		Assert.True(pHud.IsOpen);
+		pHud.CloseDialog();
+		Assert.True(Profile.IsTutorialCompleted("GetStartTutorial_FreeLife"));
+		EngineHost.RunFrames(2, DT);
+		pPicker.GetPowerupItemByType(PowerUpName.SecondChance).SendMessage("OnClick");
+		EngineHost.RunFrames(10, DT);
+		Assert.False(pPlayer.Health.Dead);
+		Assert.Equal(0, PowerUpTests.Item(PowerUpName.SecondChance).Quantity);
+		PowerUpTests.Segment("");
+	}
+
+	[Fact]
+	public void PlayerMarkedForTheTutorial_PlaysItOnce_TheLastStepCompletesIt()
+	{
+		PowerUpTests.Segment("GameplayTutorial");
+		RunnerPlayer pPlayer = GameplayScene.Build(false, 0f, 400f);
+		NewPlayer();
+		UITutorialManager pHud = Hud();
+		TutorialIntervalStep pStep = GameplayScene.Make<TutorialIntervalStep>("Step", s => { s.tutorialHud = pHud; s.text = "Jump!"; s.interval = 0.5f; s.isTheLast = true; });
+		GameplayScene.Play();
+		Assert.Equal(GameMode.Tutorial, GameCycle.Mode);
+
+		pPlayer.gameObject.tag = "Player";
+		pStep.SendMessage("OnTriggerEnter", pPlayer.CapsCollider);
+		Assert.Equal("Jump!", pHud.Text);
+		Assert.True(pHud.IsOpen);
+		EngineHost.RunFrames(30, DT);
+		Assert.False(pHud.IsOpen);
+		Assert.Equal(GameMode.Normal, GameCycle.Mode);
+		Assert.True(Profile.IsTutorialCompleted(GameDataReaderUtility.GetTutorial("Gameplay")[0].m_sName));
+		Assert.True(UIWindowManager.IsOpen<GameplayHUDWindow>());
+
+		GameUtility.LoadGame();
+		Assert.Equal(GameMode.Normal, GameCycle.Mode);
+		PowerUpTests.Segment("");
+	}
 
 	[Fact]
 	public void StepsOpenAndCloseTheirDialogAndTheLastEndsTheTutorial()
@@ -14,10 +94,7 @@ public class TutorialTests
 		GameCycle.ChangeGameMode(GameMode.Tutorial);
 		Assert.True(Tutorial.IsRunning());
 
-		UITutorialManager pHud = new GameObject("hud").AddComponent<UITutorialManager>();
-		pHud.dialog = new GameObject("dialog");
-		pHud.label = new GameObject("label").AddComponent<UILabel>();
-		pHud.dialog.SetActive(false);
+		UITutorialManager pHud = Hud();
 
 		GameObject pPlayer = new GameObject("player");
 		pPlayer.tag = "Player";
