@@ -322,7 +322,6 @@ public static class Program
             Type pType = eName == PowerUpName.SecondChance ? typeof(SecondChance) : eName == PowerUpName.SuperStart ? typeof(SuperStart) : eName == PowerUpName.Dash ? typeof(Dash) : typeof(ChargedPowerUp);
             PowerUpBehaviour pBehaviour = (PowerUpBehaviour)pPowerUp.AddComponent(pType);
             pBehaviour.powerUpName = eName;
-            pBehaviour.m_SoundFxName = eName == PowerUpName.Invulnerability ? "invincibility" : null;
         }
         pPowerUps.CollectGOReferences();
         pBody.AddComponent<Animator>();

@@ -48,6 +48,7 @@ public static class GameplayScene
 
 		GameObject pGo = new GameObject("Player");
 		pGo.SetActive(false);
+		pGo.tag = "Player";
 		pGo.transform.position = new Vector3(1f, 1f, 0f);
 		pGo.AddComponent<Rigidbody>();
 		pGo.AddComponent<CapsuleCollider>();
@@ -101,7 +102,6 @@ public static class GameplayScene
 			System.Type pType = eName == PowerUpName.SecondChance ? typeof(SecondChance) : eName == PowerUpName.SuperStart ? typeof(SuperStart) : eName == PowerUpName.Dash ? typeof(Dash) : typeof(ChargedPowerUp);
 			PowerUpBehaviour pPowerUp = (PowerUpBehaviour)pGo.AddComponent(pType);
 			pPowerUp.powerUpName = eName;
-			pPowerUp.m_SoundFxName = eName == PowerUpName.Invulnerability ? "invincibility" : null;
 		}
 		pController.CollectGOReferences();
 

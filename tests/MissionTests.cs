@@ -51,4 +51,29 @@ public class MissionTests
 			MissionManager.OnMissionCompleted -= dOnCompleted;
 		}
 	}
+
+	[Fact]
+	public void EdgeJumpAndBatteryAreRaisedInTheRun()
+	{
+		PlayerPrefs.SetString(Solmevio.Web.RenrenorGameWebServiceBase.PREFS_SEGMENT_KEY, "NewbiePlayer");
+		RunnerPlayer pPlayer = GameplayScene.Build(true, 0f, 30f, 40f, 100f);
+		MissionManager.Instance.Clear();
+		LivingOnTheEdge pEdge = GameplayScene.Make<LivingOnTheEdge>("LivingOnTheEdge", m => m.edgeJumps = 2);
+		GameObject pObstacle = new GameObject("Obstacle");
+		pObstacle.layer = 12;
+		pObstacle.transform.position = new Vector3(15f, 0.5f, 0f);
+		pObstacle.AddComponent<BoxCollider>();
+		GameObject pSparks = new GameObject("Sparks", typeof(ParticleSystem));
+		BatteryFX pBattery = GameplayScene.Make<BatteryFX>("Battery", b => { b.gameObject.AddComponent<Battery>(); b.collectedParticles = pSparks; });
+		GameplayScene.Play();
+
+		// The jump over the obstacle is no edge jump; the one at the gap is.
+		EngineHost.RunUntil(() => pPlayer.Transform.position.x > 35f, 600, GameplayScene.DT);
+		Assert.Equal(0.5f, pEdge.Percentage);
+		GameplayScene.Played();
+		pBattery.SendMessage("OnTriggerEnter", pPlayer.CapsCollider);
+		Assert.Equal(new[] { "battery" }, GameplayScene.Played());
+		Assert.Equal(2, Object.FindObjectsOfType<ParticleSystem>().Length);
+		PlayerPrefs.SetString(Solmevio.Web.RenrenorGameWebServiceBase.PREFS_SEGMENT_KEY, "");
+	}
 }

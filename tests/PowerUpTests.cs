@@ -20,18 +20,24 @@ public class PowerUpTests
 		return PowerupDataManager.Instance.GetPowerupByName(eName);
 	}
 
-	/// <summary>The picker as the game scene holds it: a tile pool and the tiles' container.</summary>
+	/// <summary>
+	/// The picker as the game scene holds it: a tile pool and the tiles' container; each tile slides
+	/// in with its own tween, which waits to be played.
+	/// </summary>
 	static ConsumablePowerPopup Picker()
 	{
 		GameObject pGo = new GameObject("ConsumablePowerPopup", typeof(UIPanel));
 		ConsumablePowerPopup pPopup = pGo.AddComponent<ConsumablePowerPopup>();
-		GameObject pTile = new GameObject("Tile", typeof(UIWidget), typeof(UIViewPowerupItem));
+		GameObject pTile = new GameObject("Tile", typeof(UIWidget), typeof(UIViewPowerupItem), typeof(TweenPosition));
+		pTile.GetComponent<TweenPosition>().enabled = false;
+		pTile.GetComponent<TweenPosition>().duration = 0.1f;
 		pTile.SetActive(false);
 		SpawnPool pPool = new GameObject("Pool").AddComponent<SpawnPool>();
 		pPool.m_pPrefab = pTile;
 		GameObject pContainer = new GameObject("Container", typeof(UIRenrenorContainer));
 		pContainer.transform.SetParent(pGo.transform);
 		pContainer.GetComponent<UIRenrenorContainer>().m_AlignSettings = new AlignSetting();
+		pContainer.GetComponent<UIRenrenorContainer>().m_AlignSettings.alignX.enabled = true;
 		BindingFlags eFlags = BindingFlags.Instance | BindingFlags.NonPublic;
 		typeof(ConsumablePowerPopup).GetField("m_poolPowerups", eFlags).SetValue(pPopup, pPool);
 		typeof(ConsumablePowerPopup).GetField("m_pContainerPowerup", eFlags).SetValue(pPopup, pContainer.GetComponent<UIRenrenorContainer>());
@@ -58,7 +64,7 @@ public class PowerUpTests
 		GameplayScene.Played();
 
 		pPicker.GetPowerupItemByType(PowerUpName.Invulnerability).SendMessage("OnClick");
-		EngineHost.RunFrames(5, DT);
+		EngineHost.RunFrames(30, DT);
 		PowerUpBehaviour pInvulnerable = pPlayer.PowerUpsController.GetPowerup(PowerUpName.Invulnerability);
 		Assert.True(pInvulnerable.IsEnabled);
 		Assert.Equal(0, Item(PowerUpName.Invulnerability).Quantity);
@@ -145,8 +151,12 @@ public class PowerUpTests
 		PowerupDataManager.PowerupItem[] vItems = PowerupDataManager.Instance.GetGameplayPowerups();
 		GameUtility.OpenSelectPowerup(vItems, lChosen.Add, 3f);
 		EngineHost.RunFrames(2, DT);
-		Assert.Equal(vItems.Length, pPicker.GetComponentsInChildren<UIViewPowerupItem>().Length);
-		EngineHost.RunFrames(240, DT);
+		UIViewPowerupItem[] vTiles = pPicker.GetComponentsInChildren<UIViewPowerupItem>();
+		Assert.Equal(vItems.Length, vTiles.Length);
+		// The tiles slide in and stay where the container laid them out.
+		EngineHost.RunFrames(60, DT);
+		Assert.Equal(vItems.Length, System.Linq.Enumerable.Count(System.Linq.Enumerable.Distinct(System.Array.ConvertAll(vTiles, t => t.transform.localPosition.x))));
+		EngineHost.RunFrames(180, DT);
 		RenrenorTriggerManager.RemoveEvent(GAME_TRIGGER.OnConsumableCountDown, dTick);
 		Assert.Equal(new[] { 3, 2, 1, 0 }, lTicks);
 		Assert.False(pPicker.IsOpen());
@@ -266,6 +276,69 @@ public class PowerUpTests
 		Assert.True(Profile.BootsCollected);
 		Assert.True(pGiver.boots.cameraZoom.enabled);
 		Assert.Equal("Foot", pGiver.boots.cameraZoom.focus.name);
+		Segment("");
+	}
+
+	[Fact]
+	public void Timed_PowerUpTurnsOffWhenItsTimeRunsOut_ItsBarFollowing()
+	{
+		Segment("NewbiePlayer");
+		RunnerPlayer pPlayer = GameplayScene.Build(false, 0f, 400f);
+		GameplayHUDWindow pHud = UIWindowManager.GetWindow<GameplayHUDWindow>(true);
+		pHud.energy = new GameObject("energy").AddComponent<GameplayHUDWindow.PowerBar>();
+		PowerUpBehaviour pDash = pPlayer.PowerUpsController.GetPowerup(PowerUpName.Dash);
+		pDash.m_UsesEnergyBar = true;
+		Item(PowerUpName.Dash).pItemSave.Quantity = 1;
+		List<PowerUpName> lFinished = new List<PowerUpName>();
+		pPlayer.PowerUpsController.OnFinishUsePowerup += r => lFinished.Add(r.m_PowerUpName);
+		GameplayScene.Play();
+
+		pPlayer.PowerUpsController.OnPowerupCollected(PowerUpName.Dash);
+		EngineHost.RunFrames(90, DT);
+		Assert.True(pDash.IsEnabled);
+		Assert.InRange(pHud.energy.Value, 0.45f, 0.55f);
+		EngineHost.RunFrames(100, DT);
+		Assert.False(pDash.IsEnabled);
+		Assert.Equal(new[] { PowerUpName.Dash }, lFinished);
+		Assert.Equal(0f, pHud.energy.Value);
+		Assert.False(pHud.energy.gameObject.activeSelf);
+		Segment("");
+	}
+
+	[Fact]
+	public void Protected_HitBreaksTheObstacle_ByTheBootsOnceCollected_UnprotectedHurts()
+	{
+		Segment("NewbiePlayer");
+		RunnerPlayer pPlayer = GameplayScene.Build(false, 0f, 400f);
+		new GameObject("PlayerData", typeof(Solmevio.FileSystem.RenrenorFileSystem), typeof(Profile));
+		Profile.BootsCollected = false;
+		MissionManager.Instance.Clear();
+		BreakingBad pBreaker = GameplayScene.Make<BreakingBad>("BreakingBad", m => m.obstaclesBroken = 1);
+		ItalianPlumber pPlumber = GameplayScene.Make<ItalianPlumber>("ItalianPlumber", m => m.obstaclesBroken = 1);
+		GameObject pPieces = new GameObject("Pieces", typeof(ParticleSystem));
+		ObstacleFX[] vObstacles = new ObstacleFX[3];
+		for (int i = 0; i < vObstacles.Length; i++)
+			vObstacles[i] = GameplayScene.Make<ObstacleFX>("Obstacle", o => { o.gameObject.AddComponent<ObstacleBehaviour>(); o.brokenParticles = pPieces; o.transform.position = new Vector3(50f, 0.5f, 0f); });
+		GameplayScene.Play();
+		GameplayScene.Played();
+
+		pPlayer.PowerUpsController.UseCheatedPowerup(PowerUpName.Invulnerability, 1f, 1f);
+		vObstacles[0].SendMessage("OnTriggerEnter", pPlayer.CapsCollider);
+		Assert.False(pPlayer.Health.Dead);
+		Assert.Equal(1, GameManager.Obstacles);
+		Assert.Equal(2, Object.FindObjectsOfType<ParticleSystem>().Length);
+		Assert.True(pBreaker.Completed);
+		Assert.Contains("obstacle", GameplayScene.Played());
+
+		GameManager.BootsCollected();
+		vObstacles[1].SendMessage("OnTriggerEnter", pPlayer.CapsCollider);
+		Assert.True(pPlumber.Completed);
+		Assert.Contains("smash", GameplayScene.Played());
+
+		EngineHost.RunFrames(70, DT);
+		vObstacles[2].SendMessage("OnTriggerEnter", pPlayer.CapsCollider);
+		Assert.True(pPlayer.Health.Dead);
+		Profile.BootsCollected = false;
 		Segment("");
 	}
 

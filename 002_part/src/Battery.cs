@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Battery pickup: announces its collection when the player touches it.
+/// Battery pickup: announces its collection, to its effect and to the run, when the player touches
+/// it.
 /// </summary>
 public class Battery : MonoBehaviour
 {
@@ -13,5 +14,6 @@ public class Battery : MonoBehaviour
 		if (!other.CompareTag("Player")) return;
 
 		if (OnBatteryCollected != null) OnBatteryCollected();
+		GameManager.BatteryCollected();
 	}
 }

@@ -182,14 +182,14 @@ public class ConsumablePowerPopup : GameBasePopup
 
 						float fTweenDelay = i * m_fAnimInterval;
 
-						TweenAlpha pTweenAlpha = pItemView.GetComponentInChildren<TweenAlpha>();
+						TweenAlpha pTweenAlpha = pItemView.GetComponentInChildren<TweenAlpha>(true);
 						if(pTweenAlpha != null)
 						{
 							pTweenAlpha.delay = fTweenDelay;
 							m_lTweenAlpha.Add(pTweenAlpha);
 						}
 
-						TweenPosition pTweenPosition = pItemView.GetComponentInChildren<TweenPosition>();
+						TweenPosition pTweenPosition = pItemView.GetComponentInChildren<TweenPosition>(true);
 						if(pTweenPosition != null)
 						{
 							pTweenPosition.delay = fTweenDelay;

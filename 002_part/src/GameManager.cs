@@ -108,6 +108,11 @@ public static class GameManager
 			OnPlayerGrounded();
 	}
 
+	/// <summary>
+	/// How near the end of its platform a jump from the ground must start to be an edge jump.
+	/// </summary>
+	public const float EDGE_JUMP_DISTANCE = 1f;
+
 	public static void PlayerJump(bool bGrounded, Vector3 vPosition, int iJumpIndex)
 	{
 		if (OnPlayerJump != null)
@@ -115,6 +120,19 @@ public static class GameManager
 
 		if (!bGrounded && OnDoubleJump != null)
 			OnDoubleJump();
+
+		if (bGrounded && OnEdgeJump != null && IsAtPlatformEnd(vPosition))
+			OnEdgeJump();
+	}
+
+	/// <summary>
+	/// True when the position is within EDGE_JUMP_DISTANCE of the end of the platform the player is
+	/// on (or was last on).
+	/// </summary>
+	private static bool IsAtPlatformEnd(Vector3 vPosition)
+	{
+		PlatformPosition pPlatform = Player.CurrentPlatform;
+		return pPlatform != null && Mathf.Abs(pPlatform.transform.position.x + pPlatform.m_Length - vPosition.x) <= EDGE_JUMP_DISTANCE;
 	}
 
 	/// <summary>
@@ -163,11 +181,19 @@ public static class GameManager
 			OnObstacleEvaded();
 	}
 
-	public static void ObstacleBroken()
+	/// <summary>
+	/// An obstacle broken by a protected player; with the boots on it counts as broken by them.
+	/// </summary>
+	public static void ObstacleBroken(bool bByBoots = false)
 	{
 		AddObstacle();
 
-		if (OnObstacleBroken != null)
+		if (bByBoots)
+		{
+			if (OnObstacleBrokenByBoots != null)
+				OnObstacleBrokenByBoots();
+		}
+		else if (OnObstacleBroken != null)
 			OnObstacleBroken();
 	}
 
@@ -178,6 +204,12 @@ public static class GameManager
 		GameModeJudge pJudge = GameCycle.IsSpecialMode ? LastSpecialGameJudge : GameJudge;
 		if (pJudge != null)
 			pJudge.AddObstacle();
+	}
+
+	public static void BatteryCollected()
+	{
+		if (OnBatteryCollected != null)
+			OnBatteryCollected();
 	}
 
 	public static void SoftCurrencyCollected(int iAmount)

@@ -2,8 +2,9 @@ using UnityEngine;
 using Solmevio.Trigger;
 
 /// <summary>
-/// An obstacle on a platform. Touching it hurts the player; passing it untouched counts as an
-/// obstacle evaded. Becoming visible is announced for the tutorial hints.
+/// An obstacle on a platform. Touching it hurts the player, unless Invulnerability or Dash is on:
+/// then the obstacle breaks (by the boots once they are collected). Passing it untouched counts as
+/// an obstacle evaded. Becoming visible is announced for the tutorial hints.
 /// </summary>
 public class ObstacleBehaviour : MonoBehaviour
 {
@@ -49,6 +50,14 @@ public class ObstacleBehaviour : MonoBehaviour
 			return;
 
 		m_bPassed = true;
-		pPlayer.Health.Damage();
+		PowerUpsController pPowerUps = pPlayer.PowerUpsController;
+		if (!pPowerUps.GetPowerup(PowerUpName.Invulnerability).IsEnabled && !pPowerUps.GetPowerup(PowerUpName.Dash).IsEnabled)
+		{
+			pPlayer.Health.Damage();
+			return;
+		}
+
+		GameManager.ObstacleBroken(Profile.BootsCollected);
+		SendMessage("OnObstacleBroken", null, SendMessageOptions.DontRequireReceiver);
 	}
 }

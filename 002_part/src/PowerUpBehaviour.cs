@@ -20,6 +20,8 @@ public abstract class PowerUpBehaviour : MonoBehaviour {
 	float m_fPowerupTime;
 	public float PowerupTime { get { return m_fPowerupTime; } }
 
+	float m_fTimeLeft;
+
 	public bool m_UsesEnergyBar = false;
 
 	[Header ("Sounds")]
@@ -98,6 +100,21 @@ public abstract class PowerUpBehaviour : MonoBehaviour {
 
 	}
 
+	/// <summary>
+	/// A power-up with a time counts it down while on, its energy bar following, and turns off
+	/// when it has run out; one with no time stays on until something else turns it off.
+	/// </summary>
+	protected virtual void Update(){
+		if (m_fPowerupTime <= 0f) {
+			return;
+		}
+		m_fTimeLeft -= Time.deltaTime;
+		UpdatePowerBarHUD(Mathf.Max(0f, m_fTimeLeft) / m_fPowerupTime);
+		if (m_fTimeLeft <= 0f) {
+			Deactivate();
+		}
+	}
+
 	protected virtual void OnDestroy(){
 
 		GameCycle.OnGameInit -= OnGameInit;
@@ -164,6 +181,7 @@ public abstract class PowerUpBehaviour : MonoBehaviour {
 	public virtual void Activate(float fValue, float fTime, Action<PowerUpBehaviour> pOnFinishEvt = null){
 		m_fPowerupValue = fValue; 
 		m_fPowerupTime = fTime;
+		m_fTimeLeft = fTime;
 		m_pOnFinishEvt = pOnFinishEvt;
 		CachedGameObject.SetActive(true);
 
