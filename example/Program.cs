@@ -189,8 +189,12 @@ public static class Program
 
         RunnerPlayer pPlayer = GameManager.Player;
         pPlayer.PowerUpsController.OnStartPowerup += (pReference) => Console.WriteLine("[Example] Power-up on: " + pReference.m_PowerUpName + " at " + GameManager.Distance + " m");
+        pPlayer.PowerUpsController.OnFinishUsePowerup += (pReference) => Console.WriteLine("[Example] Power-up off: " + pReference.m_PowerUpName + " at " + GameManager.Distance + " m");
+        Battery pBattery = UnityEngine.Object.FindObjectOfType<Battery>();
         Action<Mission> dMission = (pMission) => Console.WriteLine("[Example] Mission completed: " + pMission.name);
         MissionManager.OnMissionCompleted += dMission;
+        Action dBroken = () => Console.WriteLine("[Example] The protected player breaks the obstacle; lives " + pPlayer.Health.Lives);
+        GameManager.OnObstacleBroken += dBroken;
         List<string> lSounds = new List<string>();
         bool bPicked = false;
         HashSet<ObstacleBehaviour> lTouched = new HashSet<ObstacleBehaviour>();
@@ -206,6 +210,12 @@ public static class Program
                     pObstacle.SendMessage("OnTriggerEnter", pPlayer.CapsCollider);
                 }
             }
+            if (pBattery != null && pBattery.GetComponent<Collider>().bounds.Intersects(pPlayer.CapsCollider.bounds))
+            {
+                Console.WriteLine("[Example] Player collects the battery at " + GameManager.Distance + " m");
+                pBattery.SendMessage("OnTriggerEnter", pPlayer.CapsCollider);
+                pBattery = null;
+            }
             if (LevelManager.Instance.CurrentLevelIdx != iLastLevel)
             {
                 iLastLevel = LevelManager.Instance.CurrentLevelIdx;
@@ -219,9 +229,9 @@ public static class Program
                 }
                 pSource.m_pLastOneShot = null;
             }
-            // The player's tap on the picker: the first power-up it offers.
+            // The player's tap on the picker: the Invulnerability it offers.
             ConsumablePowerPopup pPicker = UIPopupManager.GetPopup<ConsumablePowerPopup>(false);
-            UIViewPowerupItem pTile = pPicker != null && pPicker.IsOpen() ? pPicker.GetComponentInChildren<UIViewPowerupItem>() : null;
+            UIViewPowerupItem pTile = pPicker != null && pPicker.IsOpen() ? pPicker.GetPowerupItemByType(PowerUpName.Invulnerability) : null;
             if (!bPicked && pTile != null && pTile.ActionEnabled)
             {
                 bPicked = true;
@@ -237,6 +247,7 @@ public static class Program
         }, 6000, FRAME_TIME);
         lSounds.Remove("second chance");
         MissionManager.OnMissionCompleted -= dMission;
+        GameManager.OnObstacleBroken -= dBroken;
         Console.WriteLine("[Example] Sounds played: " + string.Join(", ", lSounds));
 
         if (!bResults)
@@ -251,7 +262,7 @@ public static class Program
 
     /// <summary>
     /// The game scene: the game cycle and its managers, the camera, a level of platforms (layer 11)
-    /// with a gap, low obstacles (layer 12) and a wall, the music, and the player with its motors and
+    /// with a gap, low obstacles (layer 12) and walls, the music, and the player with its motors and
     /// the bot at the controls.
     /// </summary>
     public static void BuildGameScene()
@@ -273,10 +284,10 @@ public static class Program
             pPosition.queryBoardTransformsList.Add(pPlatform.transform);
             pPlatform.SetActive(true);
         }
-        float[] vObstacles = { 25f, 1.2f, 60f, 1.2f, 80f, 1.2f, 120f, 8f };
+        float[] vObstacles = { 25f, 1.2f, 30f, 8f, 60f, 1.2f, 80f, 1.2f, 120f, 8f };
         for (int i = 0; i < vObstacles.Length; i += 2)
         {
-            GameObject pObstacle = new GameObject(vObstacles[i + 1] > 2f ? "Wall" : "Ground_" + i / 2);
+            GameObject pObstacle = new GameObject((vObstacles[i + 1] > 2f ? "Wall_" : "Ground_") + i / 2);
             pObstacle.layer = 12;
             pObstacle.transform.position = new Vector3(vObstacles[i], vObstacles[i + 1] / 2f, 0f);
             pObstacle.AddComponent<BoxCollider>().size = new Vector3(0.5f, vObstacles[i + 1], 1f);
@@ -296,6 +307,7 @@ public static class Program
 
         GameObject pGo = new GameObject("Player");
         pGo.SetActive(false);
+        pGo.tag = "Player";
         pGo.transform.position = new Vector3(1f, 1f, 0f);
         pGo.AddComponent<Rigidbody>();
         pGo.AddComponent<CapsuleCollider>();
@@ -347,13 +359,22 @@ public static class Program
         }
         pFxManager.audioSourcesForLoop = new List<AudioSource> { pFx.AddComponent<AudioSource>() };
         pFxManager.audios = new List<FXManager.AudioInformation>();
-        foreach (string sName in new[] { "jumping", "landing", "falling", "hurt", "dash", "invincibility", "obstacle", "mission", "transition", "click", "closeui", "openui", "countdown" })
+        foreach (string sName in new[] { "jumping", "landing", "falling", "hurt", "dash", "invincibility", "obstacle", "battery", "mission", "transition", "click", "closeui", "openui", "countdown" })
         {
             pFxManager.audios.Add(new FXManager.AudioInformation { name = sName, audioClip = new AudioClip { name = sName } });
         }
         pFx.SetActive(true);
         s_lSoundSources = pFxManager.audioSources;
         new GameObject("NinjaStyle").AddComponent<NinjaStyle>().obstaclesEvaded = 1;
+        new GameObject("BreakingBad").AddComponent<BreakingBad>().obstaclesBroken = 1;
+        new GameObject("LivingOnTheEdge").AddComponent<LivingOnTheEdge>().edgeJumps = 1;
+
+        // A battery pickup over the second platform, with its burst.
+        GameObject pBatteryGo = new GameObject("Battery");
+        pBatteryGo.transform.position = new Vector3(50f, 1f, 0f);
+        pBatteryGo.AddComponent<BoxCollider>().isTrigger = true;
+        pBatteryGo.AddComponent<Battery>();
+        pBatteryGo.AddComponent<BatteryFX>().collectedParticles = new GameObject("BatteryBurst");
 
         // The power-up picker with its tile pool and container (the scene's own references).
         GameObject pPicker = new GameObject("ConsumablePowerPopup", typeof(UIPanel));
