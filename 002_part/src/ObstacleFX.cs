@@ -25,8 +25,8 @@ public class ObstacleFX : MonoBehaviour
   }
 
   /// <summary>
-  /// This spawns the broken particles at the obstacle's position plus an offset. Awake subscribes
-  /// this method to nothing.
+  /// This spawns the broken particles at the obstacle's position plus an offset; the obstacle
+  /// sends it when it breaks.
   /// </summary>
   void OnObstacleBroken()
   {
