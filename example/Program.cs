@@ -191,6 +191,7 @@ public static class Program
         pPlayer.PowerUpsController.OnStartPowerup += (pReference) => Console.WriteLine("[Example] Power-up on: " + pReference.m_PowerUpName + " at " + GameManager.Distance + " m");
         Action<Mission> dMission = (pMission) => Console.WriteLine("[Example] Mission completed: " + pMission.name);
         MissionManager.OnMissionCompleted += dMission;
+        WatchJumpsAndLandings(pPlayer);
         List<string> lSounds = new List<string>();
         bool bPicked = false;
         HashSet<ObstacleBehaviour> lTouched = new HashSet<ObstacleBehaviour>();
@@ -233,6 +234,7 @@ public static class Program
                 lSounds.Add("second chance");
                 Console.WriteLine("[Example] Second-chance offer shown; the player lets it run out");
             }
+            GoAwayAndBack(pPlayer);
             return UIPopupManager.IsOpen<ResultsNormalPopup>();
         }, 6000, FRAME_TIME);
         lSounds.Remove("second chance");
@@ -247,6 +249,34 @@ public static class Program
         ResultsNormalPopup.SummaryData pSummary = UIPopupManager.GetPopup<ResultsNormalPopup>(false).GetSummaryData();
         Console.WriteLine("[Example] Game over after " + GameCycle.Duration.ToString("0.0") + " s: distance " + pSummary.GetDistance() + " m, obstacles " + pSummary.GetObstacles() + ", currency " + pSummary.GetSoftCurrency() + ", new record " + pSummary.IsNewRecord());
         return true;
+    }
+
+    /// <summary>Prints each jump from the ground and each landing with the clip it played.</summary>
+    private static void WatchJumpsAndLandings(RunnerPlayer pPlayer)
+    {
+        PlayerAnimation pAnimation = pPlayer.GetComponentInChildren<PlayerAnimation>();
+        Animator pAnimator = pPlayer.GetComponentInChildren<Animator>();
+        pPlayer.MoveController.OnJump += () => Console.WriteLine("[Example] Jump at x " + pPlayer.Transform.position.x.ToString("0.0"));
+        pPlayer.MovementMotor.OnGrounded += () => Console.WriteLine("[Example] Landing at x " + pPlayer.Transform.position.x.ToString("0.0") + ", clip " + pAnimation.HashToName(pAnimator.m_lTriggers[pAnimator.m_lTriggers.Count - 1]));
+    }
+
+    /// <summary>Frames since the app went to the background in the run, -1 before it went.</summary>
+    private static int s_iFramesAway = -1;
+
+    /// <summary>The player sends the app to the background past 30 m and brings it back 30 frames later.</summary>
+    private static void GoAwayAndBack(RunnerPlayer pPlayer)
+    {
+        if (s_iFramesAway < 0 && pPlayer.Transform.position.x > 30f)
+        {
+            EngineHost.SetApplicationPaused(true);
+            s_iFramesAway = 0;
+            Console.WriteLine("[Example] App to the background at x " + pPlayer.Transform.position.x.ToString("0.0") + ": run paused " + GameCycle.paused);
+        }
+        else if (s_iFramesAway >= 0 && s_iFramesAway < 30 && ++s_iFramesAway == 30)
+        {
+            EngineHost.SetApplicationPaused(false);
+            Console.WriteLine("[Example] App back after 30 frames at x " + pPlayer.Transform.position.x.ToString("0.0") + ": run paused " + GameCycle.paused);
+        }
     }
 
     /// <summary>

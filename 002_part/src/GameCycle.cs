@@ -30,6 +30,11 @@ public class GameCycle : MonoBehaviour
 	private static GameMode m_CurrentMode;
 	private static GameMode m_LastMode;
 
+	/// <summary>
+	/// Set while the run stands paused by the app going to the background.
+	/// </summary>
+	private bool pausedByApplication;
+
 	private float startGameTime;
 	private float lastGameTime;
 
@@ -282,13 +287,23 @@ public class GameCycle : MonoBehaviour
 		// The player's data is saved when the app goes to the background.
 		RenrenorTriggerManager.TriggerEvent(GAME_TRIGGER.OnApplicationPause, pause);
 
-		// Pauses only during play that is not already paused, so the pause event fires once.
-		if (playing)
+		// Going away pauses only during play that is not already paused, so the pause event fires
+		// once; coming back resumes only the run that going away paused.
+		if (pause)
 		{
-			if (!paused)
+			if (playing)
 			{
-				PauseGame();
+				if (!paused)
+				{
+					PauseGame();
+					pausedByApplication = paused;
+				}
 			}
+		}
+		else if (pausedByApplication)
+		{
+			pausedByApplication = false;
+			ResumeGame();
 		}
 	}
 	#endregion

@@ -12,6 +12,8 @@ public class MovementMotor : BaseMotor
 	private float inverseSpeed 	= 0;
 	public float targetSpeed = 0;
 
+	public LayerMask m_GroundMask = 1 << 11;
+
 	// Gliding
 	public event System.Action<bool>	OnGlidingStateChanged;
 	public float 				glideForce 	= 0.5f;
@@ -263,6 +265,52 @@ public class MovementMotor : BaseMotor
 
 	void UpdateGiding()
 	{
+	}
+
+	/// <summary>
+	/// Runs the body along the movement direction at the motor's speed and keeps it on the platform
+	/// under its feet (layer 11), setting IsGrounded.
+	/// </summary>
+	void LateUpdate()
+	{
+		if (Body.isKinematic)
+			return;
+
+		Vector3 vVelocity = Body.velocity;
+		if (Move)
+			vVelocity.x = MovementDirection.x * Speed;
+		Body.velocity = vVelocity;
+
+		// Feet are half the capsule below its centre. A platform top under either side of the
+		// capsule, between where the feet were last frame and where they are now, holds a body
+		// that is not going up; a top above the feet is not stepped onto.
+		float fHalf = col != null ? col.height * 0.5f : 1f;
+		float fReach = Mathf.Max(0f, -vVelocity.y) * Time.deltaTime + 0.05f;
+		Vector3 vSide = new Vector3(col != null ? col.radius : 0f, 0f, 0f);
+		Vector3 vFrom = Body.position + (col != null ? col.center : Vector3.zero) + Vector3.down * (fHalf - fReach);
+		RaycastHit pHit = default(RaycastHit);
+		bool bGround = vVelocity.y <= 0f && (GroundUnder(vFrom + vSide, fReach + 0.05f, out pHit) || GroundUnder(vFrom - vSide, fReach + 0.05f, out pHit));
+
+		// The landing is told while the body still has its fall speed, for the clip that fits it.
+		IsGrounded = bGround;
+		if (bGround)
+		{
+			Vector3 vPos = Body.position;
+			vPos.y += fReach - pHit.distance;
+			Body.position = vPos;
+			vVelocity = Body.velocity;
+			vVelocity.y = Mathf.Max(vVelocity.y, 0f);
+			Body.velocity = vVelocity;
+		}
+	}
+
+	/// <summary>
+	/// A platform top below the point within the reach; as in Unity, a ray starting inside a
+	/// platform does not see it.
+	/// </summary>
+	bool GroundUnder(Vector3 vFrom, float fReach, out RaycastHit pHit)
+	{
+		return Physics.Raycast(vFrom, Vector3.down, out pHit, fReach, m_GroundMask) && pHit.distance > 0f;
 	}
 
 	void OnDestroy()
