@@ -52,6 +52,61 @@ public class MotorTests
 	}
 
 	[Fact]
+	public void Ground_HoldsOnlyWhatIsUnderTheFeet_UnjumpedGapFallsIn()
+	{
+		RunnerPlayer pPlayer = GameplayScene.Build(false, 0f, 40f, 44f, 100f);
+		GameplayScene.Platform("Step", 20f, 10f, 0.9f);
+		GameplayScene.Play();
+		EngineHost.RunUntil(() => pPlayer.Transform.position.x > 25f, 600, DT);
+		Assert.Equal(1f, pPlayer.Transform.position.y, 2);
+		EngineHost.RunUntil(() => pPlayer.Transform.position.x > 46f, 600, DT);
+		Assert.True(pPlayer.Transform.position.y < 0f);
+	}
+
+	[Fact]
+	public void Landing_PlaysLandAfterJump_RollAfterLongFall()
+	{
+		RunnerPlayer pPlayer = GameplayScene.Build(false, 0f, 400f);
+		GameplayScene.Play();
+		Animator pAnimator = pPlayer.GetComponentInChildren<Animator>();
+		EngineHost.RunFrames(30, DT);
+		Input.SetMouseButton(0, true);
+		EngineHost.RunFrames(5, DT);
+		Input.SetMouseButton(0, false);
+		EngineHost.RunUntil(() => pPlayer.MovementMotor.IsGrounded, 120, DT);
+		Assert.Equal(new[] { Animator.StringToHash("Land") }, pAnimator.m_lTriggers);
+
+		pPlayer.Transform.position += new Vector3(0f, 40f, 0f);
+		EngineHost.Step(DT);
+		EngineHost.RunUntil(() => pPlayer.MovementMotor.IsGrounded, 300, DT);
+		Assert.Equal(new[] { Animator.StringToHash("Roll") }, pAnimator.m_lTriggers);
+	}
+
+	[Fact]
+	public void Background_PausesRun_ComingBackResumesIt_OtherPauseStays()
+	{
+		// A player data manager left by an earlier test would save a wallet this scene lacks.
+		PlayerDataManager.ClearInstance();
+		RunnerPlayer pPlayer = GameplayScene.Build(false, 0f, 400f);
+		GameplayScene.Play();
+		GameCycle.PauseGame();
+		EngineHost.SetApplicationPaused(true);
+		EngineHost.SetApplicationPaused(false);
+		Assert.True(GameCycle.paused);
+		GameCycle.ResumeGame();
+
+		EngineHost.SetApplicationPaused(true);
+		float fX = pPlayer.Transform.position.x;
+		EngineHost.RunFrames(30, DT);
+		Assert.True(GameCycle.paused);
+		Assert.Equal(fX, pPlayer.Transform.position.x, 2);
+		EngineHost.SetApplicationPaused(false);
+		EngineHost.RunFrames(30, DT);
+		Assert.False(GameCycle.paused);
+		Assert.True(pPlayer.Transform.position.x > fX + 2f);
+	}
+
+	[Fact]
 	public void Spring_CarriesPlayerToReachPoint_TapCancels_TrampolineBouncesWithPickupForce()
 	{
 		RunnerPlayer pPlayer = GameplayScene.Build(false, 0f, 400f);

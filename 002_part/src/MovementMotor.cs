@@ -289,7 +289,7 @@ public class MovementMotor : BaseMotor
 		Vector3 vSide = new Vector3(col != null ? col.radius : 0f, 0f, 0f);
 		Vector3 vFrom = Body.position + (col != null ? col.center : Vector3.zero) + Vector3.down * (fHalf - fReach);
 		RaycastHit pHit = default(RaycastHit);
-		bool bGround = vVelocity.y <= 0f && (GroundUnder(vFrom + vSide, fReach + 0.05f, out pHit) || GroundUnder(vFrom - vSide, fReach + 0.05f, out pHit));
+		bool bGround = vVelocity.y <= 0f && (Physics.Raycast(vFrom + vSide, Vector3.down, out pHit, fReach + 0.05f, m_GroundMask) || Physics.Raycast(vFrom - vSide, Vector3.down, out pHit, fReach + 0.05f, m_GroundMask));
 
 		// The landing is told while the body still has its fall speed, for the clip that fits it.
 		IsGrounded = bGround;
@@ -302,15 +302,6 @@ public class MovementMotor : BaseMotor
 			vVelocity.y = Mathf.Max(vVelocity.y, 0f);
 			Body.velocity = vVelocity;
 		}
-	}
-
-	/// <summary>
-	/// A platform top below the point within the reach; as in Unity, a ray starting inside a
-	/// platform does not see it.
-	/// </summary>
-	bool GroundUnder(Vector3 vFrom, float fReach, out RaycastHit pHit)
-	{
-		return Physics.Raycast(vFrom, Vector3.down, out pHit, fReach, m_GroundMask) && pHit.distance > 0f;
 	}
 
 	void OnDestroy()

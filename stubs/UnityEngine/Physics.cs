@@ -321,7 +321,10 @@ namespace UnityEngine
             return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, DefaultRaycastLayers);
         }
 
-        /// <summary>The nearest enabled collider on the mask whose world box the ray enters within maxDistance.</summary>
+        /// <summary>
+        /// The nearest enabled collider on the mask whose world box the ray enters within maxDistance;
+        /// as in Unity, a collider that holds the ray's origin is not seen.
+        /// </summary>
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default(RaycastHit);
@@ -329,7 +332,7 @@ namespace UnityEngine
             float fBest = float.PositiveInfinity;
             foreach (Collider c in UnityEngine.Object.FindObjectsOfType<Collider>())
             {
-                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0)
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || c.bounds.Contains(origin))
                 {
                     continue;
                 }
