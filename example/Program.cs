@@ -35,6 +35,11 @@ public static class Program
         Uri pServerList = new Uri(pConfig.DocumentElement["ServerListUrl"].InnerText);
         GameServer.LocalGameServer pServer = new GameServer.LocalGameServer(sSettings, pServerList.Port);
         Console.WriteLine("[Example] Game server stand-in at " + pServer.BaseUrl);
+        // What the server holds for the player: its segment, two notifications and a pending reward.
+        pServer.NewPlayerSegment = new[] { "Ads" };
+        pServer.Notifications.Add(Newtonsoft.Json.Linq.JObject.Parse("{\"id\":1,\"name_English\":\"Welcome\",\"description_English\":\"Hello\",\"action\":\"DoNothing\"}"));
+        pServer.Notifications.Add(Newtonsoft.Json.Linq.JObject.Parse("{\"id\":2,\"name_English\":\"News\",\"description_English\":\"A new level\",\"action\":\"DoNothing\"}"));
+        pServer.Rewards.Add(Newtonsoft.Json.Linq.JObject.Parse("{\"id\":7,\"reward_json\":[{\"type\":\"SHOP_ITEM_CURRENCY\",\"data\":\"HARD_CURRENCY\",\"amount\":3}]}"));
 
         EngineHost.RegisterScene(SCENE_BOOT, BuildBootScene);
         EngineHost.RegisterScene(ScenePreload.SCENE_PRELOAD, BuildPreloaderScene);
@@ -52,6 +57,7 @@ public static class Program
             return 1;
         }
         bool bMainMenu = RunPreloader("First start, empty data folder");
+        PrintServerParts();
         Console.WriteLine("[Example] Web service ready: " + GameWebService.GetInstance().IsReady() + ", server actions: " + string.Join(", ", pServer.Actions));
         if (!bMainMenu || !PlayRun())
         {
@@ -65,6 +71,7 @@ public static class Program
         SceneManager.LoadScene(SCENE_BOOT);
         EngineHost.RunUntil(() => Application.loadedLevelName == ScenePreload.SCENE_PRELOAD, 600, FRAME_TIME);
         bMainMenu &= RunPreloader("Second start, the saved data");
+        PrintServerParts();
         EngineHost.Quit();
         pServer.Dispose();
         return bMainMenu ? 0 : 1;
@@ -89,6 +96,26 @@ public static class Program
             + "; player " + pProfile.PlayerId + ", country " + pProfile.CountryId + ", best run " + pProfile.BestRun
             + "; coins " + Wallet.CurrentSoftCurrency + ", gems " + Wallet.CurrentHardCurrency);
         return s_bMainMenu;
+    }
+
+    /// <summary>
+    /// At the main menu: the player's segment and what it makes eligible, and, once the server has
+    /// answered, what came into the notification and reward centres.
+    /// </summary>
+    public static void PrintServerParts()
+    {
+        GameWebService pService = GameWebService.GetInstance();
+        Console.WriteLine("[Example] Segment: " + pService.GetSegment() + "; settings path " + pService.GetDownloadSettingsUrl()
+            + "; rewarded ad event eligible: " + AdSystemHelper.CanShowEvent("Reward"));
+        Solmevio.NotificationCenter.NotificationManager pNotifications = Solmevio.NotificationCenter.NotificationManager.GetInstance();
+        for (int i = 0; i < 120 && !(pNotifications.HasNotification() && Solmevio.RewardCenter.RewardManager.GetInstance().GetReward(7) != null); i++)
+        {
+            System.Threading.Thread.Sleep(16);
+            EngineHost.Step(FRAME_TIME);
+        }
+        GameRewardData pReward = Solmevio.RewardCenter.RewardManager.GetInstance().GetReward(7) as GameRewardData;
+        Console.WriteLine("[Example] Notification centre: " + pNotifications.GetNotificationAll().Length + " notifications; reward centre: "
+            + (pReward != null ? "reward 7, " + pReward.GetRewardsDisplayString(", ", false) : "no reward 7"));
     }
 
     /// <summary>

@@ -25,7 +25,7 @@ public class GameWebService : RenrenorGameWebServiceBase
 		base.Awake();
 		LoadConfig();
 
-		// Only saving progress may wait for a connection; every other action fails at once when offline.
+		// Offline, these actions fail at once; any other (saving progress) is dropped unsent, with no callback.
 		m_lListOfActionsNotAllowedOffline.AddRange(new string[]
 		{
 			"RequestSettingsChangedDates", "ProcessVerifyAccountSynchronization", "ProcessVerifyPlayerSyncFacebook",
@@ -60,6 +60,14 @@ public class GameWebService : RenrenorGameWebServiceBase
 		{
 			m_pConfig.lDefaultParams["ci"] = pInitializer.GetCi();
 		}
+	}
+
+	/// <summary>
+	/// True while a connection attempt (server list, then its test) is under way.
+	/// </summary>
+	public bool IsConnecting()
+	{
+		return m_bTryingConnect;
 	}
 
 	/// <summary>

@@ -252,6 +252,11 @@ public class PlayerDataManager :  SingletonClass<PlayerDataManager>
                     SaveDataManager.Load(MiniJSON.JsonEncode(nativeResponse.GetHastable("player_data")));
                 }
                 SetPlayerCustomData(nativeResponse.GetString("custom_data"));
+                // The player's segment tags, in the server's list form.
+                if (nativeResponse.ContainsKey("segment"))
+                {
+                    GameWebService.GetInstance().SetSegment(nativeResponse.GetString("segment"));
+                }
                 SavePlayerProgress();
             }
             
@@ -309,7 +314,10 @@ public class PlayerDataManager :  SingletonClass<PlayerDataManager>
 
         GameWebService.GetInstance().CallProcessFacebookFriends(Data.ProfileData.PlayerId, MiniJSON.JsonEncode(available_friends),
             (RenrenorWebRequestData pRequest, RenrenorWebRequestResponse pResponse) => {
-                SingletonClass<PlayerDataManager>.Instance.UpdateLastGetFriendsCounter();
+                if (pResponse.Passed())
+                {
+                    SingletonClass<PlayerDataManager>.Instance.UpdateLastGetFriendsCounter();
+                }
                 if (pCallback != null)
                 {
                     pCallback(pRequest, pResponse);

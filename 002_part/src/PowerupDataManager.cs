@@ -149,7 +149,7 @@ public class PowerupDataManager : SingletonClass<PowerupDataManager>, IPlayerDat
 
         LoadXmlData();
 
-        RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnDataDownloadFinish, OnFileDownloaded, 1);
+        RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnDataDownloadFinish, OnFileDownloaded);
     }
 
     protected void OnFileDownloaded(RenrenorTriggerEvent pEvent)

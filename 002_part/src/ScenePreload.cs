@@ -68,6 +68,13 @@ public class ScenePreload : SingletonComponent<ScenePreload>
         // way to a restart.
         if (Application.loadedLevelName == SCENE_PRELOAD && m_eState != LOADING_STATES.DESTROYING)
         {
+            // The tree starts once the web service's connection attempt has ended, connected or not.
+            if (GameWebService.GetInstance().IsConnecting())
+            {
+                StartCoroutine(_WaitForConnection());
+                return;
+            }
+
             RenrenorCoroutineTrees pRenrenorInitialization = FindObjectOfType<RenrenorCoroutineTrees>();         
 
             if (pRenrenorInitialization != null)
@@ -102,6 +109,12 @@ public class ScenePreload : SingletonComponent<ScenePreload>
                             RenrenorDirect.Store.Initialize(RenrenorStoreConfigHelper.GenerateRenrenorStoreConfig(), (bError, sMessage) => RenrenorDirect.Store.ValidateAllPurchases());
                         }
                         
+                        // The notification and reward centres start with the main menu and ask the server for an update.
+                        GameNotificationController.SetEnabled(true);
+                        GameNotificationController.GetInstance().RequestUpdate();
+                        GameRewardCenterController.SetEnabled(true);
+                        GameRewardCenterController.GetInstance().RequestUpdate();
+
                         RenrenorTriggerManager.TriggerEvent(GAME_TRIGGER.OnEndLoadingMainMenu);
                     },
                     () =>   
@@ -137,6 +150,15 @@ public class ScenePreload : SingletonComponent<ScenePreload>
             Application.LoadLevel(SCENE_PRELOAD);
             m_eState = LOADING_STATES.DESTROYING;
         }
+    }
+
+    protected IEnumerator _WaitForConnection()
+    {
+        while (GameWebService.GetInstance().IsConnecting())
+        {
+            yield return null;
+        }
+        OnLevelWasLoaded();
     }
 
     protected void AskRestart()

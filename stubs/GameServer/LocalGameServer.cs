@@ -1,7 +1,7 @@
 // Stand-in for the game's server (not rebuilt): a plain HTTP listener on 127.0.0.1 that the example
 // and the tests start in-process. It serves the server list and the settings files (from the
-// build's Resources/GameSettings folder), checks each action's request signature and answers it
-// with a signed JSON reply built from the request. Players and scores are kept in memory.
+// build's Resources/GameSettings folder, and the language table beside it), checks each action's request signature and answers it
+// with a signed JSON reply built from the request. Players, their segments and scores are kept in memory.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,6 +27,7 @@ namespace GameServer
         private readonly string m_sSettingsFolder;
         private readonly string m_sKey;
         private readonly Dictionary<int, JObject> m_dPlayers = new Dictionary<int, JObject>();
+        private readonly Dictionary<int, string[]> m_dSegments = new Dictionary<int, string[]>();
         private readonly HashSet<string> m_vValidReceipts = new HashSet<string>();
         private int m_iBestScore;
         private int m_iNextPlayerId = 1000;
@@ -43,6 +44,9 @@ namespace GameServer
 
         /// <summary>Pending rewards that RequestPlayerPendingRewards answers, as JSON objects; a collected one leaves.</summary>
         public readonly List<JObject> Rewards = new List<JObject>();
+
+        /// <summary>The segment tags a player gets when the account sync first identifies it.</summary>
+        public string[] NewPlayerSegment = new string[0];
 
         /// <summary>Every action received, in order.</summary>
         public readonly List<string> Actions = new List<string>();
@@ -81,6 +85,15 @@ namespace GameServer
             lock (m_vValidReceipts)
             {
                 m_vValidReceipts.Add(sReceipt);
+            }
+        }
+
+        /// <summary>Sets a player's segment tags, sent with its account syncs.</summary>
+        public void SetSegment(int iPlayerId, params string[] vTags)
+        {
+            lock (m_dPlayers)
+            {
+                m_dSegments[iPlayerId] = vTags;
             }
         }
 
@@ -246,12 +259,27 @@ namespace GameServer
 
         private string SettingsFile(string sName)
         {
-            if (sName.Contains("..") || sName == CONFIG_FILE)
+            string sPath;
+            return Path.GetExtension(sName) == ".xml" && SettingsFiles().TryGetValue(Path.GetFileNameWithoutExtension(sName), out sPath) ? sPath : null;
+        }
+
+        /// <summary>The files served, by name: the settings XML files, and the language table kept beside their folder.</summary>
+        private SortedDictionary<string, string> SettingsFiles()
+        {
+            SortedDictionary<string, string> dFiles = new SortedDictionary<string, string>(StringComparer.Ordinal);
+            foreach (string sFile in Directory.GetFiles(m_sSettingsFolder, "*.xml"))
             {
-                return null;
+                if (Path.GetFileName(sFile) != CONFIG_FILE)
+                {
+                    dFiles[Path.GetFileNameWithoutExtension(sFile)] = sFile;
+                }
             }
-            string sPath = Path.Combine(m_sSettingsFolder, sName);
-            return File.Exists(sPath) ? sPath : null;
+            string sTable = Path.Combine(m_sSettingsFolder, "..", Solmevio.Localization.Lokaki.RESOURCE_NAME + ".txt");
+            if (File.Exists(sTable))
+            {
+                dFiles[Solmevio.Localization.Lokaki.RESOURCE_NAME] = sTable;
+            }
+            return dFiles;
         }
 
         private static List<KeyValuePair<string, string>> ParseForm(string sBody)
@@ -277,12 +305,9 @@ namespace GameServer
                     return Pass(new JObject(new JProperty("time", DateTimeOffset.UtcNow.ToUnixTimeSeconds())));
                 case "RequestSettingsChangedDates":
                     JObject pDates = new JObject();
-                    foreach (string sFile in Directory.GetFiles(m_sSettingsFolder, "*.xml").OrderBy(f => f))
+                    foreach (KeyValuePair<string, string> pFile in SettingsFiles())
                     {
-                        if (Path.GetFileName(sFile) != CONFIG_FILE)
-                        {
-                            pDates[Path.GetFileNameWithoutExtension(sFile)] = new DateTimeOffset(File.GetLastWriteTimeUtc(sFile)).ToUnixTimeSeconds();
-                        }
+                        pDates[pFile.Key] = new DateTimeOffset(File.GetLastWriteTimeUtc(pFile.Value)).ToUnixTimeSeconds();
                     }
                     return Pass(pDates);
                 case "ProcessSavePlayerProgress":
@@ -344,12 +369,23 @@ namespace GameServer
                         pProfile["PlayerId"] = iPlayerId;
                     }
                     m_dPlayers[iPlayerId] = pSave;
+                    if (!m_dSegments.ContainsKey(iPlayerId))
+                    {
+                        m_dSegments[iPlayerId] = NewPlayerSegment;
+                    }
                 }
-                return Pass(new JObject(
+                JObject pResult = new JObject(
                     new JProperty("mandatory", bMandatory),
                     new JProperty("player_id", iPlayerId),
                     new JProperty("player_data", m_dPlayers[iPlayerId].DeepClone()),
-                    new JProperty("custom_data", "{}")));
+                    new JProperty("custom_data", "{}"));
+                // The segment in the list form the client parses: "[tag1 tag2 ]".
+                string[] vTags;
+                if (m_dSegments.TryGetValue(iPlayerId, out vTags) && vTags.Length > 0)
+                {
+                    pResult["segment"] = "[" + string.Join(" ", vTags) + " ]";
+                }
+                return Pass(pResult);
             }
         }
 

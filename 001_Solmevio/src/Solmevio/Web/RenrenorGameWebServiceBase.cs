@@ -272,7 +272,7 @@ namespace Solmevio.Web
 					if(m_iSelectServerAttempts < m_iMaxRetries){
 						m_iSelectServerAttempts ++;
 						yield return new WaitForSecondsRealTime(1f);
-						yield return StartCoroutine(_SelectAndTestServer(sServerListUrl, sServerList));
+						yield return _SelectAndTestServer(sServerListUrl, sServerList);
 						yield break;
 					}
 				}else{
@@ -328,16 +328,17 @@ namespace Solmevio.Web
 			// clears all servers first.
 			this.Servers.Clear();
 
-			StartCoroutine(HandleConnectTimeout(null, iTimeOut));
+			Coroutine pTimeout = StartCoroutine(HandleConnectTimeout(null, iTimeOut));
 
 			// get new servers
-			StartCoroutine(_SelectAndTestServer(sServerListUrl, sServerList));
+			Coroutine pSelect = StartCoroutine(_SelectAndTestServer(sServerListUrl, sServerList));
 			while(m_bTryingConnect){
 				yield return null;
 			}
 
-			// kill all threads
-			StopAllCoroutines();
+			// stops what this connect started; requests sent meanwhile go on
+			StopCoroutine(pTimeout);
+			StopCoroutine(pSelect);
 			if(IsReady())
 			{
 				if(dOnSuccess != null)

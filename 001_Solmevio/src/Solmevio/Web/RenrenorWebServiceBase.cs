@@ -80,6 +80,7 @@ namespace Solmevio.Web
 				return;
 			}
 			m_pSelectedServer = pServer;
+			m_bReady = false;
 			CallWebServer(pData, delegate(RenrenorWebRequestData pRequest, RenrenorWebRequestResponse pResponse)
 			{
 				m_bReady = pResponse.Passed();
