@@ -32,12 +32,13 @@ public class DataTests : ServerFixture
         GameDataReaderUtility.ClearCache();
         GameObject pRoot = new GameObject("Services");
         pRoot.AddComponent<SceneInitializer>();
+        pRoot.AddComponent<RenrenorFileSystem>();
         GameWebService pService = ConnectedService(m_pServer.ServerListUrl, pRoot);
         Assert.True(pService.IsReady());
 
         List<GameDataDownloader.FILES> lFinished = Download(pService);
         Assert.Contains(GameDataDownloader.FILES.ServerDefs, lFinished);
-        Assert.Equal(System.Array.FindAll(System.Enum.GetNames(typeof(GameDataDownloader.FILES)), n => File.Exists(Path.Combine(EngineHost.ResourcesPath, "GameSettings", n + ".xml"))).Length, lFinished.Count);
+        Assert.Equal(System.Enum.GetNames(typeof(GameDataDownloader.FILES)).Length, lFinished.Count);
         Assert.False(GameDataDownloader.GetInstance().HasSaveError());
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "CountriesConfig.dat")));
         Assert.Empty(Download(pService));

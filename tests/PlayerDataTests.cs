@@ -127,6 +127,11 @@ public class PlayerDataTests : ServerFixture
             Assert.Equal(1, dCalls());
             PlayerPrefsX.SetLong("FacebookLastGetFriendsKey", DateTime.UtcNow.AddDays(-1).Ticks);
             Assert.True(PlayerDataManager.GetInstance().MayGetFriends());
+
+            // A refused reply (its error has the service test its server) leaves the cool-down as it was.
+            m_pServer.TamperReplies = true;
+            Assert.True(RunNode<SyncFacebookFriendsNode>(null, () => dCalls() == 2 && m_pServer.Actions.FindAll(a => a == "#test").Count == 2));
+            Assert.True(PlayerDataManager.GetInstance().MayGetFriends());
         }
         finally
         {

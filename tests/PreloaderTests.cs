@@ -1,4 +1,9 @@
 using System;
+using System.IO;
+using Newtonsoft.Json.Linq;
+using Solmevio.NotificationCenter;
+using Solmevio.PlayerSegmentSystem;
+using Solmevio.RewardCenter;
 using Solmevio.CoroutineTrees;
 using Solmevio.FileSystem;
 using Solmevio.Store;
@@ -23,7 +28,8 @@ public class PreloaderTests : ServerFixture
         GameObject pServices = new GameObject("Services", typeof(SceneInitializer));
         if (bConnected)
         {
-            ConnectedService(m_pServer.ServerListUrl, pServices);
+            // The service starts connecting with the boot; the preloader loads before the server has answered.
+            pServices.AddComponent<GameWebService>().TryConnect(m_pServer.ServerListUrl);
         }
         else
         {
@@ -68,7 +74,7 @@ public class PreloaderTests : ServerFixture
     }
 
     [Fact]
-    public void FirstStartCreatesTheAccountDownloadsAndReachesTheMenuASecondStartLoadsTheSave()
+    public void FirstStartWaitsForTheConnectionAndCreatesTheAccountASavedStartLoadsItAndDownloadsAChangedFile()
     {
         Action<RenrenorTriggerEvent> dMenu = e => m_bMainMenu = true;
         RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnEndLoadingMainMenu, dMenu);
@@ -76,6 +82,7 @@ public class PreloaderTests : ServerFixture
         {
             Start(true);
             Assert.True(Play(() => m_bMainMenu));
+            Assert.False(m_bRestarter);
             Assert.False(GameUtility.IsFirstLogin());
             Assert.Contains("RequestSettingsChangedDates", m_pServer.Actions);
             int iPlayerId = Profile.Instance.ProfileData.PlayerId;
@@ -83,12 +90,48 @@ public class PreloaderTests : ServerFixture
             Assert.Equal(5, Wallet.CurrentHardCurrency);
             Wallet.AddSoft(23);
 
+            // The server changes the power-up prices and the language table.
+            string sPowerups = Path.Combine(m_sServerFiles, "PowerupInfo.xml");
+            string sTable = Path.Combine(m_sServerFiles, "..", "Lokakit.txt");
+            File.WriteAllText(sPowerups, File.ReadAllText(sPowerups).Replace("Price=\"150\"", "Price=\"175\""));
+            File.WriteAllText(sTable, File.ReadAllText(sTable).Replace("\tError\t", "\tFailure\t"));
+            File.SetLastWriteTimeUtc(sPowerups, DateTime.UtcNow.AddMinutes(1));
+            File.SetLastWriteTimeUtc(sTable, DateTime.UtcNow.AddMinutes(1));
             Start(true);
             Assert.True(RunUntil(() => m_bMainMenu));
             Assert.Null(UIWindowManager.GetWindow<LoginWindow>(false));
             Assert.Equal(iPlayerId, Profile.Instance.ProfileData.PlayerId);
             Assert.True(Profile.Instance.ProfileData.CountryId > 0);
             Assert.Equal(123, Wallet.CurrentSoftCurrency);
+            Assert.Equal(175, PowerupDataManager.Instance.GetPowerupByName(PowerUpName.Dash).GetItemLevelBuy().Price);
+            Assert.Contains("\tFailure\t", File.ReadAllText(Path.Combine(Application.persistentDataPath, "Lokakit.dat")));
+        }
+        finally
+        {
+            RenrenorTriggerManager.RemoveEvent(GAME_TRIGGER.OnEndLoadingMainMenu, dMenu);
+            PowerupDataManager.Instance.LoadXmlData(Resources.Load<TextAsset>("GameSettings/PowerupInfo").text);
+        }
+    }
+
+    [Fact]
+    public void AtTheMainMenuTheSyncedSegmentMakesTheRewardedAdEligibleAndTheCentresHoldTheServersItems()
+    {
+        m_pServer.NewPlayerSegment = new[] { "Ads", "NewbiePlayer" };
+        m_pServer.Notifications.Add(JObject.Parse("{'id':1,'name_English':'Hi','action':'DoNothing'}"));
+        m_pServer.Rewards.Add(JObject.Parse("{'id':7,'reward_json':[{'type':'SHOP_ITEM_CURRENCY','data':'HARD_CURRENCY','amount':3}]}"));
+        NotificationManager.GetInstance().Clear();
+        RewardManager.GetInstance().Clear();
+        Action<RenrenorTriggerEvent> dMenu = e => m_bMainMenu = true;
+        RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnEndLoadingMainMenu, dMenu);
+        try
+        {
+            Start(true);
+            UnityEngine.Object.DontDestroyOnLoad(AdTests.NewAdSystem().gameObject);
+            Assert.True(Play(() => m_bMainMenu && NotificationManager.GetInstance().HasNotification() && RewardManager.GetInstance().GetReward(7) != null));
+            Assert.Single(NotificationManager.GetInstance().GetNotificationAll());
+            Assert.True(PlayerSegmentSystem.HasTag("NewbiePlayer"));
+            Assert.True(AdSystemHelper.CanShowEvent("Reward"));
+            Assert.EndsWith("/Ads,NewbiePlayer/", GameWebService.GetInstance().GetDownloadSettingsUrl());
         }
         finally
         {

@@ -10,12 +10,22 @@ public abstract class ServerFixture : IDisposable
 {
     protected readonly LocalGameServer m_pServer;
 
+    /// <summary>The server's settings folder: a copy of the build's, with the language table beside it, that a test may change.</summary>
+    protected readonly string m_sServerFiles;
+
     protected ServerFixture()
     {
         EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(EngineHost.PersistentDataPath);
         EngineHost.Reset();
-        m_pServer = new LocalGameServer(Path.Combine(EngineHost.ResourcesPath, "GameSettings"), 0);
+        m_sServerFiles = Path.Combine(EngineHost.PersistentDataPath + "-server", "GameSettings");
+        Directory.CreateDirectory(m_sServerFiles);
+        foreach (string sFile in Directory.GetFiles(Path.Combine(EngineHost.ResourcesPath, "GameSettings")))
+        {
+            File.Copy(sFile, Path.Combine(m_sServerFiles, Path.GetFileName(sFile)));
+        }
+        File.Copy(Path.Combine(EngineHost.ResourcesPath, "Lokakit.txt"), Path.Combine(m_sServerFiles, "..", "Lokakit.txt"));
+        m_pServer = new LocalGameServer(m_sServerFiles, 0);
     }
 
     /// <summary>Steps frames as long as the real time they take, so loopback replies and timeouts meet; answers the condition.</summary>

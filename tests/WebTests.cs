@@ -45,14 +45,20 @@ public class WebTests : ServerFixture
         GameWebService pService = new GameObject("WebService").AddComponent<GameWebService>();
         bool? bConnected = null;
         pService.TryConnect(m_pServer.ServerListUrl, "", 5, () => bConnected = true, s => bConnected = false);
-        Assert.True(RunUntil(() => bConnected.HasValue));
+        Assert.True(RunUntil(() => pService.IsReady()));
+        // A request sent in the frame the service became ready outlives the end of the connect.
+        RenrenorWebRequestResponse? pResult = null;
+        pService.CallProcessAddLeaderboardScore(1, (pRequest, pResponse) => pResult = pResponse);
+        Assert.True(RunUntil(() => bConnected.HasValue && pResult.HasValue));
         Assert.True(bConnected.Value);
-        Assert.True(pService.IsReady());
+        Assert.True(pResult.Value.Passed());
         Assert.Contains("#test", m_pServer.Actions);
 
+        // A reconnect: the new server is not ready before it has answered its test.
         m_pServer.Mute = true;
         bConnected = null;
-        pService.TryConnect(m_pServer.ServerListUrl, "", 2, () => bConnected = true, s => bConnected = false);
+        pService.TryConnect(m_pServer.ServerListUrl, "[\"" + m_pServer.BaseUrl + "\"]", 2, () => bConnected = true, s => bConnected = false);
+        Assert.False(pService.IsReady());
         Assert.True(RunUntil(() => bConnected.HasValue));
         Assert.False(bConnected.Value);
         Assert.False(pService.IsReady());
