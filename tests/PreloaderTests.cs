@@ -121,6 +121,7 @@ public class PreloaderTests : ServerFixture
         m_pServer.Rewards.Add(JObject.Parse("{'id':7,'reward_json':[{'type':'SHOP_ITEM_CURRENCY','data':'HARD_CURRENCY','amount':3}]}"));
         NotificationManager.GetInstance().Clear();
         RewardManager.GetInstance().Clear();
+        AdStandIn.Reset();
         Action<RenrenorTriggerEvent> dMenu = e => m_bMainMenu = true;
         RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnEndLoadingMainMenu, dMenu);
         try
@@ -132,10 +133,14 @@ public class PreloaderTests : ServerFixture
             Assert.True(PlayerSegmentSystem.HasTag("NewbiePlayer"));
             Assert.True(AdSystemHelper.CanShowEvent("Reward"));
             Assert.EndsWith("/Ads,NewbiePlayer/", GameWebService.GetInstance().GetDownloadSettingsUrl());
+            // With an ad loaded, the second chance offers its ad-priced level.
+            AdStandIn.SetAvailable(AdStandIn.UNITY_ADS, true);
+            Assert.Contains(PowerupDataManager.Instance.GetPowerupByName(PowerUpName.SecondChance).GetItemLevels(0), l => l.CurrencyType == SHOP_ITEM_CURRENCY.ADS);
         }
         finally
         {
             RenrenorTriggerManager.RemoveEvent(GAME_TRIGGER.OnEndLoadingMainMenu, dMenu);
+            AdStandIn.Reset();
         }
     }
 
