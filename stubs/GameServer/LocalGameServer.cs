@@ -1,7 +1,8 @@
 // Stand-in for the game's server (not rebuilt): a plain HTTP listener on 127.0.0.1 that the example
 // and the tests start in-process. It serves the server list and the settings files (from the
-// build's Resources/GameSettings folder, and the language table beside it), checks each action's request signature and answers it
-// with a signed JSON reply built from the request. Players, their segments and scores are kept in memory.
+// build's Resources/GameSettings folder, and the language table beside it), checks each action's
+// request signature and answers it with a signed JSON reply built from the request. Players, their
+// segments and scores are kept in memory.
 using System;
 using System.Collections.Generic;
 using System.IO;
