@@ -79,6 +79,8 @@ namespace Solmevio.Web
 				OnRequestResponseDone(RenrenorWebRequest.CreateFailureRequest(pData, dCallback));
 				return;
 			}
+			// A new server is not ready until it has answered; a check of the selected one keeps its state meanwhile.
+			m_bReady = m_bReady && pServer == m_pSelectedServer;
 			m_pSelectedServer = pServer;
 			CallWebServer(pData, delegate(RenrenorWebRequestData pRequest, RenrenorWebRequestResponse pResponse)
 			{
