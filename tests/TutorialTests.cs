@@ -70,6 +70,7 @@ public class TutorialTests
 		TutorialIntervalStep pStep = GameplayScene.Make<TutorialIntervalStep>("Step", s => { s.tutorialHud = pHud; s.text = "Jump!"; s.interval = 0.5f; s.isTheLast = true; });
 		GameplayScene.Play();
 		Assert.Equal(GameMode.Tutorial, GameCycle.Mode);
+		Assert.False(UIWindowManager.IsOpen<GameplayHUDWindow>());
 
 		pPlayer.gameObject.tag = "Player";
 		pStep.SendMessage("OnTriggerEnter", pPlayer.CapsCollider);

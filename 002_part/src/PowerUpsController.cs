@@ -122,8 +122,12 @@ public class PowerUpsController : MonoBehaviour {
 		}
 		
 		bool bOpenedShop = false;
-		// Tutorial players get neither the shop nor the HUD here.
+		// Tutorial players get no shop; during their tutorial the HUD opens once it completes.
 		if(Solmevio.PlayerSegmentSystem.PlayerSegmentSystem.HasTag("GameplayTutorial")){
+			if(gameMode == GameMode.Tutorial){
+				CheckFirstShowPowerupShop();
+				bOpenedShop = true;
+			}
 		}
 		else if(!Solmevio.PlayerSegmentSystem.PlayerSegmentSystem.HasTag("NewbiePlayer")){
 			// The short delay lets the run finish setting up before the shop opens; the HUD opens
