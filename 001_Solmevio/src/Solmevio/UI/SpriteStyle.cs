@@ -469,7 +469,7 @@ namespace Solmevio.UI
 		/// <summary>
 		/// Parses "x,y,z" after removing every 'f'. A part that fails to parse, and any component
 		/// not given, stays 0. For example "1.5f,2f" gives (1.5, 2, 0). A fourth component throws
-		/// from the Vector3 indexer. float.TryParse uses the current culture.
+		/// from the Vector3 indexer. The dot is the decimal mark on every machine.
 		/// </summary>
 		public static UnityEngine.Vector3 StringToVector3(string sValue){
 			UnityEngine.Vector3 vResult = UnityEngine.Vector3.zero;
@@ -495,7 +495,7 @@ namespace Solmevio.UI
 				
 				string floatString = sValue.Substring(iLength,iCutAt-iLength);
 				float fConverted = 0f;
-				if (float.TryParse(floatString,out fConverted)){
+				if (float.TryParse(floatString,System.Globalization.NumberStyles.Float,System.Globalization.CultureInfo.InvariantCulture,out fConverted)){
 				}else{
 					fConverted = 0f;
 				}
