@@ -65,6 +65,16 @@ public class WebTests : ServerFixture
     }
 
     [Fact]
+    public void SegmentTakenFromTheServerListForm_EmptyListGivesNoSegment()
+    {
+        GameWebService pService = new GameObject("WebService").AddComponent<GameWebService>();
+        pService.SetSegment("[Ads Vip ]");
+        Assert.Equal("Ads,Vip", pService.GetSegment());
+        pService.SetSegment("[]");
+        Assert.Equal("", pService.GetSegment());
+    }
+
+    [Fact]
     public void RequestSavedToJsonLoadsBack()
     {
         RenrenorWebRequestData pData = new RenrenorWebRequestData();

@@ -102,7 +102,7 @@ namespace Solmevio.Web
         public void SetSegment(string sValue)
         {
             sValue = sValue.Replace("]", string.Empty).Replace("[", string.Empty).Replace(" ", ",");
-            m_sSegment = sValue.Substring(0, sValue.Length - 1);
+            m_sSegment = sValue.Substring(0, Mathf.Max(sValue.Length - 1, 0));
             PlayerPrefs.SetString(PREFS_SEGMENT_KEY, m_sSegment);
         }
 
