@@ -557,6 +557,8 @@ public class UIRenrenorContainer : MonoBehaviour, IRenrenorContainerItem, IRenre
 	
 	public bool RemoveItem(int position, bool bDestroy, bool bUpdate)
 	{			
+		InitList();
+		
 		if(position < 0 || position >= m_UIObjects.Count) 
 			return false;
 			

@@ -180,7 +180,8 @@ public class UIRenrenorLabel : UILabel, IStyledSprite, ILokakiText
                 fontSize = pStyle.GetFontSize(iIndex);
             }
             
-            Vector3 vNewScale;
+            // The first scale is captured before any style scale replaces it.
+            Vector3 vNewScale = GetInitialScale();
             if (pStyle.HasScale(iIndex))
             {
                 vNewScale = pStyle.GetScale(iIndex);

@@ -95,8 +95,7 @@ namespace Solmevio.Persistency
 			// where c is skipped: "T(a,b," becomes "T(a,b)".
 			if (sQuery[sQuery.Length - 1] != ')')
 			{
-				sQuery = sQuery.Remove(sQuery.Length - 1);
-				sQuery = sQuery + ")";
+				sQuery = sQuery.TrimEnd(',') + ")";
 			}
 			sQuery += " values(";
 			
@@ -126,8 +125,7 @@ namespace Solmevio.Persistency
 			
 			if (sQuery[sQuery.Length - 1] != ')')
 			{
-				sQuery = sQuery.Remove(sQuery.Length - 1);
-				sQuery = sQuery + ")";
+				sQuery = sQuery.TrimEnd(',') + ")";
 			}
 		}
 		

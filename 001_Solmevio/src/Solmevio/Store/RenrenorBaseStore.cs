@@ -337,18 +337,14 @@ namespace Solmevio.Store
             // If the data should not change, we can dispatch the callback immediately
             if (bShouldChange == false)
             {
-                // With bShouldChange false the callback fires here at once with success and is
-                // cleared, yet the store request below still runs; its later reply then finds no
-                // callback to notify.
                 OnFinishRequestProductData(false, "success");
             }
             else
             {
+                // The base overload only marks the request as running; subclasses are expected to call
+                // OnFinishRequestProductData when the store replies.
+                RequestProductData(sProductsIdentifiers);
             }
-
-            // The base overload only marks the request as running; subclasses are expected to call
-            // OnFinishRequestProductData when the store replies.
-            RequestProductData(sProductsIdentifiers);
         }
 
         /// <summary>

@@ -431,7 +431,7 @@ namespace Solmevio.Utils
 				if(comp != null)
 				{
 					//get element name of the component
-					string elemName = comp.name;
+					string elemName = comp.name.Trim();
 
 					if(elemName == sPrefix)
 					{

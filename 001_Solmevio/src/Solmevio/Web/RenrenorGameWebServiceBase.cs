@@ -281,7 +281,7 @@ namespace Solmevio.Web
 			}
 
 			JsonObjectHelper obj = new JsonObjectHelper(sServerList);
-			if(obj.IsInitialized()){
+			if(obj.IsInitialized() && obj.ToArray().Count > 0){
 				ArrayList list = obj.ToArray();
 				int index = 0;
 				//try again to connect
@@ -325,6 +325,7 @@ namespace Solmevio.Web
 		protected IEnumerator _TryConnect(string sServerListUrl, string sServerList = "",  int iTimeOut = 5,
 		                                          Action dOnSuccess = null, Action<string> dOnFailure = null){
 			m_bTryingConnect = true;
+			m_iSelectServerAttempts = 0;
 			// clears all servers first.
 			this.Servers.Clear();
 
