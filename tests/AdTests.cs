@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using GoogleMobileAds.Api;
 using Solmevio.AdSystem;
 using Solmevio.AdSystem.Config;
 using Solmevio.Trigger;
@@ -103,8 +104,25 @@ public class AdTests : IDisposable
 		pSystem.ShowBanner("Banner");
 		Assert.Contains("Banner was show: True", m_lLog);
 		Assert.True(pSystem.IsShowingBanner());
+
+		// A new preload releases the shown banner; the new one, once shown, stays visible through
+		// its refresh, which answers no preload again.
+		RenrenorAdmob pAdmob = pSystem.GetComponent<RenrenorAdmob>();
+		BannerView pFirst = BannerOf(pAdmob);
+		pSystem.PreloadBanner("Banner");
+		Assert.False(pFirst.IsVisible);
+		pSystem.ShowBanner("Banner");
+		int iAnswers = m_lLog.FindAll(s => s == "Available: True Error: ").Count;
+		BannerOf(pAdmob).LoadAd(new AdRequest.Builder().Build());
+		Assert.True(BannerOf(pAdmob).IsVisible);
+		Assert.Equal(iAnswers, m_lLog.FindAll(s => s == "Available: True Error: ").Count);
 		pSystem.HideBanner();
 		Assert.False(pSystem.IsShowingBanner());
+	}
+
+	static BannerView BannerOf(RenrenorAdmob pAdmob)
+	{
+		return (BannerView)typeof(RenrenorAdmob).GetField("m_pBannerView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pAdmob);
 	}
 
 	[Fact]

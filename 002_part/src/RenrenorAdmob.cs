@@ -295,11 +295,12 @@ public class RenrenorAdmob : MonoBehaviour, IRenrenorAdvertisement, IRenrenorBan
             m_pInterstitialAd.OnAdFailedToLoad -= OnInterstitialAdFailedToLoad;
             m_pInterstitialAd.OnAdLoaded -= OnInterstitialAdLoaded;
             m_pInterstitialAd.Destroy();
+            m_pInterstitialAd = null;
         }
 
         if (m_dOnAvailabilityResponse != null)
         {
-            m_dOnAvailabilityResponse(m_pInterstitialAd.IsLoaded(), e.Message);
+            m_dOnAvailabilityResponse(false, e.Message);
             m_dOnAvailabilityResponse = null;
         }
     }
@@ -318,6 +319,7 @@ public class RenrenorAdmob : MonoBehaviour, IRenrenorAdvertisement, IRenrenorBan
             // After Destroy the instance cannot be shown again. A new PreloadAd is needed before
             // the next interstitial.
             m_pInterstitialAd.Destroy();
+            m_pInterstitialAd = null;
         }
 
         if (m_dOnAdFinished != null)
@@ -399,6 +401,7 @@ public class RenrenorAdmob : MonoBehaviour, IRenrenorAdvertisement, IRenrenorBan
             m_pBannerView.OnAdFailedToLoad -= BannerFailedToLoad;
             m_pBannerView.OnAdClosed -= BannerClosed;
             m_pBannerView.Destroy();
+            m_pBannerView = null;
         }
 
         m_bIsPlayingBanner = false;
@@ -413,7 +416,8 @@ public class RenrenorAdmob : MonoBehaviour, IRenrenorAdvertisement, IRenrenorBan
             m_bIsPreloadingBanner = true;
             m_dOnBannerAvailabilityResponse = dOnBannerAvailabilityResponse;
 
-            // Each preload makes a new view at the event's placement and replaces the field.
+            // Each preload releases the previous view and makes a new one at the event's placement.
+            HideBanner();
             m_pBannerView = new BannerView(sZoneValue, AdSize.SmartBanner, GetAdPosition(pAdEvent));
 
             m_pBannerView.OnAdLoaded += OnBannerLoaded;
@@ -434,12 +438,17 @@ public class RenrenorAdmob : MonoBehaviour, IRenrenorAdvertisement, IRenrenorBan
     {
         m_bIsPreloadingBanner = false;
         m_bIsBannerLoaded = true;
-        // The banner is hidden once loaded, so it appears only when ShowBanner is called.
-        m_pBannerView.Hide();
+        // A banner loaded while none is shown is hidden, so it appears only when ShowBanner is
+        // called; a shown banner's refresh stays visible.
+        if (!m_bIsPlayingBanner)
+        {
+            m_pBannerView.Hide();
+        }
 
         if (m_dOnBannerAvailabilityResponse != null)
         {
             m_dOnBannerAvailabilityResponse(m_bIsBannerLoaded, string.Empty);
+            m_dOnBannerAvailabilityResponse = null;
         }
     }
 
@@ -448,13 +457,13 @@ public class RenrenorAdmob : MonoBehaviour, IRenrenorAdvertisement, IRenrenorBan
         m_bIsPreloadingBanner = false;
         m_bIsBannerLoaded = false;
 
-        // A failed load destroys the view, so ShowBanner still finds a non-null but destroyed view
-        // until the next preload.
+        // A failed load destroys the view, so ShowBanner reports false until the next preload.
         HideBanner();
 
         if (m_dOnBannerAvailabilityResponse != null)
         {
             m_dOnBannerAvailabilityResponse(m_bIsBannerLoaded, "No banner available");
+            m_dOnBannerAvailabilityResponse = null;
         }
     }
 
