@@ -267,9 +267,10 @@ public class RenrenorFyberAds : MonoBehaviour, IRenrenorAdvertisement
 
     public void PreloadAd(AdEvent pAdEvent, System.Action<bool, string> pOnAvailabilityResponse)
     {
-        // The callback is stored before the request, so a reply that arrives at once still finds
-        // it.
+        // The callback and the preloading flag are set before the request, so a reply that arrives
+        // at once still finds the callback and clears the flag.
         m_pOnAvailabilityResponse = pOnAvailabilityResponse;
+        m_bIsPreloading = true;
 
         // Handle the pre-load
         if (pAdEvent.Reward != null)
@@ -282,8 +283,6 @@ public class RenrenorFyberAds : MonoBehaviour, IRenrenorAdvertisement
         {
             InterstitialRequester.Create().Request();
         }
-
-        m_bIsPreloading = true;
     }
 
     public void ShowAd(AdEvent pAdEvent, System.Action<RenrenorAdSystem.AdResult> OnAdFinished)
