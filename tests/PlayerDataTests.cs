@@ -107,6 +107,21 @@ public class PlayerDataTests : ServerFixture
         EngineHost.RunUntil(() => bLater.HasValue, 30, 1f);
         Assert.False(bFirst);
         Assert.True(bLater);
+
+        // The node that synced at first waits for its new answer again and times out.
+        bool? bAgain = null;
+        PlayerPrefsX.SetBool(ScenePreload.FirstLoginPrefsKey, true);
+        pTrees.ExecuteTree("Tree", "test", () => bAgain = true, () => bAgain = false, pNeedSync);
+        EngineHost.RunUntil(() => bAgain.HasValue, 30, 1f);
+        Assert.False(bAgain);
+    }
+
+    [Fact]
+    public void ANewPlayerWithoutAPhotoGetsAFakeOne()
+    {
+        PlayerData pPlayer = new PlayerData();
+        pPlayer.SetFakePhoto(0);
+        Assert.Equal("http://avatars.example/profile_01.jpg", pPlayer.GetImageUrl());
     }
 
     [Fact]

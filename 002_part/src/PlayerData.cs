@@ -657,7 +657,7 @@ public class PlayerData : IJsonObject
 
 	public void SetFakePhoto( int iRandom = -1, bool bForce = false )
 	{		
-		if( m_sImageUrl != string.Empty && bForce == false )
+		if( !string.IsNullOrEmpty( m_sImageUrl ) && bForce == false )
 		{
 			return;
 		}

@@ -44,6 +44,7 @@ public class SyncAccountNode : BaseCoroutineNode
             yield break;
         }
 
+        m_bOnSyncSuccessfull = null;
         PlayerDataManager.GetInstance().SyncAccount(
             delegate (RenrenorWebRequestData pRequest, RenrenorWebRequestResponse pResponse)
             {
