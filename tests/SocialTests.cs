@@ -44,10 +44,12 @@ public class SocialTests
         Assert.Equal(1200, PlayGamesPlatform.Instance.m_dScores["board"]);
         Assert.Equal(25.0, PlayGamesPlatform.Instance.m_dProgress["ach"], 3);
 
-        // Asked for after the login: 0 % until a step is done or it is unlocked.
+        // Asked for after the login: 0 % until a step is done or it is unlocked, then the steps done.
         dKept["locked"] = new Achievement { Id = "locked" };
         dKept["more"] = new Achievement { Id = "more", TotalSteps = 8 };
+        dKept["four"] = new Achievement { Id = "four", CurrentSteps = 4, TotalSteps = 10 };
         Assert.Equal(0.0, pBridge.GetAchievementById("locked").percentCompleted);
+        Assert.Equal(40.0, pBridge.GetAchievementById("four").percentCompleted, 3);
         IAchievement pMore = pBridge.GetAchievementById("more");
         Assert.Equal(0.0, pMore.percentCompleted);
         Assert.Null(pBridge.GetAchievementById("unknown"));
