@@ -296,6 +296,10 @@ public class PlayerDataManager :  SingletonClass<PlayerDataManager>
             #if DEBUG
             Debug.LogWarning("Action not completed because palyer is not logged or with fbId correctly loaded");
             #endif
+            if (pCallback != null)
+            {
+                pCallback(new RenrenorWebRequestData(), new RenrenorWebRequestResponse(string.Empty, string.Empty, RenrenorWebRequestResponseCode.NotPassed));
+            }
         }
     }
 
