@@ -91,9 +91,9 @@ public abstract class GameDataReaderUtility
 
         var xDoc = GetXMLDoc(eFile.ToString(), true);
 
-        // Takes the first element with that tag anywhere in the document. A missing tag caches
-        // null.
-        var pNode = xDoc.GetElementsByTagName(sKey).Item(0);
+        // Takes the first element with that tag anywhere in the document. A missing file or tag
+        // caches null.
+        var pNode = xDoc != null ? xDoc.GetElementsByTagName(sKey).Item(0) : null;
         if (pNode != null)
         {
             sResult = pNode.InnerText;
@@ -138,6 +138,11 @@ public abstract class GameDataReaderUtility
         }
 
         XmlDocument xDocItemList = GetXMLDoc(GameDataDownloader.FILES.CountriesConfig.ToString(), true);
+        if (xDocItemList == null)
+        {
+            m_dCache[sCacheKey] = null;
+            return null;
+        }
 
         XmlNodeList xLevelList = xDocItemList.GetElementsByTagName("Country");
 
@@ -228,6 +233,11 @@ public abstract class GameDataReaderUtility
         // Reads the document without its cache. Only the built array is kept, under the type name
         // plus the file name.
         XmlDocument doc = GetXMLDoc(sFileName);
+        if (doc == null)
+        {
+            m_dCache[sCacheKey] = null;
+            return null;
+        }
         XmlNodeList DatasXml = doc.GetElementsByTagName(sElementName);
 
         List<T> datas = new List<T>(DatasXml.Count);
@@ -262,9 +272,9 @@ public abstract class GameDataReaderUtility
         XmlDocument doc = GetXMLDoc(sFileName);
         // Scans elements named like the file and picks the first whose "name" attribute equals
         // sNodeName. Elements without that attribute are skipped.
-        XmlNodeList DatasXml = doc.GetElementsByTagName(sFileName);
+        XmlNodeList DatasXml = doc != null ? doc.GetElementsByTagName(sFileName) : null;
 
-        for (int i = 0; i < DatasXml.Count; ++i)
+        for (int i = 0; DatasXml != null && i < DatasXml.Count; ++i)
         {
             XmlNode DataNode = DatasXml[i];
             XmlAttribute AttrName = DataNode.Attributes["name"];
