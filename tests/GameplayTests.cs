@@ -194,13 +194,15 @@ public class GameplayTests
 		Assert.Equal(new[] { Animator.StringToHash("Jump") }, pAnimator.m_lTriggers);
 		Assert.True(pAnimator.GetFloat("SpeedY") > 0f && pAnimator.GetFloat("SpeedX") > 0f);
 
-		int iState = 0;
-		System.Action<int> dEnter = h => iState = h;
+		List<int> lStates = new List<int>();
+		System.Action<int> dEnter = h => lStates.Add(h);
 		RunnerPlayerAnimatorBehaviour.OnStateMachineEnterEvt += dEnter;
 		pAnimator.Play("Revive");
 		new RunnerPlayerAnimatorBehaviour().OnStateEnter(pAnimator, pAnimator.GetCurrentAnimatorStateInfo(0), 0);
+		// Entered through a transition: the animator's current state is still the one it leaves.
+		new RunnerPlayerAnimatorBehaviour().OnStateEnter(pAnimator, new AnimatorStateInfo { shortNameHash = Animator.StringToHash("Run") }, 0);
 		RunnerPlayerAnimatorBehaviour.OnStateMachineEnterEvt -= dEnter;
-		Assert.Equal(Animator.StringToHash("Revive"), iState);
+		Assert.Equal(new[] { Animator.StringToHash("Revive"), Animator.StringToHash("Run") }, lStates);
 	}
 
 	[Fact]

@@ -22,9 +22,7 @@ public class RunnerPlayerAnimatorBehaviour : StateMachineBehaviour
     {
         if (OnStateMachineEnterEvt != null)
         {
-            // Enter reports layer 0's current state read from the animator. Exit and Move report
-            // the stateInfo passed in.
-            OnStateMachineEnterEvt(animator.GetCurrentAnimatorStateInfo(0).shortNameHash);
+            OnStateMachineEnterEvt(stateInfo.shortNameHash);
         }
     }
 
