@@ -112,10 +112,15 @@ public class MotorTests
 		RunnerPlayer pPlayer = GameplayScene.Build(false, 0f, 400f);
 		GameplayScene.Play();
 		SpringBehaviour pSpring = Spring(pPlayer);
+		List<string> lErrors = new List<string>();
+		Application.LogCallback dLog = (s, t, e) => { if (e == LogType.Exception) lErrors.Add(s); };
+		Application.logMessageReceived += dLog;
+		Collider pBox = new GameObject("Box").AddComponent<BoxCollider>();
 		int iStarts = 0;
 		System.Action dStart = () => iStarts++;
 		SpringBehaviour.OnSpringJumpStart += dStart;
 		pSpring.SendMessage("OnTriggerEnter", pPlayer.CapsCollider);
+		pSpring.SendMessage("OnTriggerEnter", pBox);
 		SpringBehaviour.OnSpringJumpStart -= dStart;
 		Assert.Equal(1, iStarts);
 		Assert.True(pSpring.IsJumpingOnSpring());
@@ -137,8 +142,11 @@ public class MotorTests
 		pTrampoline.transform.parent = pPlatform.transform;
 		pTrampoline.m_SkeletonAnimation = pTrampoline.GetComponent<Spine.Unity.SkeletonAnimation>();
 		pPlatform.SetActive(true);
+		pTrampoline.SendMessage("OnTriggerEnter", pBox);
 		pTrampoline.SendMessage("OnTriggerEnter", pPlayer.CapsCollider);
+		Application.logMessageReceived -= dLog;
 		Assert.Equal(12f, pPlayer.Rigidbody.velocity.y, 2);
+		Assert.Empty(lErrors);
 	}
 
 	static SpringBehaviour Spring(RunnerPlayer pPlayer)

@@ -103,10 +103,11 @@ public class SpringBehaviour : PlatformInteractionObject
         // Restarts the spring's jump animation 0.2 seconds in.
         m_SkeletonAnimation.state.GetCurrent(0).Time = 0.2f;
 
-        m_pPlayer = pCol.GetComponent<RunnerPlayer>();
+        RunnerPlayer pPlayer = pCol.GetComponent<RunnerPlayer>();
 
-        if( m_pPlayer )
+        if( pPlayer )
         {
+            m_pPlayer = pPlayer;
             StartSpringJump();
         }
     }

@@ -54,9 +54,8 @@ public class Trampoline : PlatformInteractionObject
 			m_pPlayer.MovementMotor.Body.velocity = new Vector3(m_pPlayer.MovementMotor.Body.velocity.x, 0.0f, 0.0f);
 			m_pPlayer.MovementMotor.Body.AddForce( m_Force, m_ForceMode );
 			FXManager.PlaySound("trampoline");
+			CancelJump();
 		}
-
-		CancelJump();
 
 		if(OnTrampolineJump != null)
 		{
