@@ -78,6 +78,17 @@ public class GameplayTests
 		Assert.Equal(new[] { "climax", "grounded" }, lEvents);
 		Assert.Equal(1f, pPlayer.Transform.position.y, 2);
 		Assert.True(GameManager.Distance > 10);
+
+		// A scene that goes without a reset, after a special mode, leaves its controller off the
+		// jump button.
+		GameCycle.ChangeGameMode(GameMode.Mod_1);
+		GameCycle.ChangeGameMode(GameMode.Normal);
+		GameContentManager.JumpButton(true);
+		Assert.True(pMotor.Jump);
+		GameContentManager.JumpButton(false);
+		GameplayScene.Build(false, 0f, 400f);
+		GameContentManager.JumpButton(true);
+		Assert.False(pMotor.Jump);
 	}
 
 	[Fact]

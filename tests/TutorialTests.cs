@@ -68,12 +68,15 @@ public class TutorialTests
 		NewPlayer();
 		UITutorialManager pHud = Hud();
 		TutorialIntervalStep pStep = GameplayScene.Make<TutorialIntervalStep>("Step", s => { s.tutorialHud = pHud; s.text = "Jump!"; s.interval = 0.5f; s.isTheLast = true; });
+		TutorialFreeJumps pFreeJumps = GameplayScene.Make<TutorialFreeJumps>("FreeJumps", f => f.moveController = pPlayer.MoveController);
 		GameplayScene.Play();
 		Assert.Equal(GameMode.Tutorial, GameCycle.Mode);
 		Assert.False(UIWindowManager.IsOpen<GameplayHUDWindow>());
 
 		pPlayer.gameObject.tag = "Player";
 		pStep.SendMessage("OnTriggerEnter", pPlayer.CapsCollider);
+		pFreeJumps.SendMessage("OnTriggerEnter", pPlayer.CapsCollider);
+		pFreeJumps.SendMessage("OnTriggerEnter", pPlayer.CapsCollider);
 		Assert.Equal("Jump!", pHud.Text);
 		Assert.True(pHud.IsOpen);
 		EngineHost.RunFrames(30, DT);
@@ -81,6 +84,12 @@ public class TutorialTests
 		Assert.Equal(GameMode.Normal, GameCycle.Mode);
 		Assert.True(Profile.IsTutorialCompleted(GameDataReaderUtility.GetTutorial("Gameplay")[0].m_sName));
 		Assert.True(UIWindowManager.IsOpen<GameplayHUDWindow>());
+		// The free jumps, entered twice, let go of the jump button when the tutorial ends, so a later
+		// return to normal keeps the controller on it.
+		GameCycle.ChangeGameMode(GameMode.Mod_1);
+		GameCycle.ChangeGameMode(GameMode.Normal);
+		GameContentManager.JumpButton(true);
+		Assert.True(pPlayer.MovementMotor.Jump);
 
 		GameUtility.LoadGame();
 		Assert.Equal(GameMode.Normal, GameCycle.Mode);

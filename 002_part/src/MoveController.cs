@@ -225,6 +225,8 @@ public class MoveController : MonoBehaviour
 
         PlayerHealth.OnRevived -= OnRevived;
         PlayerHealth.OnDeath -= OnDeath;
+
+        GameContentManager.OnJumpButton -= OnJumpPress;
 	}
 
 	public void ResetJumpIdx()
@@ -265,7 +267,10 @@ public class MoveController : MonoBehaviour
 	{		
          if (gameMode == GameMode.Normal)
 		{
-            // Each call adds one more subscription, and only OnGameReset or OnGameOver removes it.
+            // Back from a special mode the subscription made at game init is still there, so it is
+            // replaced, not added again; OnGameReset, OnGameOver and OnDestroy remove it.
+            if (GameCycle.LastModeWasSpecial)
+                GameContentManager.OnJumpButton -= OnJumpPress;
             GameContentManager.OnJumpButton += OnJumpPress;
 		}
 	}

@@ -10,8 +10,8 @@ public class TutorialFreeJumps : MonoBehaviour
 	{
 		if (!other.CompareTag("Player")) return;
 
-		// Jumps stay wired up until the mode returns to zero; entering the trigger twice adds the
-		// handlers twice.
+		// Jumps stay wired up until the mode returns to zero or this object goes; entering the
+		// trigger twice adds the handlers twice.
 		GameContentManager.OnJumpButton += moveController.OnJumpPress;
 		GameCycle.OnGameModeChanged += OnGameModeChanged;
 	}
@@ -21,6 +21,13 @@ public class TutorialFreeJumps : MonoBehaviour
 		if (gameMode == 0)
 		{
 			GameContentManager.OnJumpButton -= moveController.OnJumpPress;
+			GameCycle.OnGameModeChanged -= OnGameModeChanged;
 		}
+	}
+
+	void OnDestroy()
+	{
+		GameContentManager.OnJumpButton -= moveController.OnJumpPress;
+		GameCycle.OnGameModeChanged -= OnGameModeChanged;
 	}
 }
