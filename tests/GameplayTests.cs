@@ -131,6 +131,11 @@ public class GameplayTests
 		float fX = pCamera.transform.position.x;
 		EngineHost.RunFrames(30, DT);
 		Assert.Equal(fX, pCamera.transform.position.x);
+		// A new game cancels the transition: its mode stays, and the camera follows again.
+		GameUtility.LoadGame();
+		EngineHost.RunFrames(300, DT);
+		Assert.Equal(GameMode.Normal, GameCycle.Mode);
+		Assert.Equal(pPlayer.Transform.position.x + 3f, pCamera.transform.position.x, 2);
 
 		CameraController pController = pCamera.gameObject.AddComponent<CameraController>();
 		CameraZoom pZoom = pCamera.gameObject.AddComponent<CameraZoom>();

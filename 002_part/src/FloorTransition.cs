@@ -39,6 +39,7 @@ public class FloorTransition : SingletonComponent<FloorTransition>
 
 	protected Transform _cachedTransform;
 	private GameMode eNewModeToChange;
+	private Coroutine m_pTransition;
 
 	#region properties
 	public Transform cachedTransform
@@ -132,7 +133,7 @@ public class FloorTransition : SingletonComponent<FloorTransition>
 		eNewModeToChange = ParseModeFromFloor(eFloorTo);
 
 		// start transition animation and ui
-		StartCoroutine(AnimatedTransition());
+		m_pTransition = StartCoroutine(AnimatedTransition());
 	}
 
 	/// <summary>
@@ -208,7 +209,7 @@ public class FloorTransition : SingletonComponent<FloorTransition>
         
 			// cleanup
 			t.localScale = vLocalScaleOrig;
-			t.rotation = UnityEngine.Quaternion.Euler(UnityEngine.Vector3.one);
+			t.rotation = UnityEngine.Quaternion.identity;
 		}
 		yield break;
 	}
@@ -244,7 +245,13 @@ public class FloorTransition : SingletonComponent<FloorTransition>
 
 	void OnGameInit(GameMode gameMode)
 	{
-		// A new game cancels any transition still marked enabled.
+		// A new game cancels a transition still running and releases what it locked; a spin under
+		// way still ends by restoring the player's scale.
+		if (TransitionSt != TransitionState.None)
+		{
+			StopCoroutine(m_pTransition);
+			FinishTransition();
+		}
 		enabled = false;
 	}
 	#endregion
