@@ -92,6 +92,13 @@ public class Motors : MonoBehaviour
         m_pPlayerJetpackMotor   = GetComponentInChildren<JetpackMotor>();
     }
 
+    public void OnDestroy()
+    {
+        GameCycle.OnGameInit                 -= GameCycle_OnGameInit;
+        TransitionPlatformPosition.OnFinishTriggerEnter -= OnFinishTriggerEnter;
+        TransitionPlatformPosition.OnInitTriggerEnter -= OnInitTriggerEnter;
+    }
+
     #endregion
 
 

@@ -310,6 +310,9 @@ public class MovementMotor : BaseMotor
         m_RunnerPlayer.Health.OnRevived -= OnRevived;
 		LevelManager.OnLevelUpdated -= OnLevelUpdated;	
 		GameCycle.OnGameModeChanged -= OnGameModeChanged;
+
+		Dash.OnStart -= Dash_OnStart;
+		Dash.OnFinish -= Dash_OnFinish;
 }
 
 	void OnGameReset()

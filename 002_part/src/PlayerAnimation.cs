@@ -70,6 +70,7 @@ public class PlayerAnimation : MonoBehaviour {
         {
             m_pAnimator = GetComponentInChildren<Animator>();
         }
+        animationComponent = GetComponentInChildren<Animation>();
 
         motor.OnGrounded += OnGrounded;
         motor.OnFalling += OnFalling;
