@@ -78,6 +78,17 @@ public class GameplayTests
 		Assert.Equal(new[] { "climax", "grounded" }, lEvents);
 		Assert.Equal(1f, pPlayer.Transform.position.y, 2);
 		Assert.True(GameManager.Distance > 10);
+
+		// A scene that goes without a reset, after a special mode, leaves its controller off the
+		// jump button.
+		GameCycle.ChangeGameMode(GameMode.Mod_1);
+		GameCycle.ChangeGameMode(GameMode.Normal);
+		GameContentManager.JumpButton(true);
+		Assert.True(pMotor.Jump);
+		GameContentManager.JumpButton(false);
+		GameplayScene.Build(false, 0f, 400f);
+		GameContentManager.JumpButton(true);
+		Assert.False(pMotor.Jump);
 	}
 
 	[Fact]
@@ -120,6 +131,11 @@ public class GameplayTests
 		float fX = pCamera.transform.position.x;
 		EngineHost.RunFrames(30, DT);
 		Assert.Equal(fX, pCamera.transform.position.x);
+		// A new game cancels the transition: its mode stays, and the camera follows again.
+		GameUtility.LoadGame();
+		EngineHost.RunFrames(300, DT);
+		Assert.Equal(GameMode.Normal, GameCycle.Mode);
+		Assert.Equal(pPlayer.Transform.position.x + 3f, pCamera.transform.position.x, 2);
 
 		CameraController pController = pCamera.gameObject.AddComponent<CameraController>();
 		CameraZoom pZoom = pCamera.gameObject.AddComponent<CameraZoom>();
@@ -194,13 +210,15 @@ public class GameplayTests
 		Assert.Equal(new[] { Animator.StringToHash("Jump") }, pAnimator.m_lTriggers);
 		Assert.True(pAnimator.GetFloat("SpeedY") > 0f && pAnimator.GetFloat("SpeedX") > 0f);
 
-		int iState = 0;
-		System.Action<int> dEnter = h => iState = h;
+		List<int> lStates = new List<int>();
+		System.Action<int> dEnter = h => lStates.Add(h);
 		RunnerPlayerAnimatorBehaviour.OnStateMachineEnterEvt += dEnter;
 		pAnimator.Play("Revive");
 		new RunnerPlayerAnimatorBehaviour().OnStateEnter(pAnimator, pAnimator.GetCurrentAnimatorStateInfo(0), 0);
+		// Entered through a transition: the animator's current state is still the one it leaves.
+		new RunnerPlayerAnimatorBehaviour().OnStateEnter(pAnimator, new AnimatorStateInfo { shortNameHash = Animator.StringToHash("Run") }, 0);
 		RunnerPlayerAnimatorBehaviour.OnStateMachineEnterEvt -= dEnter;
-		Assert.Equal(Animator.StringToHash("Revive"), iState);
+		Assert.Equal(new[] { Animator.StringToHash("Revive"), Animator.StringToHash("Run") }, lStates);
 	}
 
 	[Fact]
