@@ -39,6 +39,8 @@ public class BehaviourTests
 		pChild.transform.SetParent(pTimed.transform);
 		ParticleSystem pParticles = GameplayScene.Make<CFX_AutoDestructShuriken>("fx").GetComponent<ParticleSystem>();
 		pParticles.Play();
+		ParticleSystem pKept = GameplayScene.Make<CFX_AutoDestructShuriken>("kept", c => c.OnlyDeactivate = true).GetComponent<ParticleSystem>();
+		pKept.Play();
 
 		EngineHost.Step(DT);
 		Assert.True(pTrigger != null);
@@ -52,8 +54,10 @@ public class BehaviourTests
 		Assert.True(pChild != null && pChild.transform.parent == null);
 		Assert.True(pParticles != null);
 		pParticles.Stop();
+		pKept.Stop();
 		EngineHost.RunFrames(30, DT);
 		Assert.True(pParticles == null);
+		Assert.True(pKept != null && !pKept.gameObject.activeSelf);
 
 		// Spawned copies go back to their prefab's pool and come out again.
 		GameObject pPrefab = new GameObject("pickup");
@@ -66,6 +70,25 @@ public class BehaviourTests
 		Assert.False(pCopy.activeSelf);
 		Assert.Same(pCopy, Spawner.Spawn(pPrefab, Vector3.zero, Quaternion.identity, null));
 		Assert.True(pCopy.activeSelf);
+	}
+
+	[Fact]
+	public void SineMoverSwaysAroundWhereItIsEnabledAgain()
+	{
+		EngineHost.Reset();
+		SinMoveBehaviour pSin = GameplayScene.Make<SinMoveBehaviour>("Air", c =>
+		{
+			c.gameObject.AddComponent<Rigidbody>().useGravity = false;
+			c.MinMoveOffset = c.MaxMoveOffset = new Vector3(0f, 1f, 0f);
+			c.m_Velocity = Mathf.PI;
+		});
+		EngineHost.RunFrames(25, DT);
+		Assert.Equal(-1f, pSin.transform.position.y, 1);
+
+		// Reused from a pool: the sway starts again from where it stands.
+		pSin.enabled = false; pSin.enabled = true;
+		EngineHost.RunFrames(50, DT);
+		Assert.Equal(-1f, pSin.transform.position.y, 1);
 	}
 
 	[Fact]

@@ -16,12 +16,14 @@ public class CFX_AutoDestructShuriken : MonoBehaviour {
 		while(true) 
 		{
 			yield return new WaitForSeconds(0.5f);
-			// Polls every 0.5 s, counting child systems. With OnlyDeactivate set, the check just
-			// ends.
+			// Polls every 0.5 s, counting child systems. With OnlyDeactivate set, the object is
+			// switched off instead of destroyed.
 			if(!GetComponent<ParticleSystem>().IsAlive(true)) 
 			{
 				if(!OnlyDeactivate)
 					GameObject.Destroy(gameObject);
+				else
+					gameObject.SetActive(false);
 				
 				break;
 			}

@@ -29,6 +29,7 @@ public class SinMoveBehaviour : BaseMoveBahaviour {
 		base.OnEnable();
 
 		m_fCounterTime = 0;
+		m_fLastSin = 0;
 		Velocity = new Vector3(Random.Range(MinMoveOffset.x, MaxMoveOffset.x), Random.Range(MinMoveOffset.y, MaxMoveOffset.y), Random.Range(MinMoveOffset.z, MaxMoveOffset.z));
 	}
 
