@@ -23,9 +23,13 @@ public class MissionTests
 			MistakeOrNot pMistake = new GameObject("MistakeOrNot").AddComponent<MistakeOrNot>();
 			pMistake.startDistance = 100;
 			pMistake.endDistance = 150;
+			EasyLanding pLanding = new GameObject("EasyLanding").AddComponent<EasyLanding>();
+			pLanding.extensions = 3;
 
 			GameManager.SoftCurrencyCollected(20);
 			Assert.Equal(0.4f, pNotes.Percentage, 3);
+			pLanding.SendMessage("OnPlatformExtensionUsed");
+			Assert.Equal(1f / 3f, pLanding.Percentage, 3);
 			GameManager.ObstacleBroken();
 			Assert.Empty(lCompleted);
 			GameManager.ObstacleBroken();
@@ -45,6 +49,10 @@ public class MissionTests
 			GameManager.SoftCurrencyCollected(10);
 			Assert.Equal(0.2f, pNotes.Percentage, 3);
 			Assert.True(MissionManager.Instance.IsCompleted(pNotes));
+			pLanding.SendMessage("OnPlatformExtensionUsed");
+			pLanding.SendMessage("OnPlatformExtensionUsed");
+			Assert.False(pLanding.Completed);
+			Assert.Equal(2f / 3f, pLanding.Percentage, 3);
 		}
 		finally
 		{
