@@ -382,10 +382,31 @@ public class PowerUpTests
 
 		FXManager.ToggleOnOff();
 		Assert.False(FXManager.IsOn());
+		List<AudioSource> lOldSounds = GameplayScene.Sounds;
 		GameplayScene.Build(false, 0f, 400f);
 		Assert.False(FXManager.IsOn());
 		FXManager.SetVolume(1f);
 		Assert.True(FXManager.IsOn());
+		// Off from a partial level too.
+		FXManager.SetVolume(0.5f);
+		FXManager.ToggleOnOff();
+		Assert.False(FXManager.IsOn());
+		Assert.Equal(0f, PlayerPrefs.GetFloat("FxVolumeKey"));
+
+		// A footstep reaches the new scene's sound manager only, not the one destroyed with the last.
+		PlayerAnimation pAnim = GameplayScene.Player.GetComponentInChildren<PlayerAnimation>();
+		Spine.Unity.SkeletonAnimator pSpine = GameplayScene.Make<Spine.Unity.SkeletonAnimator>("Feet", c =>
+		{
+			c.gameObject.AddComponent<Animator>();
+			PlayerAnimation pFeet = c.gameObject.AddComponent<PlayerAnimation>();
+			pFeet.SendFootstepEvents = true;
+			pFeet.motor = pAnim.motor; pFeet.moveController = pAnim.moveController; pFeet.m_Health = pAnim.m_Health; pFeet.m_LongJumpMotor = pAnim.m_LongJumpMotor;
+			pFeet.runName = "Run"; pFeet.takeoffName = "Takeoff"; pFeet.jumpName = "Jump"; pFeet.flipName = "Flip"; pFeet.fallName = "Fall";
+			pFeet.landingName = "Land"; pFeet.rollingName = "Roll"; pFeet.glideJump = "GlideJump"; pFeet.glideStart = "GlideStart"; pFeet.glideFinish = "GlideFinish";
+		});
+		pSpine.FireEvent(new Spine.Event(new Spine.EventData("Footstep")), 1f);
+		Assert.Equal(new[] { "FootStep" }, GameplayScene.Played());
+		Assert.DoesNotContain(lOldSounds, s => s.m_pLastOneShot != null);
 		Segment("");
 	}
 }

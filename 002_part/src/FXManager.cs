@@ -174,7 +174,7 @@ public class FXManager : MonoBehaviour {
         GameManager.OnObstacleBroken -= OnObstacleBroken;
         GameManager.OnObstacleBrokenByBoots -= OnObstacleBrokenByBoots;
         GameManager.OnBatteryCollected -= OnBattery;
-        // The footstep handler is left subscribed here.
+        PlayerAnimation.OnFootStepEvent -= PlayerAnimation_OnFootStepEvent;
         FloorTransition.OnStateChanged -= OnTransitionStChanged;
         MissionManager.OnMissionCompleted -= OnMissionCompleted;
         GameManager.OnGUIButton -= OnGUIButtonPressed;
@@ -207,14 +207,14 @@ public class FXManager : MonoBehaviour {
         Instance.m_fTotalVolume = 0;
         int iCount = 0;
         foreach(AudioSource audioSource in Instance.audioSources) {
-            // Subtracting from the initial volume swaps each source between 0 and initialVolume. A
-            // source set to some other level by SetVolume ends at a different value, not at 0.
-            audioSource.volume = Instance.initialVolume - audioSource.volume;
+            // A sounding source, at any level SetVolume gave it, goes to 0; a silent one to
+            // initialVolume.
+            audioSource.volume = audioSource.volume != 0 ? 0 : Instance.initialVolume;
             Instance.m_fTotalVolume += audioSource.volume;
             iCount++;
         }
 		foreach(AudioSource audioSource in Instance.audioSourcesForLoop) {
-			audioSource.volume = Instance.initialVolume - audioSource.volume;
+			audioSource.volume = audioSource.volume != 0 ? 0 : Instance.initialVolume;
             Instance.m_fTotalVolume += audioSource.volume;
             iCount++;
         }
@@ -272,7 +272,7 @@ public class FXManager : MonoBehaviour {
 				// Loop sources are reused round-robin, so the next looped sound stops whatever
 				// that source was looping.
 				AudioSource result = audioSourcesForLoop[m_iLoopListIndex];
-				result.pitch = oAudioInfo.GetPitch();
+				result.pitch = bRandomPitch ? oAudioInfo.GetPitch() : 1;
 				result.clip = oAudioInfo.GetAudioClip();
 				result.loop = bLoop;
 				result.Play();
@@ -286,7 +286,7 @@ public class FXManager : MonoBehaviour {
 			{
 				AudioSource result = audioSources[index];
                 // PlayOneShot overlaps on the same source, so rotating sources only spreads load.
-                // Pitch is not applied to one-shots.
+                result.pitch = bRandomPitch ? oAudioInfo.GetPitch() : 1;
                 result.PlayOneShot(oAudioInfo.GetAudioClip());
 				
 				// Increment the index in the list

@@ -111,7 +111,7 @@ public class MusicManager : MonoBehaviour {
             return;
         }
 
-        Instance.audioSource.volume = Instance.initialVolume - Instance.audioSource.volume;
+        Instance.audioSource.volume = Instance.audioSource.volume != 0 ? 0 : Instance.initialVolume;
 
         if (bPersist)
         {
