@@ -22,6 +22,9 @@ public class SpawnSelectorTests
         Assert.Equal(100, pSelector.CurrentSelectorRule.MinDistanceCooldown);
         Assert.Equal(250, pSelector.CurrentSelectorRule.MaxDistanceCooldown);
         Assert.Equal(new[] { "A", "B", "C", "A" }, new[] { pSelector.GetNext(0), pSelector.GetNext(0), pSelector.GetNext(0), pSelector.GetNext(0) });
+        // A sequence with none of its values available gives the default.
+        pSelector.CurrentSelectorRule.PlatformSequenceList.SetAvailableValues(new System.Collections.Generic.List<string> { "Z" });
+        Assert.Equal("Default", pSelector.GetNext(0));
 
         pSelector.ChangeRuleName("Special");
         Assert.Equal("Special", pSelector.CurrentSelectorRuleName);

@@ -39,7 +39,12 @@ public class SelectionModeBySequenceList : SelectionModBase
 
 	public override string GetNext(int iCurrentLevel)
 	{
-		// Wraps around. With 3 values, the fifth call (index 4) returns the value at index 1.
+		// Wraps around. With 3 values, the fifth call (index 4) returns the value at index 1. An
+		// empty list gives null, which SpawnSelector turns into "Default".
+		if(m_sSequenceValueList.Length == 0)
+		{
+			return null;
+		}
 		int iIndex = m_iCurrentIndex % m_sSequenceValueList.Length;
 		string sValue = m_sSequenceValueList[iIndex];
 		m_iCurrentIndex++;
@@ -455,7 +460,7 @@ public class SpawnSelector
 		
 		SelectorRule pNewRule = FindRule(sNewName);
 		
-		if(pNewRule == null)
+		if(pNewRule == null || pNewRule.Name != sNewName)
 		{
 			Debug.LogError("Didn't find rule name ["+sNewName+"] not changing...");
 			return;
