@@ -134,9 +134,9 @@ public class CollectablesListPopup : GameBasePopup
 	}
 
 	/// <summary>
-	/// Runs over two frames: the scroll view is switched off and on to reset it, the tables
-	/// reposition, and only a frame later is the scroll reset against the new bounds. The inactive
-	/// table is hidden last, after layout.
+	/// Runs over two frames: the scroll view is switched off and on to reset it, both tables are
+	/// shown and reposition, and only a frame later is the scroll reset against the new bounds. The
+	/// inactive table is hidden last, after layout.
 	/// </summary>
 	IEnumerator ResetScrollView(bool bEnableArt)
 	{
@@ -149,11 +149,13 @@ public class CollectablesListPopup : GameBasePopup
 		m_pCollectablesScrollView.gameObject.SetActive(true);
 		if(m_pPicturesRoot != null)
 		{
+			m_pPicturesRoot.gameObject.SetActive(true);
 			m_pPicturesRoot.repositionNow = true;
 		}
 
 		if(m_pWallpapersRoot != null)
 		{
+			m_pWallpapersRoot.gameObject.SetActive(true);
 			m_pWallpapersRoot.repositionNow = true;
 		}
 

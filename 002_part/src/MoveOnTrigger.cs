@@ -74,7 +74,7 @@ public class MoveOnTrigger : MonoBehaviour
 
 	void OnTriggerEnter(Collider other)
 	{
-		if(other.gameObject.tag != targetTag)
+		if(other.gameObject.tag != targetTag || m_bIsAnimating)
 			return;
 
 		m_bGo = true;
@@ -82,7 +82,7 @@ public class MoveOnTrigger : MonoBehaviour
 		// depth.
 		PosZ = Vector3.Distance(GameCamera.transform.position, cachedTransform.position);
 		m_vOnTriggerPositionScreen = GetScreenPosition();
-		// Every qualifying entry starts another Move.
+		// One Move at a time; entries while it runs are ignored.
 		StartCoroutine(Move());
 	}
 
