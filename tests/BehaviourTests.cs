@@ -73,25 +73,6 @@ public class BehaviourTests
 	}
 
 	[Fact]
-	public void SineMoverSwaysAroundWhereItIsEnabledAgain()
-	{
-		EngineHost.Reset();
-		SinMoveBehaviour pSin = GameplayScene.Make<SinMoveBehaviour>("Air", c =>
-		{
-			c.gameObject.AddComponent<Rigidbody>().useGravity = false;
-			c.MinMoveOffset = c.MaxMoveOffset = new Vector3(0f, 1f, 0f);
-			c.m_Velocity = Mathf.PI;
-		});
-		EngineHost.RunFrames(25, DT);
-		Assert.Equal(-1f, pSin.transform.position.y, 1);
-
-		// Reused from a pool: the sway starts again from where it stands.
-		pSin.enabled = false; pSin.enabled = true;
-		EngineHost.RunFrames(50, DT);
-		Assert.Equal(-1f, pSin.transform.position.y, 1);
-	}
-
-	[Fact]
 	public void ColliderTimerAndReattach()
 	{
 		EngineHost.Reset();

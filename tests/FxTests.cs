@@ -42,23 +42,6 @@ public class FxTests
 	}
 
 	[Fact]
-	public void MusicToggleMutesFromAnyLevelAndComesBackAtTheStartLevel()
-	{
-		EngineHost.Reset();
-		MusicManager pMusic = GameplayScene.Make<MusicManager>("Music", c =>
-		{
-			c.audioSource = c.gameObject.AddComponent<AudioSource>();
-			c.musics = new List<MusicManager.AudioInformation> { new MusicManager.AudioInformation { name = "menu", audioClip = new AudioClip { name = "menu" } } };
-		});
-		MusicManager.SetVolume(0.4f);
-		MusicManager.ToggleOnOff();
-		Assert.False(MusicManager.IsOn());
-		Assert.Equal(0f, PlayerPrefs.GetFloat("MusicVolumeKey"));
-		MusicManager.ToggleOnOff();
-		Assert.Equal(1f, MusicManager.GetVolume());
-	}
-
-	[Fact]
 	public void EffectsFollowPowerUpDashAndDamage()
 	{
 		EngineHost.Reset();

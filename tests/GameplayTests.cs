@@ -248,6 +248,13 @@ public class GameplayTests
 		Assert.Equal("menu", pMusic.audioSource.clip.name);
 		Assert.Equal(0.4f, PlayerPrefs.GetFloat("MusicVolumeKey"));
 		Assert.Equal(0.4f, MusicManager.GetVolume());
+
+		// The toggle mutes from any level, and comes back at the start level.
+		MusicManager.ToggleOnOff();
+		Assert.False(MusicManager.IsOn());
+		Assert.Equal(0f, PlayerPrefs.GetFloat("MusicVolumeKey"));
+		MusicManager.ToggleOnOff();
+		Assert.Equal(1f, MusicManager.GetVolume());
 	}
 	[Fact]
 	public void BotTutorial_RaisesHintsInsteadOfJumping()

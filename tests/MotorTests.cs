@@ -190,5 +190,11 @@ public class MotorTests
 		EngineHost.RunFrames(30, DT);
 		Assert.Equal(-2f, pNormal.transform.position.x, 1);
 		Assert.Equal(0f, pSin.transform.position.y, 1);
+
+		// Reused from a pool mid-sway: the sway starts again around where it stands.
+		EngineHost.RunFrames(30, DT);
+		pSin.enabled = false; pSin.enabled = true;
+		EngineHost.RunFrames(30, DT);
+		Assert.Equal(0f, pSin.transform.position.y, 1);
 	}
 }

@@ -6,6 +6,8 @@ public class TutorialFreeJumps : MonoBehaviour
 
 	public MoveController moveController;
 
+	private bool jumpsWired;
+
 	void OnTriggerEnter(Collider other)
 	{
 		if (!other.CompareTag("Player")) return;
@@ -14,6 +16,7 @@ public class TutorialFreeJumps : MonoBehaviour
 		// trigger twice adds the handlers twice.
 		GameContentManager.OnJumpButton += moveController.OnJumpPress;
 		GameCycle.OnGameModeChanged += OnGameModeChanged;
+		jumpsWired = true;
 	}
 
 	void OnGameModeChanged(GameMode gameMode)
@@ -22,12 +25,15 @@ public class TutorialFreeJumps : MonoBehaviour
 		{
 			GameContentManager.OnJumpButton -= moveController.OnJumpPress;
 			GameCycle.OnGameModeChanged -= OnGameModeChanged;
+			jumpsWired = false;
 		}
 	}
 
 	void OnDestroy()
 	{
-		GameContentManager.OnJumpButton -= moveController.OnJumpPress;
+		// Only the jump this object wired is taken off; the controller's own stays.
+		if (jumpsWired)
+			GameContentManager.OnJumpButton -= moveController.OnJumpPress;
 		GameCycle.OnGameModeChanged -= OnGameModeChanged;
 	}
 }
