@@ -270,11 +270,16 @@ public abstract class GameDataReaderUtility
         }
 
         XmlDocument doc = GetXMLDoc(sFileName);
+        if (doc == null)
+        {
+            m_dCache[sCacheKey] = null;
+            return null;
+        }
         // Scans elements named like the file and picks the first whose "name" attribute equals
         // sNodeName. Elements without that attribute are skipped.
-        XmlNodeList DatasXml = doc != null ? doc.GetElementsByTagName(sFileName) : null;
+        XmlNodeList DatasXml = doc.GetElementsByTagName(sFileName);
 
-        for (int i = 0; DatasXml != null && i < DatasXml.Count; ++i)
+        for (int i = 0; i < DatasXml.Count; ++i)
         {
             XmlNode DataNode = DatasXml[i];
             XmlAttribute AttrName = DataNode.Attributes["name"];
