@@ -385,13 +385,13 @@ public class PowerUpTests
 		List<AudioSource> lOldSounds = GameplayScene.Sounds;
 		GameplayScene.Build(false, 0f, 400f);
 		Assert.False(FXManager.IsOn());
-		FXManager.SetVolume(1f);
-		Assert.True(FXManager.IsOn());
 		// Off from a partial level too.
 		FXManager.SetVolume(0.5f);
 		FXManager.ToggleOnOff();
 		Assert.False(FXManager.IsOn());
 		Assert.Equal(0f, PlayerPrefs.GetFloat("FxVolumeKey"));
+		FXManager.SetVolume(1f);
+		Assert.True(FXManager.IsOn());
 
 		// A footstep reaches the new scene's sound manager only, not the one destroyed with the last.
 		PlayerAnimation pAnim = GameplayScene.Player.GetComponentInChildren<PlayerAnimation>();
