@@ -85,8 +85,7 @@ public class UIRenrenorButton : UIButton, IStyledSprite {
 	protected SpriteStyle GetSpriteStyle()
 	{
 		if (SpriteStyleManager.HasInstance()){
-			SpriteStyle pStyle = SpriteStyleManager.GetInstance().GetStyle(m_sStyleName);
-			return pStyle;
+			return SpriteStyleManager.GetInstance().GetStyle(m_sStyleName);
 		}
 		return null;
 	}
@@ -278,11 +277,11 @@ public class UIRenrenorButton : UIButton, IStyledSprite {
 		if (m_pCollider == null){
 			BoxCollider pCollider = null;
 			if (m_tTweenTransform != null){
-				pCollider = m_tTweenTransform.GetComponent<BoxCollider>() as BoxCollider;
+				pCollider = m_tTweenTransform.GetComponent<BoxCollider>();
 			}
 			
 			if (pCollider == null){
-				pCollider = GetComponent<BoxCollider>() as BoxCollider;
+				pCollider = GetComponent<BoxCollider>();
 			}
 			m_pCollider = pCollider;
 		}
