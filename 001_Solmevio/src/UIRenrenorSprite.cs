@@ -84,9 +84,7 @@ public class UIRenrenorSprite : UISprite, IStyledSprite
     {
         if (SpriteStyleManager.HasInstance())
         {
-            SpriteStyle spriteStyle = SpriteStyleManager.GetInstance().GetStyle(m_sStyleName);
-
-            return spriteStyle;
+            return SpriteStyleManager.GetInstance().GetStyle(m_sStyleName);
         }
         return null;
     }
