@@ -143,9 +143,7 @@ public class UIRenrenorLabel : UILabel, IStyledSprite, ILokakiText
     {
         if (SpriteStyleManager.HasInstance())
         {
-            SpriteStyle spriteStyle = SpriteStyleManager.GetInstance().GetStyle(m_sStyleName);
-
-            return spriteStyle;
+            return SpriteStyleManager.GetInstance().GetStyle(m_sStyleName);
         }
         return null;
     }
@@ -214,8 +212,7 @@ public class UIRenrenorLabel : UILabel, IStyledSprite, ILokakiText
                 {
                     if(pStyle.HasEffectDistance(iIndex))
                     {
-                        Vector2 vEffect = pStyle.GetEffectDistance(iIndex);
-                        this.effectDistance = vEffect;
+                        this.effectDistance = pStyle.GetEffectDistance(iIndex);
                     }
                 }
             }
@@ -366,17 +363,17 @@ public class UIRenrenorLabel : UILabel, IStyledSprite, ILokakiText
             sText = sText.ToLower();
             // Splits on single spaces only. Empty pieces from repeated spaces are kept, so the
             // spacing survives the Join. For example, "the  BIG dog" becomes "The  Big Dog".
-            string[] temp = sText.Split(' ');
+            string[] vWords = sText.Split(' ');
 
-            for(int i = 0; i < temp.Length; ++i)
+            for(int i = 0; i < vWords.Length; ++i)
             {
-                if (temp[i].Length > 0)
+                if (vWords[i].Length > 0)
                 {
-                    temp[i] = temp[i].Substring(0, 1).ToUpper() + temp[i].Substring(1, temp[i].Length - 1);
+                    vWords[i] = vWords[i].Substring(0, 1).ToUpper() + vWords[i].Substring(1, vWords[i].Length - 1);
                 }
             }
 
-            sText = string.Join(" ", temp);
+            sText = string.Join(" ", vWords);
         }
 
         return sText;
@@ -390,24 +387,24 @@ public class UIRenrenorLabel : UILabel, IStyledSprite, ILokakiText
     /// </summary>
     public Vector3 GetInitialScale()
     {
-        Vector3 vPos;
+        Vector3 vScale;
         if (m_vInitialScale.HasValue)
         {
-            vPos = m_vInitialScale.Value;
+            vScale = m_vInitialScale.Value;
         }
         else
         {
             if (cachedTransform != null)
             {
-                vPos = cachedTransform.localScale;
+                vScale = cachedTransform.localScale;
             }
             else
             {
-                vPos = Vector3.one;
+                vScale = Vector3.one;
             }
-            m_vInitialScale = vPos;
+            m_vInitialScale = vScale;
         }
-        return vPos;
+        return vScale;
     }
 
 #endregion//methods
