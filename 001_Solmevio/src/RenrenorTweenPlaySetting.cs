@@ -30,28 +30,28 @@ public class RenrenorTweenPlaySetting : MonoBehaviour {
 			UIPlayTween tween = m_vTweenOrder[i];
 			// Stays true only when the entry is null, has no target, or has no tweeners. With
 			// m_bIgnoreNull set, such entries use no slot.
-			bool bIsValid = true;
+			bool bIsInvalid = true;
 			
 			if (tween != null && tween.tweenTarget != null)
 			{
 				UITweener[] vTweener = tween.tweenTarget.GetComponentsInChildren<UITweener>(true);
 				if (vTweener.Length > 0){
-					bIsValid = false;
+					bIsInvalid = false;
 					
 					if (m_fInterval > 0){
 						float fDelay = iFoundValidTween * m_fInterval;
 						
-						Array.ForEach(vTweener, obj => { obj.delay = fDelay; });
+						Array.ForEach(vTweener, pTweener => { pTweener.delay = fDelay; });
 					}
 					
 					
 					if (m_fSharedDuration > 0){
-						Array.ForEach(vTweener, obj => { obj.duration = m_fSharedDuration; });
+						Array.ForEach(vTweener, pTweener => { pTweener.duration = m_fSharedDuration; });
 					}
 				}
 			}
 						
-			if (bIsValid && m_bIgnoreNull){
+			if (bIsInvalid && m_bIgnoreNull){
 				--iFoundValidTween;
 			}
 			++iFoundValidTween;
