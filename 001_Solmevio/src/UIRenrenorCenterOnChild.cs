@@ -36,10 +36,10 @@ public class UIRenrenorCenterOnChild : UICenterOnChild {
 		// Runs once in Awake. Call it again if the eval result can change.
 		m_sAudioOnCenter = m_sAudioOnCenterDefault;
 		if (!string.IsNullOrEmpty(m_sAudioOnCenterEval)){
-			object obj = RenrenorEval.Eval(m_sAudioOnCenterEval);
+			object pResult = RenrenorEval.Eval(m_sAudioOnCenterEval);
 			// A non-string result leaves the raw default name in place.
-			if (obj is string){
-				m_sAudioOnCenter = obj.ToString();
+			if (pResult is string){
+				m_sAudioOnCenter = pResult.ToString();
 			}
 		}
 	}
