@@ -60,8 +60,7 @@ public class UIRenrenorPanelDepthOffset : MonoBehaviour
            m_pParent != null && m_pParent.GetPanel() != null)
         {
 		    // A parent depth of 5 with offset 1 gives the scroll panel 6, and offset -1 gives 4.
-		    int iDepth = m_pParent.GetPanel().depth + iOffset;
-		    pScrollView.panel.depth = iDepth;		        
+		    pScrollView.panel.depth = m_pParent.GetPanel().depth + iOffset;		        
         }
 	}
 	
