@@ -410,11 +410,11 @@ namespace Solmevio.UI
 			return this;
 		}
 		
-		public SpriteStyle AddScale(UnityEngine.Vector3 vOffset){
+		public SpriteStyle AddScale(UnityEngine.Vector3 vScale){
 			if (m_vScales == null){
-				m_vScales = new UnityEngine.Vector3[]{vOffset};
+				m_vScales = new UnityEngine.Vector3[]{vScale};
 			}else{
-				m_vScales = Solmevio.Utils.RenrenorArrayUtility.Merge(m_vScales, new UnityEngine.Vector3[]{vOffset});
+				m_vScales = Solmevio.Utils.RenrenorArrayUtility.Merge(m_vScales, new UnityEngine.Vector3[]{vScale});
 			}
 			return this;
 		}
@@ -451,12 +451,12 @@ namespace Solmevio.UI
 			return AddColor(vColor);
 		}
 		
-		public SpriteStyle AddOffset(string sColorString){
-			return AddOffset(StringToVector3(sColorString));
+		public SpriteStyle AddOffset(string sOffset){
+			return AddOffset(StringToVector3(sOffset));
 		}
 		
-		public SpriteStyle AddScale(string sColorString){
-			return AddScale(StringToVector3(sColorString));
+		public SpriteStyle AddScale(string sScale){
+			return AddScale(StringToVector3(sScale));
 		}
 		
 		/// <summary>
@@ -481,19 +481,19 @@ namespace Solmevio.UI
 			sValue = sValue.Replace("f",string.Empty);
 			
 			int iIdx = 0;
-			int iLength = 0;
+			int iStart = 0;
 			int iCutAt = 0;
 			// Caps the loop, although the Vector3 indexer throws long before this count is
 			// reached.
 			int iIterations = 999;
 			do{
-				iCutAt = sValue.IndexOf(',',iLength);		
+				iCutAt = sValue.IndexOf(',',iStart);		
 				
 				if(iCutAt == -1) {
 					iCutAt = sValue.Length;
 				}
 				
-				string floatString = sValue.Substring(iLength,iCutAt-iLength);
+				string floatString = sValue.Substring(iStart,iCutAt-iStart);
 				float fConverted = 0f;
 				if (float.TryParse(floatString,System.Globalization.NumberStyles.Float,System.Globalization.CultureInfo.InvariantCulture,out fConverted)){
 				}else{
@@ -504,8 +504,8 @@ namespace Solmevio.UI
 				
 				// A trailing comma ends the loop, so "1,2," gives (1, 2, 0). An empty middle part
 				// gives 0, so "1,,3" gives (1, 0, 3).
-				iLength = iCutAt + 1;		
-				if (iLength >= sValue.Length)
+				iStart = iCutAt + 1;		
+				if (iStart >= sValue.Length)
 				{
 					break;
 				}
