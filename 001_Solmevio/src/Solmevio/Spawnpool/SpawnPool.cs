@@ -21,7 +21,7 @@ namespace Solmevio.Spawnpool
 
 		public T Spawn<T>() where T : Component
 		{
-			GameObject pObject = m_lFree.Count > 0 ? m_lFree.Pop() : (GameObject)Instantiate(m_pPrefab, transform);
+			GameObject pObject = m_lFree.Count > 0 ? m_lFree.Pop() : Instantiate(m_pPrefab, transform);
 			pObject.SetActive(true);
 			m_lSpawned.Add(pObject);
 			return pObject.GetComponent<T>();
