@@ -281,8 +281,7 @@ namespace Solmevio.Trigger
 					sEvent = m_sEventName;
 				}
 				
-				string sReturn = string.Format ("event = {0}, Invoker = {1}",sEvent, sInvoker);
-				return sReturn;
+				return string.Format ("event = {0}, Invoker = {1}",sEvent, sInvoker);
 			}
 		}
 	}
