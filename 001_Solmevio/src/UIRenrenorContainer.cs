@@ -305,8 +305,8 @@ public class UIRenrenorContainer : MonoBehaviour, IRenrenorContainerItem, IRenre
 				if(item as UIRenrenorContainer != null && 
 					item.gameObject != null && item.gameObject.activeSelf)
 				{
-					UIRenrenorContainer c = item as UIRenrenorContainer;
-					c.UpdatePosition(true);
+					UIRenrenorContainer container = item as UIRenrenorContainer;
+					container.UpdatePosition(true);
 				}
 			}
 		}
