@@ -84,8 +84,7 @@ namespace Solmevio.Utils
 								{
 									// Uses the Name[i] form that FindChildArray and OrganizeArray
 									// read, so a later normal scan rebuilds the same order.
-									string sName = pField.Name + "[" + i + "]";
-									pTarget.name = sName;
+									pTarget.name = pField.Name + "[" + i + "]";
 								}
 							}
 						}
@@ -102,11 +101,8 @@ namespace Solmevio.Utils
 						//Getting the element type
 						Type pElementType = pField.FieldType.GetElementType();
 
-						//Get the field name
-						string sFieldName = pField.Name;
-
 						//Find Components (Recursively on child lists)
-						Component[] vComponents = FindChildArray(pSourceTarget.transform, sFieldName, pElementType);
+						Component[] vComponents = FindChildArray(pSourceTarget.transform, pField.Name, pElementType);
 						
 						//Ensures is not empty
 						if(vComponents.Length > 0 )
@@ -204,8 +200,7 @@ namespace Solmevio.Utils
 		{
 			// This overload searches from the behaviour's own GameObject.
 			if(pMonoBehavior != null) {
-				GameObject pGO = pMonoBehavior.gameObject;
-				ScanFieldReferences ( pMonoBehavior, bInverse, bReset, pGO );
+				ScanFieldReferences ( pMonoBehavior, bInverse, bReset, pMonoBehavior.gameObject );
 			}
 		}
 
@@ -217,9 +212,7 @@ namespace Solmevio.Utils
 				pField.Attributes == (FieldAttributes.Public) && pField.IsDefined(typeof(HideInInspector), true) == false )
 
 			{
-				//Getting the field type
-				Type pFieldType = pField.FieldType;
-				return IsSupportedType( pFieldType );
+				return IsSupportedType( pField.FieldType );
 			}
 			return false;
 		}
@@ -239,8 +232,7 @@ namespace Solmevio.Utils
 				return true;
 			}
 			
-			bool isArray = pType.IsArray;
-			if(isArray)
+			if(pType.IsArray)
 			{
 				return IsSupportedType(pType.GetElementType());
 			}
@@ -343,19 +335,19 @@ namespace Solmevio.Utils
 			//////////////////////////////////////////
 			bool bSameName = false;
 
-			string sName2 = tParent.name.Trim();
-			if(sName2 == sName)
+			string sObjectName = tParent.name.Trim();
+			if(sObjectName == sName)
 			{
 				bSameName = true;
 			}
-			else if(sName2.StartsWith(sName) && sName2.EndsWith("]"))
+			else if(sObjectName.StartsWith(sName) && sObjectName.EndsWith("]"))
 			{
 				// The character right after the prefix must be '['. For example, with the prefix
 				// "Item", "Items[0]" does not match.
 				int iStartIndex = sName.Length;
-				if(sName2.Length > iStartIndex)
+				if(sObjectName.Length > iStartIndex)
 				{
-					char cSeparator = sName2[iStartIndex];
+					char cSeparator = sObjectName[iStartIndex];
 					if(cSeparator == '[')
 					{
 						bSameName = true;
