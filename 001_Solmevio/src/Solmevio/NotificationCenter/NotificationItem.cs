@@ -38,7 +38,7 @@ namespace Solmevio.NotificationCenter
 			if(pData != null && pData.IsInitialized())
 			{
 				// Expected object from json data
-				// {n
+				// {
 				// "id": 0,
 				// "date": "2015-10-13 15:10:52",
 				// "name_tid": 0,
@@ -320,11 +320,6 @@ namespace Solmevio.NotificationCenter
 		/// </summary>
 		public virtual bool DoAction()
 		{
-			// Data
-			string sActionParam = m_sActionParam;
-
-
-			//
 			bool bProcessed = false;
 
 
@@ -340,7 +335,7 @@ namespace Solmevio.NotificationCenter
 				#region Open URL
 
 				case "OpenUrl":
-					UnityEngine.Application.OpenURL(sActionParam);
+					UnityEngine.Application.OpenURL(m_sActionParam);
 					break;
 
 				#endregion

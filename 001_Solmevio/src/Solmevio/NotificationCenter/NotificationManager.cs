@@ -234,11 +234,8 @@ namespace Solmevio.NotificationCenter
 							if(pItem != null)
 							{
 								// Get data
-								bool bIgnored = pData.GetBool("ignored");
-								pItem.m_bIgnored = bIgnored;
-
-								bool bRead = pData.GetBool("read");
-								pItem.SetRead(bRead, false);
+								pItem.m_bIgnored = pData.GetBool("ignored");
+								pItem.SetRead(pData.GetBool("read"), false);
 							}
 						}
 					}
