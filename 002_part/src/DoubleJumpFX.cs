@@ -49,7 +49,7 @@ public class DoubleJumpFX : MonoBehaviour
       onDoubleJump = false;
 
       Vector3 position = cachedTransform.position + particlesOffset;
-      GameObject effect = (GameObject) Instantiate(particles, position, particles.transform.rotation);
+      GameObject effect = Instantiate(particles, position, particles.transform.rotation);
       effect.transform.parent = cachedTransform;
       Destroy(effect, time);
 
