@@ -151,13 +151,11 @@ public class FXManager : MonoBehaviour {
         //Load Volume
         if (PlayerPrefs.HasKey(FX_VOLUME_KEY))
         {
-            var fValue = PlayerPrefs.GetFloat(FX_VOLUME_KEY);
-            SetVolume(fValue, false);
+            SetVolume(PlayerPrefs.GetFloat(FX_VOLUME_KEY), false);
         }
         else
         {
-            var fValue = 1f;
-            SetVolume(fValue, true);
+            SetVolume(1f, true);
         }
     }
 
@@ -479,14 +477,7 @@ public class FXManager : MonoBehaviour {
     {
         var pElement = pEvent.GetParam<UIRenrenorButton>(0);
 
-        bool bIsButton = false;
-
         if (pElement != null)
-        {
-            bIsButton = true;
-        }
-
-        if (bIsButton)
         {
             m_iLastClickFrame = Time.frameCount;
             PlaySound("click");
