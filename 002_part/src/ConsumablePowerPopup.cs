@@ -386,8 +386,7 @@ public class ConsumablePowerPopup : GameBasePopup
 		if(m_labelTimer != null)
 		{
 			int iValue = FloatTimeToInt(fValue);
-            string sValue = RenrenorGeneralUtility.ThousandFormat(iValue);
-			m_labelTimer.text = sValue;
+			m_labelTimer.text = RenrenorGeneralUtility.ThousandFormat(iValue);
 		}
 	}
 
