@@ -61,13 +61,13 @@ public class PlatformThemeRules
     /// <summary>
     /// ChangeThemeDistance is held as a StringArray, like the theme lists, not as numbers.
     /// </summary>
-    public PlatformThemeRules(StringArray pNormal, StringArray pSpecial, StringArray pContinuous, StringArray pSequence, StringArray iChangeThemeDistance)
+    public PlatformThemeRules(StringArray pNormal, StringArray pSpecial, StringArray pContinuous, StringArray pSequence, StringArray pChangeThemeDistance)
     {
         NormalTheme = pNormal;
         SpecialTheme = pSpecial;
         ContinuousThemes = pContinuous;
         ThemeSequence = pSequence;
-        ChangeThemeDistance = iChangeThemeDistance;
+        ChangeThemeDistance = pChangeThemeDistance;
     }
 
     public StringArray NormalTheme;

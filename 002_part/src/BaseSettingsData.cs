@@ -47,7 +47,7 @@ public abstract class BaseSettingsData
 	}
 
 	//-------------------------------------------------------------------------
-	protected string GetString(string sKey, string fDefault = "")
+	protected string GetString(string sKey, string sDefault = "")
 	{
 		string sKeyValue = GetKeyValue(sKey);
 
@@ -56,17 +56,17 @@ public abstract class BaseSettingsData
 			return sKeyValue;
 		}
 
-		return fDefault;
+		return sDefault;
 	}
 
 	//-------------------------------------------------------------------------
-	protected bool GetBool(string sKey, bool vDefault = false)
+	protected bool GetBool(string sKey, bool bDefault = false)
 	{
 		bool bValue;
 		string sKeyValue = GetKeyValue(sKey);
 
 		// Boolean.TryParse accepts "true" or "false" in any case. "1" also counts as true, while
-		// "0" and anything else give vDefault.
+		// "0" and anything else give bDefault.
 		if (sKeyValue != null && Boolean.TryParse(sKeyValue, out bValue))
 		{
 			return bValue;
@@ -77,7 +77,7 @@ public abstract class BaseSettingsData
 			return true;
 		}
 		
-		return vDefault;
+		return bDefault;
 	}
 
 	//-------------------------------------------------------------------------
@@ -127,12 +127,12 @@ public abstract class BaseSettingsData
 		
 		for (int i = 0; i < vValueArray.Length; ++i)
 		{
-			int vResult;
+			int iResult;
 			
 			// Same rule as the float version: "4,,6" gives [4, 0, 6].
-			if (int.TryParse(vValueArray[i], out vResult))
+			if (int.TryParse(vValueArray[i], out iResult))
 			{
-				viResultArray[i] = vResult;
+				viResultArray[i] = iResult;
 			}
 			else
 			{

@@ -22,7 +22,7 @@ public class FakeShadow : MonoBehaviour {
 	private Transform m_pShadowTransform;
 	private Vector3 m_vShadowOrifinalScale;
 	private Vector3 m_vShadowLastScale;
-	private Color m_fShadowOrifinalColor;
+	private Color m_cShadowOrifinalColor;
 	private Vector3 m_vShadowScaleFactor;
 	private bool m_bVisible;
 
@@ -37,7 +37,7 @@ public class FakeShadow : MonoBehaviour {
 		m_pShadowTransform = m_Shadow.transform;
 		m_vShadowOrifinalScale = m_pShadowTransform.localScale;
 		m_vShadowLastScale = new Vector3(0,0,0);
-		m_fShadowOrifinalColor = m_Shadow.color;	
+		m_cShadowOrifinalColor = m_Shadow.color;	
 	}
 
 	// Update is called once per frame
@@ -79,7 +79,7 @@ public class FakeShadow : MonoBehaviour {
 
 		// With nothing hit within m_MaxDistance, the shadow is hidden through zero alpha. Its last
 		// scale and position are kept.
-		Color cShadowColor = m_fShadowOrifinalColor;
+		Color cShadowColor = m_cShadowOrifinalColor;
 		cShadowColor.a = 0;
 		m_Shadow.color = cShadowColor;
 
@@ -93,7 +93,7 @@ public class FakeShadow : MonoBehaviour {
 		// fFactor = 1 - distance / max. A hit 6 units down with a max of 30 gives 0.8, so alpha
 		// and x/y scale drop to 80%.
 		float fFactor = 1-(hitPlatform.distance / m_MaxDistance);
-		Color cShadowColor = m_fShadowOrifinalColor;
+		Color cShadowColor = m_cShadowOrifinalColor;
 		cShadowColor.a *= fFactor;
 		m_Shadow.color = cShadowColor;
 		
