@@ -110,10 +110,7 @@ public class FloorManager : MonoBehaviour
 
 	public static bool AllowedToShowModPortal(Vector3 vPosition)
 	{
-		Floor pFloor = CurrentFloor;
-		bool bResult = SingletonComponent<PlatformThemeManager>.Instance.IsTheme(pFloor);
-
-		return bResult;
+		return SingletonComponent<PlatformThemeManager>.Instance.IsTheme(CurrentFloor);
 	}
 
 	public static void BackToLastMod()
@@ -144,11 +141,8 @@ public class FloorManager : MonoBehaviour
 
 	public static bool AllowedToShowElevator(ExtensionActivator activator)
 	{
-		Floor pFloor = CurrentFloor;
 		// Elevators show only on the Default floor and only on an empty activator.
-		bool bResult = activator.IsEmpty && pFloor == Floor.Default;
-
-		return bResult;
+		return activator.IsEmpty && CurrentFloor == Floor.Default;
 	}
 
 	public static void ElevatorShowed(Vector3 vPosition)
@@ -167,10 +161,8 @@ public class FloorManager : MonoBehaviour
 	public static void ElevatorUsed(ExtensionActivator activatorUsed)
 	{
 		List<PlatformPosition> listPlatormsInQueue = PlatformManager.PlatformQueue;
-		foreach (PlatformPosition pCurPos in listPlatormsInQueue)
+		foreach (PlatformPosition platform in listPlatormsInQueue)
 		{
-			PlatformPosition platform = pCurPos;
-
 			ExtensionActivator activator = platform.GetComponentInChildren<ExtensionActivator>();
 
 			if (!activator)
