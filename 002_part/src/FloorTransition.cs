@@ -263,9 +263,8 @@ public class FloorTransition : SingletonComponent<FloorTransition>
 		FloorTransition.Instance.StartTransitionTo(nextFloor);
 	}
 
-	public static Floor GetTransitionNext()
+	public static Floor GetTransitionFrom()
 	{
-		// Returns the floor the transition left, not the one it goes to.
 		return FloorTransition.Instance.m_eFloorFromChange;
 	}
 
