@@ -205,7 +205,6 @@ public class GameCycle : MonoBehaviour
 		playing = false;
 		Instance.lastGameTime = Time.time;
 		Instance.Pause();
-		// Instance is used without a null check here, unlike the other entry points.
 		playing = false;
 		Instance.enabled = false;
 
