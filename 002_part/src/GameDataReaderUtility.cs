@@ -56,8 +56,7 @@ public abstract class GameDataReaderUtility
         var xDoc = GetXMLDoc(sName + "Configs", bFromCache);
         if (xDoc != null)
         {
-            var xItemsList = xDoc.GetElementsByTagName(sName);
-            return xItemsList;
+            return xDoc.GetElementsByTagName(sName);
         }
         return null;
     }
@@ -228,7 +227,7 @@ public abstract class GameDataReaderUtility
 
         // When the element name equals the file name, the first match is the document root, which
         // GetElementsByTagName lists first. Reading therefore starts at index 1.
-        int Ind = (sElementName == sFileName ? 1 : 0);
+        int iFirstIndex = (sElementName == sFileName ? 1 : 0);
 
         // Reads the document without its cache. Only the built array is kept, under the type name
         // plus the file name.
@@ -241,7 +240,7 @@ public abstract class GameDataReaderUtility
         XmlNodeList DatasXml = doc.GetElementsByTagName(sElementName);
 
         List<T> datas = new List<T>(DatasXml.Count);
-        for (int i = Ind; i < DatasXml.Count; ++i)
+        for (int i = iFirstIndex; i < DatasXml.Count; ++i)
         {
             var data = Activator.CreateInstance<T>();
             data.SetXmlNode(DatasXml[i]);
@@ -256,7 +255,7 @@ public abstract class GameDataReaderUtility
 
     protected static T LoadXmlData<T>(string sFileName, string sNodeName) where T : BaseXMLData
     {
-        T aDatas = null;
+        T pData = null;
         string sCacheKey = typeof(T) + sFileName + "." + sNodeName;
 
         object pCacheValue = null;
@@ -264,9 +263,9 @@ public abstract class GameDataReaderUtility
         {
             if (pCacheValue != null)
             {
-                aDatas = (T)pCacheValue;
+                pData = (T)pCacheValue;
             }
-            return aDatas;
+            return pData;
         }
 
         XmlDocument doc = GetXMLDoc(sFileName);
@@ -285,20 +284,18 @@ public abstract class GameDataReaderUtility
             XmlAttribute AttrName = DataNode.Attributes["name"];
             if (AttrName != null)
             {
-                string sForUpgradeNodeName = AttrName.Value;
-
-                if (sForUpgradeNodeName == sNodeName)
+                if (AttrName.Value == sNodeName)
                 {
                     var data = Activator.CreateInstance<T>();
                     data.SetXmlNode(DatasXml[i]);
-                    aDatas = data;
+                    pData = data;
                     break;
                 }
             }
         }
 
-        m_dCache[sCacheKey] = aDatas;
-        return aDatas;
+        m_dCache[sCacheKey] = pData;
+        return pData;
     }
 
     public static ShopItemData[] GetShopItemDataAll()
