@@ -35,8 +35,7 @@ public class GameNotificationController : SingletonComponent<GameNotificationCon
 
     protected void OnRequestUpdate(RenrenorWebRequestData pRequest, RenrenorWebRequestResponse pResponse)
     {
-        bool bSuccessRequest = pResponse.Passed();
-        if (bSuccessRequest)
+        if (pResponse.Passed())
         {
             Solmevio.JSON.JsonObjectHelper pObjectResult = RenrenorGameWebServiceBase.GetJsonObjectResponse(pResponse);
             System.Collections.ArrayList lResult = pObjectResult.ToArray("result");

@@ -40,8 +40,7 @@ public class GameRewardCenterController : SingletonComponent<GameRewardCenterCon
 
     protected void OnRequestUpdate(RenrenorWebRequestData pRequest, RenrenorWebRequestResponse pResponse)
     {
-        bool bSuccessRequest = pResponse.Passed();
-        if (bSuccessRequest)
+        if (pResponse.Passed())
         {
             Solmevio.JSON.JsonObjectHelper pObjectResult = RenrenorGameWebServiceBase.GetJsonObjectResponse(pResponse);
             System.Collections.ArrayList lResult = pObjectResult.ToArray("result");
