@@ -18,9 +18,7 @@ public class GameSettingsData : BaseSettingsData
 	{
 		// Every setting is read from the downloaded ServerDefs definitions. A key absent there
 		// yields the getter's default.
-		string sKeyValue = null;
-		sKeyValue = GameDataReaderUtility.GetDefsValue( GameDataDownloader.FILES.ServerDefs , sKey );
-		return sKeyValue;
+		return GameDataReaderUtility.GetDefsValue( GameDataDownloader.FILES.ServerDefs , sKey );
 	}
 
 	//---------------------------------------------------------------------
@@ -66,9 +64,7 @@ public class GameSettingsData : BaseSettingsData
 	//---------------------------------------------------------------------
 	public bool IsClientLogEnabled()
 	{
-		int iValue = GetInt("ClientLogEnabled", 0);
-
-		return iValue == 1;
+		return GetInt("ClientLogEnabled", 0) == 1;
 	}
 	
 	//---------------------------------------------------------------------
