@@ -56,9 +56,8 @@ public abstract class GameSocialGameCenter
 			else
 			{
 				string username =  GetGameCenterName();
-				string sheadline = username;
 				string sMessage = Lokaki.GetText("DIALOG_LOGOUT_GAMECENTER_MSG").Replace("<Name>", username);
-				GenericPopup.SpawnYesCancel(sheadline, sMessage, null, null, 
+				GenericPopup.SpawnYesCancel(username, sMessage, null, null, 
 					delegate
 					{
 						pGameCenter.LogOut(OnToggleGameCenterLoggedStateLogOut);
@@ -140,9 +139,7 @@ public abstract class GameSocialGameCenter
 	
 	public static string GetGameCenterName()
 	{
-		string sName = null;
-        sName = Lokaki.GetText("NAME_GAMECENTER");
-		return sName;
+		return Lokaki.GetText("NAME_GAMECENTER");
     }
 
 }
