@@ -116,7 +116,7 @@ public class GameplayCamera : MonoBehaviour
   void LateUpdate()
   {
       // The camera holds still while a floor transition is running, and only follows once the
-      // transition state reads Done.
+      // transition state is back to None.
       if( FloorTransition.GetTransitionState() == FloorTransition.TransitionState.None )
       {
           updateControlPointsWithCurrentPlatform();
@@ -302,9 +302,9 @@ public class GameplayCamera : MonoBehaviour
       cachedTransform.position = cameraPos;
   }
 
-    void FloorTransition_OnStateChanged(FloorTransition.TransitionState obj)
+    void FloorTransition_OnStateChanged(FloorTransition.TransitionState state)
     {
-        switch(obj)
+        switch(state)
         {
             case FloorTransition.TransitionState.Initialized:
                 m_bUpdatingCamera = false;
