@@ -95,7 +95,7 @@ public class HealthFX : MonoBehaviour
   void OnHit()
   {
       Vector3 position = cachedTransform.position + particlesOffset;
-      GameObject effect = (GameObject) Instantiate(particles, position, particles.transform.rotation);
+      GameObject effect = Instantiate(particles, position, particles.transform.rotation);
       effect.transform.parent = cachedTransform;
       this.enabled = true;
   }

@@ -13,7 +13,7 @@ public class HideBannerButton : MonoBehaviour
     {
         // Replaces any inspector-assigned button with the one on this object.
         m_pButton = GetComponent<Button>();
-        m_pButton.onClick.AddListener(new UnityEngine.Events.UnityAction(OnClick));
+        m_pButton.onClick.AddListener(OnClick);
     }
 
     protected virtual void Update()
