@@ -175,9 +175,7 @@ public class MoveController : MonoBehaviour
 
 		// A jump starts only once, when its motor is neither done nor already enabled while the
 		// touch is held.
-		bool m_bJumpStarted = !jump.Done && motor.Jump && !jump.enabled; 
-
-		if(m_bJumpStarted)
+		if(!jump.Done && motor.Jump && !jump.enabled)
 		{
 			// Leaving the ground counts as a repeat jump and raises OnJumpAgain, while a jump from
 			// the ground raises OnJump.
