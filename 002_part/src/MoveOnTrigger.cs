@@ -51,13 +51,11 @@ public class MoveOnTrigger : MonoBehaviour
 	/// </summary>
 	public Vector3 GetTargetVector()
 	{
-		Vector3 pPosInWorld = UIGameCamera.WorldToScreenPoint(UITargetComponent.position);
+		Vector3 vTargetScreenPos = UIGameCamera.WorldToScreenPoint(UITargetComponent.position);
 
 
-		Ray pRay = GameCamera.ScreenPointToRay(pPosInWorld);
-		Vector3 pPosInCamera = pRay.origin + pRay.direction * PosZ;
-
-		return pPosInCamera;
+		Ray pRay = GameCamera.ScreenPointToRay(vTargetScreenPos);
+		return pRay.origin + pRay.direction * PosZ;
 	}
 
 	Camera UIGameCamera
