@@ -117,7 +117,7 @@ public class Motors : MonoBehaviour
     /// <summary>
     /// Every new game starts on the Default motor.
     /// </summary>
-    private void GameCycle_OnGameInit(GameMode obj)
+    private void GameCycle_OnGameInit(GameMode eMode)
     {
         ChangeMotor(MotorType.Default);
     }
