@@ -60,13 +60,11 @@ public class MusicManager : MonoBehaviour {
         HandleScreenManagerOnScreenChanged(string.Empty, "mainmenu");
         if (PlayerPrefs.HasKey(MUSIC_VOLUME_KEY))
         {
-            var fValue = PlayerPrefs.GetFloat(MUSIC_VOLUME_KEY);
-            SetVolume(fValue, false);
+            SetVolume(PlayerPrefs.GetFloat(MUSIC_VOLUME_KEY), false);
         }
         else
         {
-            var fValue = 1f;
-            SetVolume(fValue, true);
+            SetVolume(1f, true);
         }
     }
 
@@ -182,7 +180,7 @@ public class MusicManager : MonoBehaviour {
         }
     }
 
-    private void GameCycle_OnGameInit(GameMode obj)
+    private void GameCycle_OnGameInit(GameMode eMode)
     {
         OnGameLoaded();
     }
