@@ -243,7 +243,7 @@ public class PlayerAnimation : MonoBehaviour {
 		PlayAnimation(flipName, PlayMode.StopAll);
     }
 
-    void GameCycle_OnGameInit(GameMode obj)
+    void GameCycle_OnGameInit(GameMode eMode)
     {
         m_IsPlayerAlive = true;
         PlayAnimation(startMod, PlayMode.StopAll);
@@ -270,18 +270,18 @@ public class PlayerAnimation : MonoBehaviour {
         }
     }
 
-    private void PowerUpsController_OnFinishUsePowerup(PowerUpsController.PowerupReference obj)
+    private void PowerUpsController_OnFinishUsePowerup(PowerUpsController.PowerupReference pPowerup)
     {
         // Only these two power-ups have a dash-style start and finish clip. Other power-ups leave
         // the current animation running.
-        if( obj.m_PowerUpName == PowerUpName.SuperStart || obj.m_PowerUpName == PowerUpName.Dash){
+        if( pPowerup.m_PowerUpName == PowerUpName.SuperStart || pPowerup.m_PowerUpName == PowerUpName.Dash){
             PlayAnimation(powerupFinish, PlayMode.StopAll);
         }
     }
 
-    private void PowerUpsController_OnStartPowerup(PowerUpsController.PowerupReference obj)
+    private void PowerUpsController_OnStartPowerup(PowerUpsController.PowerupReference pPowerup)
     {
-       if( obj.m_PowerUpName == PowerUpName.SuperStart || obj.m_PowerUpName == PowerUpName.Dash){
+       if( pPowerup.m_PowerUpName == PowerUpName.SuperStart || pPowerup.m_PowerUpName == PowerUpName.Dash){
             PlayAnimation( dash, PlayMode.StopAll);
         }
     }
@@ -304,7 +304,7 @@ public class PlayerAnimation : MonoBehaviour {
         PlayAnimation(revive, PlayMode.StopAll);
     }
 
-    private void Health_OnRevived(WayToDeath obj)
+    private void Health_OnRevived(WayToDeath wayToDeath)
     {
     }
 
