@@ -101,9 +101,7 @@ public class PlayerBotMotorTutorial : PlayerBotMotor
 
     protected override void OnFindObstacle()
     {
-        string szObstacle = m_CurrentHitPlatform.collider.name;
-
-        RenrenorTriggerManager.TriggerEvent(GAME_TRIGGER.OnTutorialObstacle, szObstacle);
+        RenrenorTriggerManager.TriggerEvent(GAME_TRIGGER.OnTutorialObstacle, m_CurrentHitPlatform.collider.name);
     }
 
     protected override void OnFindPickup()
