@@ -27,8 +27,8 @@ public class NinjaStyle : Mission {
 
 		// Check Value and Post events for partial progression or complete
 		if(currentValue < obstaclesEvaded) {
-			// The float casts keep the division from truncating: 3 of 4 gives 0.75, not 0.
-			this.Percentage = (float)currentValue / (float)obstaclesEvaded;
+			// The float cast keeps the division from truncating: 3 of 4 gives 0.75, not 0.
+			this.Percentage = (float)currentValue / obstaclesEvaded;
 
 			OnPartialCompleted();
 		} else {
