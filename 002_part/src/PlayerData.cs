@@ -741,7 +741,6 @@ public class PlayerData : IJsonObject
 		DateTime pFirstLogin = new DateTime( m_iFirstLogin );
 		DateTime pNow				 = DateTime.UtcNow;
 		
-		TimeSpan pTimespan = pNow - pFirstLogin;
-		return pTimespan;		
+		return pNow - pFirstLogin;
 	}
 }
