@@ -123,16 +123,13 @@ public abstract class PersistentData
 	public static T Load<T>(string sPath, bool bEncrypted) 
 	{
 		
-		string _sPath = sPath;
-
 		string _sLoaded;
-		string _sContent = "";
 
 		try
 		{
 			// Any exception from the file system, such as a missing file, is treated as new data
 			// and returns default(T).
-			_sLoaded = FileSystem.LoadFileStringContent(_sPath, FileExtension);
+			_sLoaded = FileSystem.LoadFileStringContent(sPath, FileExtension);
 		}
 		catch(System.Exception)
 		{
@@ -148,9 +145,7 @@ public abstract class PersistentData
             return default(T);
         }
 
-        _sContent = _sLoaded;
-
-        return LoadFromJson<T>(_sContent);
+        return LoadFromJson<T>(_sLoaded);
 
     }
 
@@ -172,11 +167,9 @@ public abstract class PersistentData
 	public static void Write(string sPath, object pObject, bool bEncrypted)
 	{
 		
-		string _sPath = sPath;
-		
 		string _sResult = SerializeToJson(pObject);
 		
-		Write(_sPath, _sResult, bEncrypted);
+		Write(sPath, _sResult, bEncrypted);
 
 	}
 
