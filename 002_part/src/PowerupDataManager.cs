@@ -103,7 +103,7 @@ public class PowerupDataManager : SingletonClass<PowerupDataManager>, IPlayerDat
         }
         public List<PowerupData.PowerupXmlReader.ItemLevel> GetItemLevels(int iLevelIndex)
         {
-            bool bFlag = AdSystemHelper.CanShowEvent(this.PowerUpName.ToString(), true);
+            bool bCanShowAds = AdSystemHelper.CanShowEvent(this.PowerUpName.ToString(), true);
             
             List<PowerupData.PowerupXmlReader.ItemLevel> lResult = new List<PowerupData.PowerupXmlReader.ItemLevel>();
 
@@ -112,7 +112,7 @@ public class PowerupDataManager : SingletonClass<PowerupDataManager>, IPlayerDat
                 if (pItemData.ItemLevelList[i].Level == iLevelIndex)
                 {
                     if (pItemData.ItemLevelList[i].CurrencyType != SHOP_ITEM_CURRENCY.ADS ||
-                        (pItemData.ItemLevelList[i].CurrencyType == SHOP_ITEM_CURRENCY.ADS && bFlag))
+                        (pItemData.ItemLevelList[i].CurrencyType == SHOP_ITEM_CURRENCY.ADS && bCanShowAds))
                     {
                         lResult.Add(pItemData.ItemLevelList[i]);
                     }
@@ -141,10 +141,10 @@ public class PowerupDataManager : SingletonClass<PowerupDataManager>, IPlayerDat
     {
         this.PowerupItemDictionary = new Dictionary<PowerUpName, PowerupItem>();
         PowerUpName[] cArrayPowerupName = System.Enum.GetValues(typeof(PowerUpName)) as PowerUpName[];
-        foreach (PowerUpName iEnum in cArrayPowerupName)
+        foreach (PowerUpName eName in cArrayPowerupName)
         {
-            if (iEnum == PowerUpName.Unknown) { continue; }
-            this.PowerupItemDictionary.Add(iEnum, new PowerupItem(iEnum));
+            if (eName == PowerUpName.Unknown) { continue; }
+            this.PowerupItemDictionary.Add(eName, new PowerupItem(eName));
         }
 
         LoadXmlData();
@@ -228,16 +228,16 @@ public class PowerupDataManager : SingletonClass<PowerupDataManager>, IPlayerDat
 
     private void ValidateLevels(PowerUpName ePowerupName)
     {
-        PowerupData.JsonSerializer.Item iItemSave = PowerupItemDictionary[ePowerupName].pItemSave;
-        PowerupData.PowerupXmlReader.Item iItemXml = PowerupItemDictionary[ePowerupName].pItemData;
-        if (iItemSave == null || iItemXml == null) { return; }
-        int iMinLevel = iItemXml.StartLevel;
-        int iMaxLevel = iItemXml.MaxLevel;
+        PowerupData.JsonSerializer.Item pItemSave = PowerupItemDictionary[ePowerupName].pItemSave;
+        PowerupData.PowerupXmlReader.Item pItemXml = PowerupItemDictionary[ePowerupName].pItemData;
+        if (pItemSave == null || pItemXml == null) { return; }
+        int iMinLevel = pItemXml.StartLevel;
+        int iMaxLevel = pItemXml.MaxLevel;
 
         // min level
-        iItemSave.CurrentLevel = (iItemSave.CurrentLevel < iMinLevel) ? iMinLevel : iItemSave.CurrentLevel;
+        pItemSave.CurrentLevel = (pItemSave.CurrentLevel < iMinLevel) ? iMinLevel : pItemSave.CurrentLevel;
         // max level
-        iItemSave.CurrentLevel = (iItemSave.CurrentLevel > iMaxLevel) ? iMaxLevel : iItemSave.CurrentLevel;
+        pItemSave.CurrentLevel = (pItemSave.CurrentLevel > iMaxLevel) ? iMaxLevel : pItemSave.CurrentLevel;
     }
 
     public PowerupItem GetPowerupByName(PowerUpName eName)
