@@ -212,8 +212,7 @@ public class PowerupData
 		
 		public static JsonSerializer Load( string sJson )
 		{
-			JsonSerializer stJson = JsonUtility.FromJson<JsonSerializer>( sJson );
-			return stJson;
+			return JsonUtility.FromJson<JsonSerializer>( sJson );
 		}
 
 		public JsonSerializer Load()
