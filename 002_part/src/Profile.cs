@@ -378,8 +378,7 @@ public class Profile : SingletonComponent<Profile>, IPlayerDataSave {
         if (sObj != null)
         {
             // The cast throws if the object is not a ProfileData.
-            ProfileData _sUserData = (ProfileData)sObj;
-            ProfileData = _sUserData;
+            ProfileData = (ProfileData)sObj;
             m_pTutoData = new TutorialData();
             m_pTutoData.FromJson(ProfileData.TutoJson);
 
@@ -475,8 +474,7 @@ public class Profile : SingletonComponent<Profile>, IPlayerDataSave {
         DateTime _mFirstLogin  = new DateTime(_nFirstLoginTicks);
         DateTime _mNow = GetDateNow();
 
-        TimeSpan _mDiff = _mNow - _mFirstLogin;
-        return _mDiff;
+        return _mNow - _mFirstLogin;
     }
 
     protected void OnAccountCreated(RenrenorTriggerEvent pEvent)
