@@ -142,9 +142,9 @@ public class PowerUpsController : MonoBehaviour {
 		}
 	}
 
-	void FloorTransition_OnStateChanged (FloorTransition.TransitionState obj)
+	void FloorTransition_OnStateChanged (FloorTransition.TransitionState eState)
 	{
-		if( obj == FloorTransition.TransitionState.Finished ){
+		if( eState == FloorTransition.TransitionState.Finished ){
 			if( GameCycle.IsNormalMode && GameManager.LastSpecialGameJudge != null ){
 				int iDash = GameManager.LastSpecialGameJudge.GetReward().IncreaseDash;
 				

@@ -96,9 +96,9 @@ public class PowerUpsGiver : MonoBehaviour
 		boots.cameraZoom.enabled = true;
 	}
 
-	private void GivePowerUpOnEasyPosition(Platform.InteractionObject obj)
+	private void GivePowerUpOnEasyPosition(Platform.InteractionObject powerUpType)
 	{
-		type = obj;
+		type = powerUpType;
 		//Position on easy position and spawn in up
 		GivePowerUp(easyPosition.position);
 	}
