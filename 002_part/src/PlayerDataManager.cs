@@ -597,7 +597,6 @@ public class PlayerDataManager :  SingletonClass<PlayerDataManager>
         int iRetryCount = 5;
         float fWaitInterval = 10;
 
-        bool bSuccess = false;
         for (int i = 0; i < iRetryCount; i++)
         {
             RenrenorWebRequestResponse? pReceivedResponse = null;
