@@ -12,7 +12,7 @@ public class TutorialFreeJumps : MonoBehaviour
 	{
 		if (!other.CompareTag("Player")) return;
 
-		// Jumps stay wired up until the mode returns to zero or this object goes; entering the
+		// Jumps stay wired up until the mode returns to Normal or this object goes; entering the
 		// trigger twice adds the handlers twice.
 		GameContentManager.OnJumpButton += moveController.OnJumpPress;
 		GameCycle.OnGameModeChanged += OnGameModeChanged;
@@ -21,7 +21,7 @@ public class TutorialFreeJumps : MonoBehaviour
 
 	void OnGameModeChanged(GameMode gameMode)
 	{
-		if (gameMode == 0)
+		if (gameMode == GameMode.Normal)
 		{
 			GameContentManager.OnJumpButton -= moveController.OnJumpPress;
 			GameCycle.OnGameModeChanged -= OnGameModeChanged;
