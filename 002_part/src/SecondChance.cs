@@ -57,9 +57,9 @@ public class SecondChance : PowerUpBehaviour {
 		Deactivate();
 	}
 
-	void RunnerPlayerAnimatorBehaviour_OnStateMachineMoveEvt (int obj)
+	void RunnerPlayerAnimatorBehaviour_OnStateMachineMoveEvt (int iStateHash)
 	{
-		if(obj == Animator.StringToHash(CachedPlayerAnimation.revive)){
+		if(iStateHash == Animator.StringToHash(CachedPlayerAnimation.revive)){
 			m_bPlayFxAsked = true;
 			PlayFx();
 			RunnerPlayerAnimatorBehaviour.OnStateMachineMoveEvt -= RunnerPlayerAnimatorBehaviour_OnStateMachineMoveEvt;		
@@ -74,7 +74,7 @@ public class SecondChance : PowerUpBehaviour {
 		m_LastLevelIndex++;
 		bool nextStep = true;
 
-		System.Nullable<float> timeoutTime = null;
+		float? timeoutTime = null;
 		bool showPicker = true;
 
 		//Shows a picker UI with the option to select a new power up to use,
