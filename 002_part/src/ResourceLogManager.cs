@@ -54,8 +54,7 @@ public class ResourceLogManager : SingletonComponent<ResourceLogManager>, IPlaye
     {
         if (sObj != null)
         {
-            ResourceLogData pResourceLogData = (ResourceLogData)sObj;
-            this.ResourceLogData = pResourceLogData;
+            this.ResourceLogData = (ResourceLogData)sObj;
         }
     }
 
