@@ -140,8 +140,7 @@ public class SelectionModeByProbability : SelectionModBase
 
 		public float[] ToFloatArray(float fDefault)
 		{
-			float[] vValueArray = StringArray.ParseToFloatArray(Probability,fDefault);
-			return vValueArray;
+			return StringArray.ParseToFloatArray(Probability,fDefault);
 		}
 	
 		
