@@ -55,9 +55,7 @@ public class SyncAccountNode : BaseCoroutineNode
 
                 if (!pResponse.Passed())
                 {
-                    bool bResult = PlayerDataManager.GetInstance().ProcessLogin();
-
-                    if (bResult)
+                    if (PlayerDataManager.GetInstance().ProcessLogin())
                     {
                         m_bOnSyncSuccessfull = false;
                     }
