@@ -88,12 +88,10 @@ public class SceneInitializer : SingletonComponent<SceneInitializer>
         int iPlatform = (int)Application.platform;
         // Example: SKU "abc", game version 12, platform value 11 and version name "rc" give
         // "abc.12.11-rc".
-        string sCi = Defs.SKU + "."
+        return Defs.SKU + "."
             + Defs.GAME_VERSION_NUMBER + "."
             + iPlatform + "-"
             + Defs.VERSION_NAME;
-
-        return sCi;
     }
 
     void Start() 
