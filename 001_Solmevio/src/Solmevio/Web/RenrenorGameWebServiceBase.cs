@@ -128,7 +128,6 @@ namespace Solmevio.Web
 		/// <returns>The download settings URL.</returns>
 		public string GetDownloadSettingsUrl()
 		{
-			string sConfigPath = string.Empty;
 			string sClientId = string.Empty;
 			m_pConfig.lDefaultParams.TryGetValue("ci", out sClientId);
 			if(sClientId == null)
@@ -136,8 +135,7 @@ namespace Solmevio.Web
 				throw new ServerNotWellConfiguredException("custom field ci must be passed to WebService Config");
 			}
 			
-			sConfigPath = m_pSelectedServer.GetServerUrl() + "/RequestConfigPath/" + sClientId + "/" + GetSegment() + "/"; 
-			return sConfigPath;
+			return m_pSelectedServer.GetServerUrl() + "/RequestConfigPath/" + sClientId + "/" + GetSegment() + "/"; 
 		}
 
 		protected  override void Awake()
@@ -198,7 +196,7 @@ namespace Solmevio.Web
 		}
 		public override RenrenorWebRequest CallWebServer (RenrenorWebRequestData pData, params RenrenorWebRequestCallback[] pCallbacks)
 		{
-			if (! IsReady () && pData. sAct != "#test" ) {
+			if (! IsReady () && pData.sAct != TEST_ACTION ) {
 				if(m_lListOfActionsNotAllowedOffline.Contains(pData.sAct)) {
 					OnRequestResponseDone(RenrenorWebRequest.CreateFailureRequest(pData, pCallbacks ));
 					return null;
@@ -263,8 +261,7 @@ namespace Solmevio.Web
 		protected IEnumerator _SelectAndTestServer(string sServerListUrl, string sServerList = "")
 		{
 			if(sServerList == string.Empty){
-				string sUrl = sServerListUrl;
-				WWW www = new WWW (sUrl);
+				WWW www = new WWW (sServerListUrl);
 				yield return www;
 
 				//retry in case of fatal error
@@ -280,9 +277,9 @@ namespace Solmevio.Web
 				}
 			}
 
-			JsonObjectHelper obj = new JsonObjectHelper(sServerList);
-			if(obj.IsInitialized() && obj.ToArray().Count > 0){
-				ArrayList list = obj.ToArray();
+			JsonObjectHelper pServerListJson = new JsonObjectHelper(sServerList);
+			if(pServerListJson.IsInitialized() && pServerListJson.ToArray().Count > 0){
+				ArrayList list = pServerListJson.ToArray();
 				int index = 0;
 				//try again to connect
 				if(list.Count > 1){
