@@ -374,7 +374,7 @@ namespace Solmevio.Web
 			if( helper.IsInitialized() ) {
 				
 				Hashtable requestTable = helper.GetHastable("request");
-				Hashtable rawTable = helper.GetHastable("response");
+				Hashtable responseTable = helper.GetHastable("response");
 				
 				if( requestTable != null ) {
 					
@@ -395,9 +395,9 @@ namespace Solmevio.Web
 					}
 				}
 				
-				if( rawTable != null ) {
+				if( responseTable != null ) {
 					
-					JsonObjectHelper responseHelper = new JsonObjectHelper(rawTable);
+					JsonObjectHelper responseHelper = new JsonObjectHelper(responseTable);
 					
 					m_RequestResponse.ResultCode = (RenrenorWebRequestResponseCode)Enum.Parse(typeof(RenrenorWebRequestResponseCode), responseHelper.GetString("resultcode"));
 					m_RequestResponse.sResponse = responseHelper.GetString("response");
