@@ -115,8 +115,7 @@ namespace Solmevio.Store
 						// fall short of the store count.
 						if (m_pConfiguration.ProductDictionary.ContainsKey (eStore.StoreType)) {
 
-							List<RenrenorStoreProduct> l = m_pConfiguration.ProductDictionary [eStore.StoreType];
-							eStore.Initialize (l, OnFinishRequestProductData);
+							eStore.Initialize (m_pConfiguration.ProductDictionary [eStore.StoreType], OnFinishRequestProductData);
 						} else {
 							Debug.LogWarning ("Store [" + eStore.StoreType + "] not presented in ProductDictionary");
 						}
