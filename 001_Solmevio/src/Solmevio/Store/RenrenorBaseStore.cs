@@ -507,15 +507,15 @@ namespace Solmevio.Store
         }
 
         /// <summary>
-        /// Log the specified s using store type.
+        /// Log the specified sLog using store type.
         /// </summary>
-        /// <param name="s">S.</param>
+        /// <param name="sLog">S log.</param>
         [Conditional("RENRENOR_DEBUG")]
-        public void Log(string s)
+        public void Log(string sLog)
         {
             // Compiled out unless the RENRENOR_DEBUG symbol is defined, so calls cost nothing in other
             // builds.
-            UnityEngine.Debug.Log("RenrenorBaseStore." + StoreType + ": " + s);
+            UnityEngine.Debug.Log("RenrenorBaseStore." + StoreType + ": " + sLog);
         }
     }
 }
