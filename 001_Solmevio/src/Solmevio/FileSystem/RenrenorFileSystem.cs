@@ -48,7 +48,7 @@ namespace Solmevio.FileSystem
 		}
 
 		/// <summary>
-		/// Writes the content; an existing file is kept unless bReplaceIfExists. With bAsync the
+		/// Writes the content; an existing file is kept unless replaceIfExists. With async the
 		/// write runs in the background and a later load of the same file waits for it.
 		/// </summary>
 		public void SaveFile(string sName, string sExtension, string sContent, bool replaceIfExists, bool async)
