@@ -45,7 +45,7 @@ public class Background : MonoBehaviour
 		ChangeBG();
 	}
 
-	void GameCycle_OnGameInit (GameMode obj)
+	void GameCycle_OnGameInit (GameMode eMode)
 	{
 		ChangeBG();
 	}

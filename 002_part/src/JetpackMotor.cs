@@ -164,12 +164,12 @@ public class JetpackMotor : SpecialMotor
         m_bGroundedAgain = false;
     }
 
-    void Health_OnRevived(WayToDeath obj)
+    void Health_OnRevived(WayToDeath wayToDeath)
     {
         m_bRunning = true;
     }
 
-    void Health_OnDeath(WayToDeath obj)
+    void Health_OnDeath(WayToDeath wayToDeath)
     {
         m_bRunning = false;
     }
@@ -179,12 +179,12 @@ public class JetpackMotor : SpecialMotor
         m_bGroundedAgain = true;
     }
 
-    protected override void Motors_OnMotorChanged(Motors.MotorType obj)
+    protected override void Motors_OnMotorChanged(Motors.MotorType eMotor)
     {
-        base.Motors_OnMotorChanged(obj);
+        base.Motors_OnMotorChanged(eMotor);
 
         // Leaving jetpack mode always raises going down so listeners end the ascent state.
-        if (obj != m_MotorType)
+        if (eMotor != m_MotorType)
         {           
             if (OnStartGoingDown != null)
             {
